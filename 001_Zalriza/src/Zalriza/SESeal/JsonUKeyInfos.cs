@@ -1,0 +1,9 @@
+namespace Zalriza.SESeal
+{
+    public class JsonUKeyInfos
+    {
+        public int Code;
+        public string Reason;
+        public string Data;
+    }
+}

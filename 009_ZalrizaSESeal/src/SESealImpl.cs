@@ -1,0 +1,9 @@
+namespace Zalriza.SESeal
+{
+    public class SESealImpl
+    {
+        public SESealImpl()
+        {
+        }
+    }
+}
