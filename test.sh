@@ -3,6 +3,7 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Security.sln -nologo -v q || exit 1
+bash stubs/native/build.sh && bash stubs/native/make_sample_keys.sh bin/keys >/dev/null || exit 1
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 (cd bin && xvfb-run -a mono "$runner" Security.Tests.dll -noappdomain -parallel none) 2>&1 | tee bin/test-output.log
