@@ -18,11 +18,10 @@
  *   SESSignature ::= SEQUENCE { toSign TBSSign, signature BIT STRING }
  * The seal's signData is the signature over the DER of esealInfo as the key gave it (SM2: the 128-byte
  * ECCSIGNATUREBLOB, r at 32..63 and s at 96..127, of SM3 with the ID "1234567812345678"; RSA: PKCS#1 SHA-1).
- * Dates in the XML are local "yyyy-MM-dd HH:mm:ss", stored as UTC; ASN to XML writes them in UTC.
+ * Dates in the XML are "yyyy-MM-dd HH:mm:ss", stored as UTCTime of the same clock values, as the C# classes do.
  * Boolean functions return 1/0. The seal-making authorization decrypt and the making by authorization always
  * refuse, as a licence decoder: the authorization check stays in force.
  */
-#define OPENSSL_SUPPRESS_DEPRECATED
 #include <ctype.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -161,7 +160,8 @@ static void d_oid(struct buf *b, const char *dotted)
     ASN1_OBJECT_free(o);
 }
 
-/* "yyyy-MM-dd HH:mm:ss" (or with '/', 'T', without the time), local time, as UTCTime. */
+/* "yyyy-MM-dd HH:mm:ss" (or with '/', 'T', without the time) as UTCTime of the same clock values, as the
+ * C# classes store it (BouncyCastle's DerUtcTime(DateTime) takes the DateTime as it is). */
 static int d_utc(struct buf *b, const char *s)
 {
     struct tm tm = {0}, u;
@@ -170,8 +170,8 @@ static int d_utc(struct buf *b, const char *s)
     time_t tt;
     if (!s || sscanf(s, " %d%*[-/]%d%*[-/]%d%*[ T]%d:%d:%d", &y, &mo, &d, &h, &mi, &se) < 3) return -1;
     tm.tm_year = y - 1900; tm.tm_mon = mo - 1; tm.tm_mday = d;
-    tm.tm_hour = h; tm.tm_min = mi; tm.tm_sec = se; tm.tm_isdst = -1;
-    if ((tt = mktime(&tm)) == (time_t)-1 || !gmtime_r(&tt, &u) || u.tm_year < 50 || u.tm_year > 149) return -1;
+    tm.tm_hour = h; tm.tm_min = mi; tm.tm_sec = se;
+    if ((tt = timegm(&tm)) == (time_t)-1 || !gmtime_r(&tt, &u) || u.tm_year < 50 || u.tm_year > 149) return -1;
     snprintf(t, sizeof t, "%02d%02d%02d%02d%02d%02dZ", u.tm_year % 100, u.tm_mon + 1, u.tm_mday,
              u.tm_hour, u.tm_min, u.tm_sec);
     d_tlv(b, 0x17, t, 13);
@@ -419,7 +419,7 @@ static char *x_get(xmlNodePtr root, const char *name)
 static char *x_get2(xmlNodePtr root, const char *name, const char *other)
 {
     char *s = x_get(root, name);
-    return s ? s : x_get(root, other);
+    return s || !other ? s : x_get(root, other);
 }
 
 static int x_long_of(xmlNodePtr root, const char *name, const char *other, long *v)
@@ -547,7 +547,7 @@ static int sealinfo_from_xml(const u8 *xml, const u8 *extra, struct buf *out)
     /* header */
     if (!(s = x_get(head, "sesID"))) goto done;
     d_tlv(&h, 0x16, s, strlen(s)); xmlFree(s); s = NULL;
-    if (x_long_of(head, "version", "version", &v)) goto done;
+    if (x_long_of(head, "version", NULL, &v)) goto done;
     d_int(&h, v);
     if (!(s = x_get(head, "makerid"))) goto done;
     d_tlv(&h, 0x16, s, strlen(s)); xmlFree(s); s = NULL;
