@@ -351,7 +351,7 @@ namespace Zalriza.Common
                 int ret = zkfp2.AcquireFingerprint(mDevHandle, FPBuffer, CapTmp, ref cbCapTmp);
                 if (ret == zkfp.ZKFP_ERR_OK)
                 {
-                    SendMessage(FormHandle, MESSAGE_CAPTURED_OK, IntPtr.Zero, IntPtr.Zero);
+                    Invoke(new Action(() => { Message m = Message.Create(FormHandle, MESSAGE_CAPTURED_OK, IntPtr.Zero, IntPtr.Zero); DefWndProc(ref m); })); // user32 SendMessage has no Linux counterpart; Invoke waits the same way
                 }
                 Thread.Sleep(200);
             }

@@ -70,9 +70,8 @@ namespace Zalriza.Common.XML
         /// <returns></returns>
         public static System.Collections.Hashtable XMLToHashtable(string xmlData)
         {
-            // This goes through DataTableHelper rather than this class's own DataTableToHashtable,
-            // and a null from XMLToDataTable is passed on as is.
-            return DataTableHelper.DataTableToHashtable(XMLToDataTable(xmlData));
+            // A null from XMLToDataTable is passed on as is.
+            return DataTableToHashtable(XMLToDataTable(xmlData));
         }
         /// <summary>
         /// 将DataTable转为Hashtable，集合键均为大写

@@ -979,7 +979,7 @@ namespace Zalriza.Common.gm
             flPublic.Close();
 
             String pubkey=Encoding.UTF8.GetString(Certbuff);
-            X509Certificate cert = SM2CertOper.GetX509CertByPem(pubkey);
+            X509Certificate cert = DotNetUtilities.FromX509Certificate(SM2CertOper.GetX509CertByPem(pubkey));
             AsymmetricKeyParameter publicKeyParameter = cert.GetPublicKey();
            
             result=Encrypt(Certbuff, source);
