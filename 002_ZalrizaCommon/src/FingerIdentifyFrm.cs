@@ -437,7 +437,7 @@ namespace Zalriza.Common
                 {
                     if (!dr.IsDBNull(0))
                     {
-                        this.userid = dr.GetString(0);
+                        this.userid = dr.GetInt32(0).ToString();
                     }
                     lbl_id.Text = dr.GetInt32(0).ToString();  //注意 dr.GetInt32(0) 中的 “0” 必须是 字段userid；若填写为“1”、“2”，则报错
                     // The result is the live capture template, not the stored one.

@@ -21,7 +21,6 @@ namespace Zalriza.Utility
                 {
                     { "版本", "V" + certificate.Version },
                     { "序列号", certificate.SerialNumber },
-                    { "签名算法", certificate.SignatureAlgorithm.FriendlyName ?? certificate.SignatureAlgorithm.Value },
                     { "颁发者", certificate.Issuer },
                     { "有效期从", certificate.NotBefore.ToString("yyyy-MM-dd HH:mm:ss") },
                     { "到", certificate.NotAfter.ToString("yyyy-MM-dd HH:mm:ss") },

@@ -18,7 +18,17 @@ namespace Zalriza.License
         /// <summary>
         /// 数字证书序列号生成器 v6 以上支持的编码格式
         /// </summary>
-        V3Xml
+        V3Xml,
+
+        /// <summary>
+        /// 未知格式：不验证签名
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// 最新的编码格式
+        /// </summary>
+        New = V3Xml
     }
 
 }

@@ -810,7 +810,7 @@ namespace Zalriza.License
             int algType = 0;
             if (_curX509Certificate2 != null)
             {
-                if (_curX509Certificate2.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(_curX509Certificate2).SigAlgOid == "1.2.156.10197.1.501") // Mono: SignatureAlgorithm throws for SM2
                 {
                     algType = 2;
                 }
@@ -990,7 +990,7 @@ namespace Zalriza.License
                 return -1;
             }
             byte[] hashData = new byte[32];
-            if (_curX509Certificate2.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+            if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(_curX509Certificate2).SigAlgOid == "1.2.156.10197.1.501") // Mono: SignatureAlgorithm throws for SM2
             {
                 ret = CardApi.ComputeSM3(_curX509Certificate2.RawData, _curX509Certificate2.RawData.Length, unSignedData, unSignedDataLen, hashData);
                 if (ret != 1) return ret;
@@ -1001,7 +1001,7 @@ namespace Zalriza.License
             }
             StringBuilder szContainerName = new StringBuilder(256);
             szContainerName.Append(pszContainerName);
-            if (_curX509Certificate2.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+            if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(_curX509Certificate2).SigAlgOid == "1.2.156.10197.1.501") // Mono: SignatureAlgorithm throws for SM2
             {
                 ret = CardApi.ComputeSM2Signature(_handle, szContainerName, hashData, signedData, ref signedDataLen);
             }

@@ -15,6 +15,10 @@ namespace Zalriza.License
         /// <summary>
         /// 如果未通过验证直接抛出异常
         /// </summary>
-        ThrowInvalid
+        ThrowInvalid,
+        /// <summary>
+        /// 离线验证，不抛出异常
+        /// </summary>
+        Offline
     }
 }

@@ -583,6 +583,12 @@ EXPORT int32_t WriteCommonFileToUKey(void *handle, uint32_t id, const unsigned c
     return ok();
 }
 
+/* A private file: written the same way, after the user PIN. */
+EXPORT int32_t WriteFileToUKey(void *handle, uint32_t id, const unsigned char *data, uint32_t len)
+{
+    return WriteCommonFileToUKey(handle, id, data, len);
+}
+
 /* Deletes a file by its name in the application: the seal and the seal information have names. */
 EXPORT int32_t DeleteUKeyFile(void *handle, const char *app_name, const char *file_name)
 {

@@ -75,6 +75,6 @@ printf 'seal-making card' > "$target/sealmaker/files/17"
 for user in sm2 rsa; do
     dir="$target/${user}user/containers/user-$user"
     openssl x509 -inform DER -in "$dir/sign.cer" -out "$tmp/cert.pem"
-    openssl pkcs12 -export -inkey "$dir/sign.key" -in "$tmp/cert.pem" -passout pass:12345678 -out "$target/pfx/${user}user.pfx"
+    openssl pkcs12 -export -inkey "$dir/sign.key" -in "$tmp/cert.pem" -passout pass:12345678 -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -out "$target/pfx/${user}user.pfx"
 done
 echo "sample keys made in $target (PIN 12345678)"
