@@ -6,6 +6,7 @@ extern alias lgpl;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using L = lgpl::iTextSharp.text.pdf;
@@ -32,6 +33,7 @@ namespace iTextSharp.text.pdf
         private string fieldName, reason, location, contact, layer2Text, tempFile;
         private bool acro6Layers, graphicDrawn, merge;
         private PdfDictionary cryptoDictionary;
+        private byte[] rangeBytes;
 
         internal PdfSignatureAppearance(PdfStamper stamper, L.PdfSignatureAppearance sap, MemoryStream buffer, Stream os)
         {
@@ -61,7 +63,19 @@ namespace iTextSharp.text.pdf
         public virtual void SetTempFile(string tempFile) => this.tempFile = tempFile;
         public virtual void SetPageRect(Rectangle pageRect) => this.pageRect = pageRect;
 
-        public virtual string FieldName => sap == null ? fieldName : sap.FieldName ?? sap.GetNewSigName();
+        public virtual string FieldName => sap == null ? fieldName : sap.FieldName ?? NewSigName();
+
+        /// <summary>The first "SignatureN" that no field has, alone or as the start of a name such as "Signature1_SM2".</summary>
+        private string NewSigName()
+        {
+            var names = stamper.S.AcroFields.Fields.Keys;
+            for (int i = 1; ; i++)
+            {
+                string name = "Signature" + i;
+                if (!names.Any(n => n == name || n.StartsWith(name + "_")))
+                    return name;
+            }
+        }
 
         public virtual DateTime SignDate
         {
@@ -199,7 +213,17 @@ namespace iTextSharp.text.pdf
         }
 
         /// <summary>The bytes a signature covers (the document less the reserved contents).</summary>
-        public virtual Stream GetRangeStream() => Signing().RangeStream;
+        /// <summary>Read once, since the range stream underneath can be read only once; each call gets a fresh stream.</summary>
+        public virtual Stream GetRangeStream()
+        {
+            if (rangeBytes == null)
+            {
+                var range = new MemoryStream();
+                Signing().RangeStream.CopyTo(range);
+                rangeBytes = range.ToArray();
+            }
+            return new MemoryStream(rangeBytes, false);
+        }
 
         /// <summary>The first MergeRangeInfo bytes of the document being signed.</summary>
         public virtual Stream GetMergeRangeStream() => new MemoryStream(stamper.Reader.Bytes, 0, (int)MergeRangeInfo, false);

@@ -51,7 +51,11 @@ namespace iTextSharp.text.pdf
         private readonly List<L.PdfIndirectReference> signatureRefs;
         internal PdfWriter(L.PdfWriter w, List<L.PdfIndirectReference> signatureRefs = null) { W = w; this.signatureRefs = signatureRefs; }
 
-        public static PdfWriter GetInstance(Document document, Stream os) => new PdfWriter(L.PdfWriter.GetInstance(document.D, os));
+        public static PdfWriter GetInstance(Document document, Stream os)
+        {
+            document.Output = os;
+            return new PdfWriter(L.PdfWriter.GetInstance(document.D, os));
+        }
 
         public virtual PdfIndirectReference PdfIndirectReference
         {

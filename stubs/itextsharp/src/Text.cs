@@ -115,6 +115,8 @@ namespace iTextSharp.text
     public class Document : IDisposable
     {
         internal readonly LT.Document D;
+        // The stream a PdfWriter writes this document to: closed with the document, as iTextSharp 5 does
+        internal Stream Output;
 
         public Document() { D = new LT.Document(); }
         public Document(Rectangle pageSize) { D = new LT.Document(pageSize.R); }
@@ -126,8 +128,12 @@ namespace iTextSharp.text
         public virtual void Open() => D.Open();
         public virtual bool IsOpen() => D.IsOpen();
         public virtual bool NewPage() => D.NewPage();
-        public virtual void Close() => D.Close();
-        public void Dispose() { if (D.IsOpen()) D.Close(); }
+        public virtual void Close()
+        {
+            D.Close();
+            Output?.Close();
+        }
+        public void Dispose() { if (D.IsOpen()) Close(); }
 
         public virtual bool Add(IElement element)
         {
