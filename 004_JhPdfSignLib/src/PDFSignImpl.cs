@@ -23,6 +23,7 @@ using Newtonsoft.Json.Linq;
 
 namespace JhPdfSignLib
 {
+    using XmlUtil = Zalriza.SESeal.XmlUtil;
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("7C387F0D-304C-4BBB-B983-D59723E33094")]
     [ComSourceInterfaces(typeof(PDFSignEvent))]
@@ -3590,7 +3591,7 @@ namespace JhPdfSignLib
 
             //获取摘要使用算法
             string digestAlgo = "SHA1";
-            if (x5092.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+            if (bcCert.SigAlgOid == "1.2.156.10197.1.501")
             {
                 digestAlgo = "SM3";
             }
@@ -3618,7 +3619,7 @@ namespace JhPdfSignLib
                 string digestAlgo = "SHA1";
                 string signAlgo = "RSA";
 
-                if (x5092.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                if (bcCert.SigAlgOid == "1.2.156.10197.1.501")
                 {
                     digestAlgo = "SM3";
                     signAlgo = "SM2";

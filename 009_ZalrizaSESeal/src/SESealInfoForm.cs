@@ -109,7 +109,7 @@ namespace Zalriza.SESeal
                         {
                             SESSeal seseal = new SESSeal();
                             String sealxml = data2["Data"].ToString().Trim(new char[1]);
-                            seseal.LoadByXML(sealxml);
+                            seseal.LoadByXML(sealxml, null);
                         }
                         else
                         {
@@ -146,7 +146,7 @@ namespace Zalriza.SESeal
             }
 
             String sealdata = "";
-            sealdata = Convert.ToBase64String(pic_make_sealImg.Image.ToBitmapBytes());
+            sealdata = Convert.ToBase64String(ImageUtility.ToBitmapBytes(pic_make_sealImg.Image));
             String[] psize = txt_make_physealsize.Text.Split('X');
             int w = 0;
             int h = 0;
@@ -276,7 +276,7 @@ namespace Zalriza.SESeal
                 this.Text = "电子印章信息" + this.updateSESeal;
                 SESSeal tempSESSeal = new SESSeal();
                 String xmlbase64 = xmlSESeal.Trim(new char[1]);
-                if (tempSESSeal.LoadByXML(xmlbase64) == 0)
+                if (tempSESSeal.LoadByXML(xmlbase64, null) == 0)
                 {
                     this.pic_make_sealImg.Image = tempSESSeal.GetSealInfo().GetPictureInfo().GetWinImage();
                     this.txt_make_enterprise.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.Enterprise;

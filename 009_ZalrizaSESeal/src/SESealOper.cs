@@ -483,7 +483,7 @@ namespace Zalriza.SESeal
                         c.Issuer = cert.Issuer;
                         c.Subject = cert.Subject;
                         c.SubjectName = cert.SubjectName.Name;
-                        c.SignatureAlgorithm = cert.SignatureAlgorithm.ToString();
+                        c.SignatureAlgorithm = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid;
                         c.IssuerName = cert.IssuerName.Name;
                         c.BeginVaildDate = cert.NotBefore.ToString("yyyy-MM-dd HH:mm:ss");
                         c.EndVaildDate = cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss");
@@ -1082,7 +1082,7 @@ namespace Zalriza.SESeal
                                     containerInfo.Issuer = userCert.Issuer;
                                     containerInfo.Subject = userCert.Subject;
                                     containerInfo.SubjectName = userCert.SubjectName.Name;
-                                    containerInfo.SignatureAlgorithm = userCert.SignatureAlgorithm.ToString();
+                                    containerInfo.SignatureAlgorithm = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(userCert).SigAlgOid;
                                     containerInfo.IssuerName = userCert.IssuerName.Name;
                                     containerInfo.BeginVaildDate = userCert.NotBefore.ToString("yyyy-MM-dd HH:mm:ss");
                                     containerInfo.EndVaildDate = userCert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss");
@@ -1221,7 +1221,7 @@ namespace Zalriza.SESeal
 
                                         _certBase64 = Convert.ToBase64String(cert.RawData);
 
-                                        _signAlg = cert.SignatureAlgorithm.Value;
+                                        _signAlg = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid;
 
                                         i++;
                                     }
@@ -1329,7 +1329,7 @@ namespace Zalriza.SESeal
                                     containerInfo.Issuer = userCert.Issuer;
                                     containerInfo.Subject = userCert.Subject;
                                     containerInfo.SubjectName = userCert.SubjectName.Name;
-                                    containerInfo.SignatureAlgorithm = userCert.SignatureAlgorithm.ToString();
+                                    containerInfo.SignatureAlgorithm = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(userCert).SigAlgOid;
                                     containerInfo.IssuerName = userCert.IssuerName.Name;
                                     containerInfo.BeginVaildDate = userCert.NotBefore.ToShortDateString();
                                     containerInfo.EndVaildDate = userCert.NotAfter.ToShortDateString();
@@ -1589,7 +1589,7 @@ namespace Zalriza.SESeal
                     X509Certificate2 cert = mUkey.ReadCertificate(conName);
 
                     int signAlg = 1;
-                    if (cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                    if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid == "1.2.156.10197.1.501")
                     {
                         signAlg = 1;
                     }
@@ -2404,7 +2404,7 @@ namespace Zalriza.SESeal
                     int hashAlgType = 0;
                     int ret = -1;
                     int signAlg = 1;
-                    if (cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                    if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid == "1.2.156.10197.1.501")
                     {
                         signAlg = 1;
                         try
@@ -2620,7 +2620,7 @@ namespace Zalriza.SESeal
                         MyLog.WritLog("执行SESealSign_Verify:电子印章格式错误");
                         return "{\"Code\":-3, \"Reason\":\"电子印章格式错误\"}";
                     }
-                    if (cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                    if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid == "1.2.156.10197.1.501")
                     {
                         //1、使用HASH算法计算摘要
                         byte[] hashb = new byte[32];

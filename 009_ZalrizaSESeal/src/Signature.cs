@@ -495,7 +495,7 @@ public class Signature
         /// <returns>Rectangle</returns>
         private Rectangle GetSealArea()
         {
-            PictureInfo mpic = seal.GetSealInfo().GetPictureInfo();
+            SESESPictureInfo mpic = seal.GetSealInfo().GetPictureInfo();
 
             float width = mpic.GetWidth();
             float height = mpic.GetHeight();
@@ -531,7 +531,7 @@ public class Signature
         /// <returns>Rectangle</returns>
         private Rectangle GetSealArea(PdfReader reader, int pageNum, int sealNum)
         {
-            PictureInfo mpic = seal.GetSealInfo().GetPictureInfo();
+            SESESPictureInfo mpic = seal.GetSealInfo().GetPictureInfo();
 
             float width = mpic.GetWidth();
             float height = mpic.GetHeight();
@@ -1115,6 +1115,7 @@ public class Signature
                     sha1Provider.TransformBlock(buffer, 0, length, buffer, 0);
                 } else if (stream.Length == stream.Position) {
                     sha1Provider.TransformFinalBlock(buffer, 0, length);
+                    break;
                 } else {
                     if (length > 0)
                     {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Zalriza.Common;
+using WinOper = Zalriza.Common.WinOper;
 
 namespace Zalriza.SESeal
 {

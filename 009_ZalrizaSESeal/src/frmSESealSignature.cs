@@ -429,7 +429,7 @@ namespace Zalriza.SESeal
                 // VerifyUsbKeyAuth returns JSON. Any Code other than "0" stops here. On success,
                 // DevName, CspName and ContainerName name the key device and container that the
                 // later calls need.
-                JObject jAuth = (JObject)JsonConvert.DeserializeObject(SESeal.SESealOper.VerifyUsbKeyAuth());
+                JObject jAuth = (JObject)JsonConvert.DeserializeObject(SESealOper.VerifyUsbKeyAuth());
                 if (jAuth == null || jAuth["Code"].ToString() != "0")
                 {
                     return;
@@ -447,7 +447,7 @@ namespace Zalriza.SESeal
                     #region 验证印章所有者加密证书
                     // The seal on the key is checked before anything is signed. A failed check
                     // shows the Reason and returns, so no signature file is written.
-                    JObject jVerify = (JObject)JsonConvert.DeserializeObject(SESeal.SESealOper.SESeal_VerifySESeal_byKey(DevName, CspName, ContainerName));
+                    JObject jVerify = (JObject)JsonConvert.DeserializeObject(SESealOper.SESeal_VerifySESeal_byKey(DevName, CspName, ContainerName));
                     if (jVerify == null || jVerify["Code"].ToString() != "0")
                     {
                         MessageBox.Show("Jh_Signature:读取验证电子印章失败:" + jVerify["Reason"].ToString());
@@ -458,7 +458,7 @@ namespace Zalriza.SESeal
                     #region 签名
                     // The reply's Data field is Base64. Decoded, it is the signature structure
                     // that is written out as-is.
-                    jAuth = (JObject)JsonConvert.DeserializeObject(SESeal.SESealOper.SESealSign_Signature(DevName, CspName, ContainerName, sourceData2, sourceData2.Length));
+                    jAuth = (JObject)JsonConvert.DeserializeObject(SESealOper.SESealSign_Signature(DevName, CspName, ContainerName, sourceData2, sourceData2.Length));
                     if (jAuth == null || jAuth["Code"].ToString() != "0")
                     {
                         return;
@@ -847,7 +847,7 @@ namespace Zalriza.SESeal
                     fs.Read(bytes, 0, (int)length);
                     // The seal file is sent as Base64. A failed check only shows a message. The
                     // tree is still loaded from the same file afterwards.
-                    JObject jVerify = (JObject)JsonConvert.DeserializeObject(SESeal.SESealOper.SESeal_VerifySESeal(Convert.ToBase64String(bytes)));
+                    JObject jVerify = (JObject)JsonConvert.DeserializeObject(SESealOper.SESeal_VerifySESeal(Convert.ToBase64String(bytes)));
                     if (jVerify != null && jVerify["Code"].ToString() != "0")
                     {
                         MessageBox.Show("验证电子印章数据失败!");

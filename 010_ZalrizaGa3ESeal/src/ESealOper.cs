@@ -74,7 +74,7 @@ namespace Zalriza.Ga3ESeal
                         container.Issuer = x509.Issuer;
                         container.Subject = x509.Subject;
                         container.SubjectName = x509.SubjectName.Name;
-                        container.SignatureAlgorithm = x509.SignatureAlgorithm.ToString();
+                        container.SignatureAlgorithm = Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(x509).SigAlgOid;
                         container.IssuerName = x509.IssuerName.Name;
                         container.BeginVaildDate = x509.NotBefore.ToShortDateString();
                         container.EndVaildDate = x509.NotAfter.ToShortDateString();

@@ -90,7 +90,7 @@ namespace SESealClientOcx
         /// <returns></returns>
         public string CheckCertValid(string CertBase64)
         {
-            return Zalriza.SESeal.SESealOper.LocalCertSignData(CertBase64);
+            return Zalriza.SESeal.SESealOper.CheckCertValid(CertBase64);
         }
         /// <summary>
         /// 校验服务器签名的数据
