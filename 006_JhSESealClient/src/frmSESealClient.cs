@@ -216,7 +216,7 @@ namespace JhSESealClient
             else
             {
                 Opacity = SkinOpacity = 1;
-                Back = Image.FromFile(string.Format(Application.StartupPath + "\\Skin\\{0}.jpg", tool.Tag));
+                Back = Image.FromFile(Path.Combine(Application.StartupPath, "Skin", tool.Tag + ".jpg"));
             }
         }
 
@@ -295,7 +295,7 @@ namespace JhSESealClient
                 var it = new ListViewItem(item.Cert.SubjectName.Name);
                 it.Tag = item.Cert;
                 it.SubItems.Add(item.Cert.IssuerName.Name);
-                if (item.Cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(item.Cert).SigAlgOid == "1.2.156.10197.1.501")
                 {
                     it.SubItems.Add("国密SM2");
                 }
@@ -366,7 +366,7 @@ namespace JhSESealClient
                     it.Tag = item.Cert;
                     it.SubItems.Add(item.Cert.IssuerName.Name);
 
-                    if (item.Cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                    if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(item.Cert).SigAlgOid == "1.2.156.10197.1.501")
                     {
                         it.SubItems.Add("国密SM2");
                     }
@@ -619,7 +619,7 @@ namespace JhSESealClient
             lbl_certsn.Text = item.Cert.SerialNumber;
             lbl_issue.Text = item.Cert.IssuerName.Name;
             lbl_certvaild.Text = item.Cert.NotBefore.ToShortDateString() + "至" + item.Cert.NotAfter.ToShortDateString();
-            if (item.Cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+            if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(item.Cert).SigAlgOid == "1.2.156.10197.1.501")
             {
                 lbl_certtype.Text = "SM2国密证书";
             }
@@ -694,7 +694,7 @@ namespace JhSESealClient
 
 
 
-            pic_ercode.Image = Image.FromFile(Application.StartupPath + "\\yunsealercode.jpg");
+            pic_ercode.Image = Image.FromFile(Path.Combine(Application.StartupPath, "yunsealercode.jpg"));
             pic_ercode.SizeMode = PictureBoxSizeMode.Zoom;
 
             IniHelper.SetIniPath(System.Windows.Forms.Application.StartupPath + "\\JhSESealClient.ini");
@@ -1180,7 +1180,7 @@ namespace JhSESealClient
                 MessageBox.Show("设置开机自启动，需要修改注册表", "提示");
 
                 string appCfg = Application.ExecutablePath;
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+                RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", RegistryKeyPermissionCheck.ReadWriteSubTree);
                 key.SetValue("SESealClient", appCfg);
                 key.Close();
                 item.Checked = true;
@@ -1193,7 +1193,7 @@ namespace JhSESealClient
                 MessageBox.Show("取消开机自启动，需要修改注册表", "提示");
 
                 string appCfg = Application.ExecutablePath;
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+                RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", RegistryKeyPermissionCheck.ReadWriteSubTree);
                 key.DeleteValue("SESealClient", false);
                 key.Close();
 

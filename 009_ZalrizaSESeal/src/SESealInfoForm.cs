@@ -282,13 +282,13 @@ namespace Zalriza.SESeal
                     this.txt_make_enterprise.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.Enterprise;
                     this.txt_make_legalPerson.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.LegalPerson;
                     this.txt_make_orgCodeCert.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.OrgCodeCert;
-                    this.dtp_make_phyApprDate.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.phyApprDate;
+                    this.dtp_make_phyApprDate.Value = Convert.ToDateTime(tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.phyApprDate);
                     this.txt_make_phyApprDept.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.PhyApprDept;
                     this.txt_make_physealcode.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.PhySealCode;
                     this.txt_make_physealname.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.PhySealName;
                     this.txt_make_physealsize.Text = tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.SealWidth + "X" + tempSESSeal.GetSealInfo().GetESData().PhysicalSealInfo.SealHeight;
-                    this.dtp_make_validStart.Text = tempSESSeal.GetSealInfo().GetPropertyInfo().GetValidStart().ToShortDateString();
-                    this.dtp_make_validEnd.Text = tempSESSeal.GetSealInfo().GetPropertyInfo().GetValidEnd().ToShortDateString();
+                    this.dtp_make_validStart.Value = tempSESSeal.GetSealInfo().GetPropertyInfo().GetValidStart().Date;
+                    this.dtp_make_validEnd.Value = tempSESSeal.GetSealInfo().GetPropertyInfo().GetValidEnd().Date;
 
                     List<System.Security.Cryptography.X509Certificates.X509Certificate2> certs = tempSESSeal.GetSealInfo().GetPropertyInfo().GetCertList();
                     if (certs != null && certs.Count > 0)
@@ -386,12 +386,12 @@ namespace Zalriza.SESeal
                     this.txt_make_enterprise.Text = sealInfo.GetESData().PhysicalSealInfo.Enterprise;
                     this.txt_make_legalPerson.Text = sealInfo.GetESData().PhysicalSealInfo.LegalPerson;
                     this.txt_make_orgCodeCert.Text = sealInfo.GetESData().PhysicalSealInfo.OrgCodeCert;
-                    this.dtp_make_phyApprDate.Text = sealInfo.GetESData().PhysicalSealInfo.phyApprDate;
+                    this.dtp_make_phyApprDate.Value = Convert.ToDateTime(sealInfo.GetESData().PhysicalSealInfo.phyApprDate);
                     this.txt_make_phyApprDept.Text = sealInfo.GetESData().PhysicalSealInfo.PhyApprDept;
                     this.txt_make_physealcode.Text = sealInfo.GetESData().PhysicalSealInfo.PhySealCode;
                     this.txt_make_physealname.Text = sealInfo.GetESData().PhysicalSealInfo.PhySealName;
-                    this.dtp_make_validStart.Text = sealInfo.GetPropertyInfo().GetValidStart().ToShortDateString();
-                    this.dtp_make_validEnd.Text = sealInfo.GetPropertyInfo().GetValidEnd().ToShortDateString();
+                    this.dtp_make_validStart.Value = sealInfo.GetPropertyInfo().GetValidStart().Date;
+                    this.dtp_make_validEnd.Value = sealInfo.GetPropertyInfo().GetValidEnd().Date;
                     if (sealInfo.GetPropertyInfo().GetCertList() != null && sealInfo.GetPropertyInfo().GetCertList().Count > 0)
                     {
                         if (curMakeX509Cert != null)

@@ -290,6 +290,7 @@ public class Signature
                 if (!String.IsNullOrEmpty(nodeValue))
                     if (Convert.ToInt32(nodeValue) == 2)
                         signatureAlgorithm = "SGD_SM3_SM2";
+                    else signatureAlgorithm = "SGD_SHA1_RSA";
 
                 // 签署时间，尽量使用的是电子签章服务器时间。
                 nodeValue = XmlUtil.GetElementText(rootElement, "signDate");

@@ -48,6 +48,11 @@ namespace CCWin.SkinControl
         public Color HeadColor { get; set; }
         public Color RowBackColor2 { get; set; }
         public Color SelectedColor { get; set; }
+
+        // The designers set OwnerDraw; the rows and headers are drawn by WinForms as they are
+        protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e) { e.DrawDefault = true; }
+        protected override void OnDrawItem(DrawListViewItemEventArgs e) { e.DrawDefault = true; }
+        protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e) { e.DrawDefault = true; }
     }
 
     public class SkinTabControl : TabControl

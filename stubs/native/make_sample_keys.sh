@@ -3,7 +3,8 @@
 #   <target>/ca/            this project's sample CA (SM2): ca.pem, ca.cer (DER), ca.key, copied from the optional
 #                           arguments <ca.pem> <ca.key>, else from sample-ca/ beside this script, else kept when it
 #                           exists, else made
-#   <target>/sm2user/       a user key with an SM2 certificate issued by the sample CA, and its private key
+#   <target>/sm2user/       a user key with an SM2 certificate issued by the sample CA, its private key and a seal
+#                           (made by make_sample_seal.cs with the project's own seal code, from the build in bin/)
 #   <target>/rsauser/       a user key with an RSA certificate (self-signed)
 #   <target>/sealmaker/     a seal-making card (file 17) with an SM2 certificate issued by the sample CA
 #   <target>/pfx/           the two user pairs as PFX files (password 12345678), for importing into a key
@@ -78,3 +79,8 @@ for user in sm2 rsa; do
     openssl pkcs12 -export -inkey "$dir/sign.key" -in "$tmp/cert.pem" -passout pass:12345678 -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -out "$target/pfx/${user}user.pfx"
 done
 echo "sample keys made in $target (PIN 12345678)"
+
+# The seal on the SM2 user key, made with the project's own seal code from the build in bin/
+keys="$(cd "$target" && pwd)"
+(cd "$here/../../bin" && MONO_IOMAP=all ZYSESEAL_KEYS="$keys" csharp -r:System.Drawing -r:Newtonsoft.Json.dll \
+    -r:Zalriza.License.dll -r:Zalriza.SESeal.dll -r:Zalriza.Common.dll "$here/make_sample_seal.cs" >/dev/null)

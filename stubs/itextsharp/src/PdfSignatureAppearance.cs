@@ -63,7 +63,7 @@ namespace iTextSharp.text.pdf
         public virtual void SetTempFile(string tempFile) => this.tempFile = tempFile;
         public virtual void SetPageRect(Rectangle pageRect) => this.pageRect = pageRect;
 
-        public virtual string FieldName => sap == null ? fieldName : sap.FieldName ?? NewSigName();
+        public virtual string FieldName => sap == null ? fieldName : sap.FieldName == sap.GetNewSigName() ? NewSigName() : sap.FieldName;
 
         /// <summary>The first "SignatureN" that no field has, alone or as the start of a name such as "Signature1_SM2".</summary>
         private string NewSigName()
@@ -218,8 +218,13 @@ namespace iTextSharp.text.pdf
         {
             if (rangeBytes == null)
             {
+                // read by hand: the range stream underneath reports no length, which CopyTo relies on
+                Stream source = Signing().RangeStream;
                 var range = new MemoryStream();
-                Signing().RangeStream.CopyTo(range);
+                var chunk = new byte[8192];
+                int n;
+                while ((n = source.Read(chunk, 0, chunk.Length)) > 0)
+                    range.Write(chunk, 0, n);
                 rangeBytes = range.ToArray();
             }
             return new MemoryStream(rangeBytes, false);

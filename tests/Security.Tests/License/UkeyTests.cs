@@ -178,7 +178,7 @@ namespace Security.Tests.License
         [Fact]
         public void KeyFiles_SealSealInfoPicture_WriteAndRead()
         {
-            Keys("sm2user");
+            Keys("rsauser");
             using (var key = new Ukey(true))
             {
                 Ukey.lastUserPinCode = Pin;
