@@ -227,7 +227,7 @@ namespace Zalriza.SESeal
                     }
                     // A certificate whose signature algorithm OID equals this value takes the SM2
                     // signing call; every other OID takes the RSA call.
-                    if (cert.SignatureAlgorithm.Value == "1.2.156.10197.1.501")
+                    if (Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid == "1.2.156.10197.1.501")
                     {
                         CardApi.ComputeSM2Signature(container, containerName, byteHashValue, szSignValue, ref unSelSealCount);
                     }
@@ -374,7 +374,7 @@ namespace Zalriza.SESeal
                                 // show it without parsing it again.
                                 item1.Tag = cert;
                                 item1.SubItems.Add(cert.IssuerName.Name);
-                                item1.SubItems.Add(cert.SignatureAlgorithm.Value);
+                                item1.SubItems.Add(Org.BouncyCastle.Security.DotNetUtilities.FromX509Certificate(cert).SigAlgOid);
                                 item1.SubItems.Add(cert.NotBefore.ToShortDateString());
                                 item1.SubItems.Add(cert.NotAfter.ToShortDateString());
                                 // TimeSpan.Days drops the partial day, and an expired certificate
@@ -548,7 +548,7 @@ namespace Zalriza.SESeal
             if (lv_cert.SelectedItems.Count == 1)
             {
                 X509Certificate2 certSelected = lv_cert.SelectedItems[0].Tag as X509Certificate2;
-                X509Certificate2UI.DisplayCertificate(certSelected);
+                Zalriza.Utility.CertificateUtility.ShowCertificateDialog(certSelected);
             }
         }
 

@@ -435,7 +435,7 @@ namespace Zalriza.SESeal
                 MessageBox.Show("请插入待制作电子印章的UKey");
                 return;
             }
-            X509Certificate2UI.DisplayCertificate(this.curMakeX509Cert);
+            Zalriza.Utility.CertificateUtility.ShowCertificateDialog(this.curMakeX509Cert);
         }
 
         private void btn_loadAuthSESeal_Click(object sender, EventArgs e)

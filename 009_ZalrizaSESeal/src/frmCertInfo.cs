@@ -78,7 +78,7 @@ namespace Zalriza.SESeal
         {
             if (curX509Cert != null)
             {
-                X509Certificate2UI.DisplayCertificate(curX509Cert);  
+                Zalriza.Utility.CertificateUtility.ShowCertificateDialog(curX509Cert);  
             }
         }
 

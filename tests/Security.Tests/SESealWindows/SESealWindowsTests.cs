@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.OpenSsl;
+using Org.BouncyCastle.X509;
+using Xunit;
+using Zalriza.License;
+using Zalriza.SESeal;
+
+namespace Security.Tests.SESealWindows
+{
+    /// <summary>009's own windows, driven through their handlers on a copy of the sample SM2 user key.</summary>
+    public class SESealWindowsTests : IDisposable
+    {
+        static readonly string Keys = Path.Combine(Application.StartupPath, "keys");
+        readonly string key = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        readonly HttpListener crlServer = new HttpListener();
+
+        public SESealWindowsTests()
+        {
+            Directory.CreateDirectory(key);
+            foreach (var f in Directory.GetFiles(Path.Combine(Keys, "sm2user"), "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(key, f.Substring(Path.Combine(Keys, "sm2user").Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(f, to);
+            }
+            Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", key);
+            Ukey.lastUserPinCode = "12345678";
+            Ukey.hasVerifyPinCode = false;
+            // An empty CRL of the sample CA, where Resource.BJCA_SM2_CRL points, for the seal checks before signing.
+            File.Delete("C:/tmp/bjca_sm2.crl");
+            var gen = new X509V2CrlGenerator();
+            gen.SetIssuerDN(new X509CertificateParser().ReadCertificate(File.ReadAllBytes(Path.Combine(Keys, "ca", "ca.pem"))).SubjectDN);
+            gen.SetThisUpdate(DateTime.UtcNow.AddDays(-1));
+            gen.SetNextUpdate(DateTime.UtcNow.AddDays(30));
+            byte[] crl;
+            using (var pem = File.OpenText(Path.Combine(Keys, "ca", "ca.key")))
+                crl = gen.Generate(new Asn1SignatureFactory("1.2.156.10197.1.501", (AsymmetricKeyParameter)new PemReader(pem).ReadObject())).GetEncoded();
+            crlServer.Prefixes.Add("http://127.0.0.1:18080/");
+            crlServer.Start();
+            Task.Run(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var ctx = crlServer.GetContext();
+                        ctx.Response.OutputStream.Write(crl, 0, crl.Length);
+                        ctx.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            });
+        }
+
+        public void Dispose()
+        {
+            crlServer.Close();
+            File.Delete("C:/tmp/bjca_sm2.crl");
+            Ukey.lastUserPinCode = null;
+            Ukey.hasVerifyPinCode = false;
+            Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", null);
+            Directory.Delete(key, true);
+        }
+
+        static T Get<T>(Form form, string name) => (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        static void Call(Form form, string handler, params object[] args) =>
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args.Length > 0 ? args : new object[] { null, EventArgs.Empty });
+
+        /// <summary>Runs act while a timer closes each message box it opens; returns their texts.</summary>
+        static List<string> WithDialogs(Action act)
+        {
+            var seen = new List<string>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    {
+                        seen.Add(f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string ?? f.Text);
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                act();
+            }
+            return seen;
+        }
+
+        [Fact]
+        public void SESealClient_LoadListsTheKeysCertificateWithItsAlgorithmAndTheSeal()
+        {
+            using (var form = new SESealClient())
+            {
+                form.Show();
+                var cert = Get<ListView>(form, "lv_cert").Items.Cast<ListViewItem>().Single();
+                Assert.Contains("Sample SM2 User", cert.Text);
+                Assert.Equal("1.2.156.10197.1.501", cert.SubItems[2].Text);
+                Assert.Equal("Sample Company", Get<ListView>(form, "lv_seseal").Items.Cast<ListViewItem>().Single().SubItems[1].Text);
+                Assert.Equal("ES-SAMPLE-0001", Get<Label>(form, "lbl_seseal_sn").Text);
+                Assert.NotNull(Get<PictureBox>(form, "pic_sesealimg").Image);
+            }
+        }
+
+        [Fact]
+        public void SESealSignature_SignsAFileWithTheKeysSealAndVerifiesIt()
+        {
+            var src = Path.Combine(key, "contract.txt");
+            File.WriteAllText(src, "contract text");
+            using (var form = new frmSESealSignature())
+            {
+                form.Show();
+                Get<TextBox>(form, "txtSrcFilePath").Text = src;
+                Get<TextBox>(form, "txtDestFilePath").Text = src + ".asn1";
+                Assert.Empty(WithDialogs(() => Call(form, "btn_sign_Click")));
+                Assert.StartsWith("<SESSignature>", Get<TextBox>(form, "txt_xml").Text);
+                Assert.NotEmpty(Get<TreeView>(form, "tv_asn").Nodes);
+                Assert.Equal(new[] { "验证成功，签名有效" }, WithDialogs(() => Call(form, "btn_verify_Click")));
+
+                File.WriteAllText(src, "contract texT");
+                Assert.Contains("数据被改动", WithDialogs(() => Call(form, "btn_verify_Click")).Single());
+
+                Call(form, "btn_readseseal_Click");
+                Assert.Contains("<esID>ES-SAMPLE-0001</esID>", Get<TextBox>(form, "txt_xml").Text);
+            }
+        }
+
+        [Fact]
+        public void SESealInfoForm_MakeModeShowsTheKeysCertificateAndRefusesAForeignAuthorization()
+        {
+            using (var form = new SESealInfoForm())
+            {
+                form.Show();
+                Assert.Equal("电子印章制作", form.Text);
+                Assert.Contains("Sample SM2 User", Get<TextBox>(form, "txt_make_certSubject").Text);
+                Assert.Equal(new[] { "加载授权信息错误" }, WithDialogs(() => Call(form, "LoadSESealAuth", new byte[] { 1, 2, 3 })));
+            }
+        }
+
+        [Fact]
+        public void CertInfo_AnalyzesAPfxAndImportsItIntoTheKey()
+        {
+            using (var form = new frmCertInfo())
+            {
+                form.Show();
+                Get<TextBox>(form, "txt_pfxFileName").Text = Path.Combine(Keys, "pfx", "sm2user.pfx");
+                Get<TextBox>(form, "txt_pfxPasswd").Text = "wrong";
+                Call(form, "skinButton_Analyze_Click");
+                Assert.Equal("", Get<Label>(form, "lbl_certType").Text);
+
+                Get<TextBox>(form, "txt_pfxPasswd").Text = "12345678";
+                Call(form, "skinButton_Analyze_Click");
+                Assert.Equal("国密SM2证书", Get<Label>(form, "lbl_certType").Text);
+                Assert.Contains("Sample SM2 User", Get<Label>(form, "lbl_cert_subject").Text);
+                int containers = Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length;
+                Assert.Equal(new[] { "导入成功!" }, WithDialogs(() => Call(form, "skinButton_importUKey_Click")));
+                Assert.Equal(containers + 1, Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length);
+            }
+        }
+
+        [Fact]
+        public void SignLogForm_ShowsTheFileSignLogWithItsUploadState()
+        {
+            string id = Guid.NewGuid().ToString();
+            bool existed = ZySignDBCache.IsExistsSqliteDB();
+            if (!existed) ZySignDBCache.CreateSqliteDB();
+            try
+            {
+                ZySignDBCache.InsertSignLog(new FileSignLog { SignId = id, FileName = "a.pdf", CertSn = "01", SealCode = "ES-0001", IsActive = 2, SignLocalTime = "2026-12-18 10:00:00" });
+                using (var form = new SESealSignLogForm())
+                {
+                    form.Show();
+                    var row = Get<DataGridView>(form, "dataGridView_file").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["SignId"].Value == id);
+                    Assert.Equal("a.pdf", row.Cells["FileName"].Value);
+                    Assert.Equal("已上传", row.Cells["IsActive"].FormattedValue);
+                }
+            }
+            finally
+            {
+                ZySignDBCache.CleanSignLogCache(id);
+                if (!existed) File.Delete(ZySignDBCache.sqlitDBFile);
+            }
+        }
+    }
+}
