@@ -25,6 +25,7 @@ using Zalriza.Common;
 using System.Xml;
 using Zalriza.SESeal.interfaces;
 using Zalriza.Ga3ESeal;
+using InputPinCodeForm = Zalriza.Ga3ESeal.InputPinCodeForm;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Windows.Forms;
@@ -211,7 +212,7 @@ namespace TeldeZo
                     var sm3Digest = (Org.BouncyCastle.Crypto.Digests.SM3Digest)digest;
                     var pubkeyParam = (Org.BouncyCastle.Crypto.Parameters.ECKeyParameters)publicKeyParameters;
                     byte[] userId = Strings.ToByteArray("1234567812345678");
-                    byte[] z = Org.BouncyCastle.Crypto.Digests.SM3Digest.CreateZ(sm3Digest, pubkeyParam, userId);
+                    byte[] z = Zalriza.Common.gm.GMUtils.CreateZ(sm3Digest, publicKeyParameters, userId);
                     sm3Digest.BlockUpdate(z, 0, z.Length);
                 }
                 digest.BlockUpdate(sourceData, 0, sourceData.Length);
@@ -825,7 +826,7 @@ namespace TeldeZo
                         byte[] certBytes = Convert.FromBase64String(cloudServer.SignInfo.CertB64);
                         byte[] signedBytes = Convert.FromBase64String(cloudServer.SignInfo.SignedAttrB64);
                         byte[] hashValue = Convert.FromBase64String(cloudServer.SignInfo.HashB64);
-                        DateTime signDate = DateTime.Parse(cloudServer.SignInfo.SignDate);
+                        DateTime signDate = now;
                         byte[] signResult = new byte[6000];
                         signImpl.PdfGenSig(certBytes, signedBytes, hashValue, signDate, out signResult);
                         cloudServer.SignInfo.SignResult = Convert.ToBase64String(signResult);
@@ -839,6 +840,7 @@ namespace TeldeZo
                         MyLog.WritLog("执行AddTimestamp异常:" + ret);
                         return ERROR_FLAG + 5174;
                     }
+                    cloudServer.SignInfo.SignResult = retStr;
                 }
                 if ((ret = signImpl.AddSignData(cloudServer.SignInfo.SignResult, cloudServer.SignInfo.HashB64)) > 0)
                 {
@@ -1306,7 +1308,9 @@ namespace TeldeZo
                                 cloudServer.SignInfo.SignedAttrB64 = Convert.ToBase64String(signVal);
 
                                 byte[] certBytes = Convert.FromBase64String(param.Cert.CertB64);
-                                TBSSign tbsSign = new TBSSign(1, cloudServer.SignInfo.SESSeal, now, hash, "all", certBytes, "1.2.156.10197.1.501");
+                                SESSeal keySeal = new SESSeal();
+                                keySeal.LoadByBase64XML(param.Seal.SealData, null, 0);
+                                TBSSign tbsSign = new TBSSign(1, keySeal, now, hash, "all", certBytes, "1.2.156.10197.1.501");
                                 byte[] derTbsSign = tbsSign.GetDerEncoded();
 
                                 if (derTbsSign != null)
@@ -1349,7 +1353,7 @@ namespace TeldeZo
                         byte[] certBytes = Convert.FromBase64String(cloudServer.SignInfo.CertB64);
                         byte[] signedBytes = Convert.FromBase64String(cloudServer.SignInfo.SignedAttrB64);
                         byte[] hashValue = Convert.FromBase64String(cloudServer.SignInfo.HashB64);
-                        DateTime signDate = DateTime.Parse(cloudServer.SignInfo.SignDate);
+                        DateTime signDate = now;
                         byte[] signResult = new byte[6000];
                         signImpl.PdfGenSig(certBytes, signedBytes, hashValue, signDate, out signResult);
                         cloudServer.SignInfo.SignResult = Convert.ToBase64String(signResult);
@@ -1363,6 +1367,7 @@ namespace TeldeZo
                         MyLog.WritLog("执行AddTimestamp异常:" + ret);
                         return "{\"Code\":-1, \"Reason\":\"执行AddTimestamp异常:5149\"}";
                     }
+                    cloudServer.SignInfo.SignResult = retStr;
                 }
                 if ((ret = signImpl.AddSignData(cloudServer.SignInfo.SignResult, cloudServer.SignInfo.HashB64)) > 0)
                 {
@@ -1918,7 +1923,7 @@ namespace TeldeZo
                             byte[] certBytes = Convert.FromBase64String(cloudServer.SignInfo.CertB64);
                             byte[] signedBytes = Convert.FromBase64String(cloudServer.SignInfo.SignedAttrB64);
                             byte[] hashValue = Convert.FromBase64String(cloudServer.SignInfo.HashB64);
-                            DateTime signDate = DateTime.Parse(cloudServer.SignInfo.SignDate);
+                            DateTime signDate = now;
                             byte[] signResult = new byte[6000];
                             signImpl.PdfGenSig(certBytes, signedBytes, hashValue, signDate, out signResult);
                             cloudServer.SignInfo.SignResult = Convert.ToBase64String(signResult);
@@ -1932,6 +1937,7 @@ namespace TeldeZo
                             MyLog.WritLog("执行AddTimestamp异常:" + ret);
                             return "{\"Code\":-1, \"Reason\":\"执行AddTimestamp异常:5149\"}";
                         }
+                        cloudServer.SignInfo.SignResult = strRet;
                     }
                     if ((ret = signImpl.AddSignData(cloudServer.SignInfo.SignResult, cloudServer.SignInfo.HashB64)) > 0)
                     {

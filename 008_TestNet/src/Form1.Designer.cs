@@ -773,7 +773,7 @@ namespace TestNet
 
         private void btn_testpic_Click(object sender, EventArgs e)
         {
-            using (Stream inputStream = HttpWebRequest.Create(string.Format("http://203.0.113.10:8080/uploadFiles/SESealMould/20180712/2018071203274323364.gif"))
+            using (Stream inputStream = HttpWebRequest.Create(string.Format("http://{0}/uploadFiles/SESealMould/20180712/2018071203274323364.gif", Zalriza.DBUtility.PubConstant.GetConfigValue("SESealMouldServer")))
                         .GetResponse().GetResponseStream())
             {
                 this.pic_erCode.Image = Image.FromStream(inputStream);

@@ -141,7 +141,7 @@ public class Signature
             seal = new SESSeal();
             posType = 1;  //默认坐标类型
         }
-        public Signature(int signType, String posPage, float posX, float posY) {
+        public Signature(int signType, String posPage, float posX, float posY) : this() {
             this.signType = signType;
             this.posPage = posPage;
             this.posX = posX;
@@ -440,6 +440,7 @@ public class Signature
                 if (String.IsNullOrEmpty(nodeValue))
                     return 1;
                 string sealXML = nodeValue;
+                this.sealData = nodeValue;
                 try {
                     byte[] unzipSealVal = Convert.FromBase64String(nodeValue);
                     sealXML = System.Text.Encoding.UTF8.GetString(unzipSealVal);

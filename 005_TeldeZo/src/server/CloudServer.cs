@@ -573,7 +573,7 @@ namespace TeldeZo.server
             }
 
             //返回数据结果是成功则 寻找 印章 的信息
-            XmlElement sealListElem = XmlUtil.GetElement(outdatas, "seallist");
+            XmlElement sealListElem = XmlUtil.GetElement(outdatas, "sealList");
             if (sealListElem == null)
                 return SealRes.SEAL_ABNORMAL;
             XmlNodeList sealList = sealListElem.GetElementsByTagName("seal");
@@ -955,7 +955,7 @@ namespace TeldeZo.server
                 {
                     return reponse;
                 }
-                return "{\"Code\":-1, \"Reason\":\"请求服务器异常:" + reponse + "\"}";
+                return "{\"Code\":-1, \"Reason\":\"请求服务器异常:" + ret["Reason"] + "\"}";
             }
             catch (Exception ex)
             {
@@ -1043,7 +1043,7 @@ namespace TeldeZo.server
                 //签字时间只需要 账户名和要签的签名的id就OK了
                 StringBuilder sb = new StringBuilder();
                 requestJSON.Add("USERNAME", esignAccount);
-                requestJSON.Add("SignId", paramSign.SId);
+                requestJSON.Add("SignId", paramSign?.SId);
                 foreach (string a in requestJSON.Keys)
                 {
                     sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
