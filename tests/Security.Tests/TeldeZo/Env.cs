@@ -15,13 +15,15 @@ namespace Security.Tests.TeldeZo
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(Env).Assembly.Location);
 
-        static Env()
+        /// <summary>Each test signs with its own copy of the sample key, PIN given, as other classes change all three.</summary>
+        public static void Init()
         {
-            Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", Path.Combine(Bin, "keys", "sm2user"));
+            string keys = Path.Combine(Dir(), "sm2user");
+            Process.Start("cp", "-r \"" + Path.Combine(Bin, "keys", "sm2user") + "\" \"" + keys + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", keys);
             Zalriza.License.Ukey.lastUserPinCode = "12345678";
+            Zalriza.License.Ukey.hasVerifyPinCode = false;
         }
-
-        public static void Init() { }
 
         public static string Dir()
         {

@@ -144,17 +144,16 @@ namespace Security.Tests.TeldeZo
             Assert.Equal("网络签章，获取服务器时间失败", impl.GetSignServerTime());
             Assert.Equal("云证书口令错误", impl.GetErrorMsg(5112));
 
+            // the log dialog is modal: shown on its own thread, closed from here
             Form shown = null;
-            Exception failed = null;
-            var ui = new Thread(() => { try { impl.ViewSignCacheDlg(); } catch (Exception e) { failed = e; } });
+            var ui = new Thread(() => impl.ViewSignCacheDlg()) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
-            for (int i = 0; i < 100 && shown == null && failed == null; i++)
+            for (int i = 0; i < 100 && shown == null; i++)
             {
                 Thread.Sleep(100);
                 shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is Zalriza.SESeal.SESealSignLogForm);
             }
-            Assert.Null(failed);
             Assert.NotNull(shown);
             shown.Invoke(new Action(shown.Close));
             Assert.True(ui.Join(5000));
