@@ -37,6 +37,8 @@ namespace Security.Tests.SESealWindows
             Ukey.lastUserPinCode = "12345678";
             Ukey.hasVerifyPinCode = false;
             // An empty CRL of the sample CA, where Resource.BJCA_SM2_CRL points, for the seal checks before signing.
+            // 002 writes it to C:\tmp\bjca_sm2.crl, which MONO_IOMAP puts under C:/tmp/ in the current folder
+            Directory.CreateDirectory("C:/tmp");
             File.Delete("C:/tmp/bjca_sm2.crl");
             var gen = new X509V2CrlGenerator();
             gen.SetIssuerDN(new X509CertificateParser().ReadCertificate(File.ReadAllBytes(Path.Combine(Keys, "ca", "ca.pem"))).SubjectDN);
