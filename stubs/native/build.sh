@@ -11,4 +11,5 @@ $cc -o "$out/libZySESeal.so" "$here/ZySESeal.c" "$here/keystore.c" "$here/zysese
     -I/usr/include/libxml2 -lxml2 -lcrypto -lpthread
 $cc -o "$out/libUSK218_GM.so" "$here/USK218_GM.c" "$here/keystore.c" -ldl
 $cc -o "$out/libLibLicenseU.so" "$here/LibLicenseU.c"
+$cc -o "$out/libElectronicSeal.so" "$here/ElectronicSeal.c" "$here/keystore.c" -lcrypto
 echo "native stand-ins built in $out"

@@ -7,10 +7,13 @@
 #                           (made by make_sample_seal.cs with the project's own seal code, from the build in bin/)
 #   <target>/rsauser/       a user key with an RSA certificate (self-signed)
 #   <target>/sealmaker/     a seal-making card (file 17) with an SM2 certificate issued by the sample CA
+#   <target>/gacard/        a GA e-seal card for libElectronicSeal.so (layout in ElectronicSeal.c) with an SM2 certificate
+#                           issued by the sample CA; its seal picture is drawn by make_sample_seal.cs
 #   <target>/pfx/           the two user pairs as PFX files (password 12345678), for importing into a key
 # Every key's user PIN and administrator PIN is 12345678 (6 tries). No key holds a registration (file 15),
 # a secret (file 12) or a seal-making authorization (file 16).
-# Use: ZYSESEAL_KEYS=<target> for all three keys, ZYSESEAL_KEYS=<target>/sm2user for the single SM2 key.
+# Use: ZYSESEAL_KEYS=<target> for all three keys, ZYSESEAL_KEYS=<target>/sm2user for the single SM2 key;
+# ELECTRONICSEAL_CARD=<target>/gacard for the card (PIN 12345678).
 set -euo pipefail
 target="${1:?usage: make_sample_keys.sh <target folder> [<ca.pem> <ca.key>]}"
 mkdir -p "$target/ca" "$target/pfx"
@@ -50,19 +53,19 @@ adminretries=6
 EOF
 }
 
-# sm2pair <folder> <container> <subject>: an SM2 key and its certificate from the sample CA
+# sm2pair <folder> <subject>: an SM2 key and its certificate from the sample CA, as sign.key and sign.cer
 sm2pair() {
-    local dir="$target/$1/containers/$2"
+    local dir="$1"
     mkdir -p "$dir"
     openssl genpkey -algorithm EC -pkeyopt ec_paramgen_curve:SM2 -out "$dir/sign.key"
-    openssl req -new -key "$dir/sign.key" -sm3 -sigopt distid:1234567812345678 -subj "$3" -out "$tmp/req.csr"
+    openssl req -new -key "$dir/sign.key" -sm3 -sigopt distid:1234567812345678 -subj "$2" -out "$tmp/req.csr"
     openssl x509 -req -in "$tmp/req.csr" -CA "$ca/ca.pem" -CAkey "$ca/ca.key" -set_serial "0x$(openssl rand -hex 8)" \
         -sm3 -sigopt distid:1234567812345678 -vfyopt distid:1234567812345678 -days 1825 -extfile "$tmp/user.ext" \
         -outform DER -out "$dir/sign.cer" 2>/dev/null
 }
 
 key sm2user "Longmai mToken GM3000 CSP V1.1" "SimKey-SM2-User" "SIMKEY0000000001"
-sm2pair sm2user user-sm2 "/C=CN/O=Security sample/CN=Sample SM2 User"
+sm2pair "$target/sm2user/containers/user-sm2" "/C=CN/O=Security sample/CN=Sample SM2 User"
 
 key rsauser "Zhong Tian CSP V1.1" "SimKey-RSA-User" "SIMKEY0000000002"
 mkdir -p "$target/rsauser/containers/user-rsa"
@@ -70,8 +73,32 @@ openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 1825 -subj "/C=CN/O=Secu
     -keyout "$target/rsauser/containers/user-rsa/sign.key" -outform DER -out "$target/rsauser/containers/user-rsa/sign.cer" 2>/dev/null
 
 key sealmaker "HNCA-HaiTai Cryptographic Service Provider" "SimKey-SealMaker" "SIMKEY0000000003"
-sm2pair sealmaker sealmaker-sm2 "/C=CN/O=Security sample/CN=Sample Seal Maker"
+sm2pair "$target/sealmaker/containers/sealmaker-sm2" "/C=CN/O=Security sample/CN=Sample Seal Maker"
 printf 'seal-making card' > "$target/sealmaker/files/17"
+
+rm -rf "${target:?}/gacard"
+sm2pair "$target/gacard" "/C=CN/O=Security sample/CN=Sample GA Seal Card"
+mkdir -p "$target/gacard/ext"
+head -c 10001 /dev/zero > "$target/gacard/ext/2"  # byte 10000 of file 2: 1 when the card signs a digest
+cat > "$target/gacard/key.ini" <<EOF
+uid=GA3SIM0000000001
+pin=12345678
+pinmaxretries=6
+pinretries=6
+pinboard=0
+view=0
+sealid=110100000001
+sealname=示例公司合同专用章
+sealtype=02
+sealserial=1101000000010001
+sealspec=40/40
+productdate=20260101
+approvaldate=20260101
+usercompany=示例公司
+approvalcompany=示例市公安局
+socialcredit=91110100000000001X
+personname=张三
+EOF
 
 for user in sm2 rsa; do
     dir="$target/${user}user/containers/user-$user"

@@ -21,6 +21,8 @@ using (var red = new Pen(Color.Red, 6))
 }
 var png = new MemoryStream();
 picture.Save(png, ImageFormat.Png);
+// the same picture is the sample GA e-seal card's seal
+File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("ZYSESEAL_KEYS"), "gacard", "seal.png"), png.ToArray());
 var user = (JObject)call(SESealOper.UsbKeyIsEnable())["Data"].First(k => k["UKeyDevName"].ToString() == "SimKey-SM2-User");
 var now = DateTime.Now;
 string xml = string.Format(SESealOper.GetSealInfoDataFormat("Security"), "ES-SAMPLE-0001", "1", "Sample seal", "",

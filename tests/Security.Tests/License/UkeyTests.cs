@@ -50,7 +50,7 @@ namespace Security.Tests.License
         }
 
         // Runs call, closing its message boxes and collecting their texts (Mono's MessageBoxForm).
-        static T MessageBoxes<T>(List<string> texts, Func<T> call) => Answer(f => f.GetType().Name == "MessageBoxForm", f =>
+        internal static T MessageBoxes<T>(List<string> texts, Func<T> call) => Answer(f => f.GetType().Name == "MessageBoxForm", f =>
         {
             texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f));
             f.Close();
