@@ -1273,6 +1273,7 @@ public class Signature
             output.Append("<imageContent>").Append(Convert.ToBase64String(this.seal.GetSealInfo().GetPictureInfo().GetPicData())).Append("</imageContent>");
             output.Append("<signContent>").Append(this.mergeSignResult).Append("</signContent>");
             output.Append("<isCloud>").Append(isCloud).Append("</isCloud>");
+            output.Append("<seal>").Append(seal.ToXMLString()).Append("</seal>");
             output.Append("</signature>");
 
 
@@ -1291,6 +1292,9 @@ public class Signature
                 String nodeValue = XmlUtil.GetElementText(merge, "signCert");
                 if (!String.IsNullOrEmpty(nodeValue))
                     this.certB64 = nodeValue;
+                XmlElement sealElement = XmlUtil.GetElement(merge, "seal");
+                if (sealElement != null)
+                    this.seal.LoadByXML(sealElement.InnerXml, null);
                 XmlElement areaElement = XmlUtil.GetElement(merge, "rect");
 
                 nodeValue = XmlUtil.GetElementText(areaElement, "x");

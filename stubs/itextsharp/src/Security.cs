@@ -137,7 +137,6 @@ namespace iTextSharp.text.pdf.security
         // Read from a signature
         private string encryptionOid;
         private byte[] signedAttributes, signatureValue, messageDigest, signedContent, rangeData;
-        private bool sha1SubFilter;
         private bool? verified;
 
         public PdfPKCS7(ICipherParameters privKey, ICollection<X509Certificate> certChain, string hashAlgorithm, bool hasRSAdata)
@@ -197,8 +196,8 @@ namespace iTextSharp.text.pdf.security
             if (verified.HasValue)
                 return verified.Value;
             byte[] data = signedContent ?? rangeData;
-            bool ok = signedContent == null || !sha1SubFilter
-                      || DigestUtilities.CalculateDigest("SHA1", rangeData).SequenceEqual(signedContent);
+            // content in the signature is the digest of the signed bytes (adbe.pkcs7.sha1, merge signing)
+            bool ok = signedContent == null || DigestUtilities.CalculateDigest(digestOid, rangeData).SequenceEqual(signedContent);
             byte[] toVerify = data;
             if (signedAttributes != null)
             {
@@ -219,7 +218,6 @@ namespace iTextSharp.text.pdf.security
                 rangeData = rangeData,
                 encryptionOid = si.DigestEncryptionAlgorithm.Algorithm.Id,
                 signatureValue = si.EncryptedDigest.GetOctets(),
-                sha1SubFilter = subFilter == "/adbe.pkcs7.sha1",
             };
             var content = sd.EncapContentInfo.Content;
             if (content != null)

@@ -263,7 +263,7 @@ namespace Security.Tests.PdfSign
             Assert.Equal(2, p.GetPageNum(F("merged.pdf")));
         }
 
-        [Fact(Skip = "Signature.ToXMLString throws on the merge seal, which LoadMergeByXML fills with its picture alone (SESHeader.ToXML): open in issue S8")]
+        [Fact]
         public void MergeSigning_WithTheCertificateInTheStore()
         {
             var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
@@ -272,8 +272,10 @@ namespace Security.Tests.PdfSign
             store.Add(cert);
             // Mono's store finds a certificate's private key in the key container named by the hash of its TBS part
             var tbs = new X509CertificateParser().ReadCertificate(cert.RawData).GetTbsCertificate();
-            var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = Hex.ToHexString(DigestUtilities.CalculateDigest("SHA256", tbs)).ToUpper() }) { PersistKeyInCsp = true };
+            // (imported before it is persisted: turning PersistKeyInCsp on saves the key the container holds then)
+            var key = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = Hex.ToHexString(DigestUtilities.CalculateDigest("SHA256", tbs)).ToUpper() });
             key.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)Key("rsa")));
+            key.PersistKeyInCsp = true;
             try
             {
                 Sign(Pdf("a.pdf", "contract"), F("s1.pdf"), "rsa");
@@ -281,6 +283,10 @@ namespace Security.Tests.PdfSign
                 Assert.Contains("<signature>", info);
                 Assert.Equal(0, p.mergePdf(F("a.pdf"), "", info, F("m.pdf")));
                 Assert.Contains("<verify>1</verify>", p.GetAllSignature(F("m.pdf")));
+                byte[] changed = File.ReadAllBytes(F("m.pdf"));
+                changed[12] ^= 1;  // a byte of the original document, inside the range the merged signature covers
+                File.WriteAllBytes(F("m2.pdf"), changed);
+                Assert.Contains("<verify>0</verify>", p.GetAllSignature(F("m2.pdf")));
             }
             finally
             {
