@@ -142,7 +142,7 @@ namespace Security.Tests.Ocx
             }
         }
 
-        [Fact(Skip = "Hangs on the fingerprint window when an earlier test has left a modal loop on the test thread: to be made independent of test order")]
+        [Fact]
         public void Fingerprint_ReaderRegisterAndLogin()
         {
             Assert.Equal("0", (string)Json(page.IsHasFingerDevice())["Data"]);
@@ -152,29 +152,39 @@ namespace Security.Tests.Ocx
             Assert.Equal("1", (string)Json(page.IsHasFingerDevice())["Data"]);
 
             byte[] finger = Encoding.ASCII.GetBytes("finger-template-7");
-            foreach (var press in new[] { "1", "2", "3" })
-                File.WriteAllBytes(Path.Combine(reader, press + ".tpl"), finger);
-            var registered = Json(WithDialogs(() => page.FingerRegister("0"), Finger("指纹识别完成，请执行注册!")));
+            Action<string[]> press = names => Array.ForEach(names, n => File.WriteAllBytes(Path.Combine(reader, n + ".tpl"), finger));
+            var registered = Json(WithDialogs(() => page.FingerRegister("0"), Finger(() => press(new[] { "1", "2", "3" }), "指纹识别完成，请执行注册!")));
             Assert.Equal(finger, Convert.FromBase64String((string)registered["FingerRegisterBase64"]).Take(finger.Length));
 
-            File.WriteAllBytes(Path.Combine(reader, "4.tpl"), finger);
-            var login = Json(WithDialogs(() => page.FingerLogin(""), Finger("指纹库为空,需进入服务器后台识别!")));
+            var login = Json(WithDialogs(() => page.FingerLogin(""), Finger(() => press(new[] { "4" }), "指纹库为空,需进入服务器后台识别!")));
             Assert.Equal("指纹识别成功", (string)login["Reason"]);
             Assert.Equal(finger, Convert.FromBase64String((string)login["FingerBase64"]).Take(finger.Length));
         }
 
-        /// <summary>Presses the fingerprint dialog's button once its status shows the capture; closes the message box after a login.</summary>
-        static Func<Form, bool> Finger(string status) => f =>
+        /// <summary>Presses the finger once the fingerprint dialog asks for it (a press made before could be taken while
+        /// the dialog is still loading, and its result overwritten by the prompt), then presses the dialog's button once
+        /// its status shows the capture; closes the message box after a login.</summary>
+        static Func<Form, bool> Finger(Action press, string status)
         {
-            var bar = f.Controls.OfType<StatusBar>().FirstOrDefault();
-            if (bar == null)
-                f.Close();
-            else if (bar.Panels[0].Text != status)
-                return false;
-            else
-                ((Button)f.Controls.Find("btn_login", true)[0]).PerformClick();
-            return true;
-        };
+            bool pressed = false;
+            return f =>
+            {
+                var bar = f.Controls.OfType<StatusBar>().FirstOrDefault();
+                if (bar == null)
+                    f.Close();
+                else if (!pressed && bar.Panels[0].Text == "请按下手指!")
+                {
+                    press();
+                    pressed = true;
+                    return false;
+                }
+                else if (bar.Panels[0].Text != status)
+                    return false;
+                else
+                    ((Button)f.Controls.Find("btn_login", true)[0]).PerformClick();
+                return true;
+            };
+        }
 
         [Fact]
         public void Files_LocalFileImageAndScan()
