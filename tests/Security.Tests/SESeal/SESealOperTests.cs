@@ -4,13 +4,8 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using Org.BouncyCastle.OpenSsl;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.X509;
 using Xunit;
@@ -32,37 +27,18 @@ namespace Security.Tests.SESeal
         });
 
         readonly string keys = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        readonly HttpListener crlServer = new HttpListener();
-        byte[] crl = Crl(null);
+        readonly CrlServer crlServer = new CrlServer();
 
         public SESealOperTests()
         {
             Directory.CreateDirectory(keys);
             Run("cp", "-r " + Path.Combine(SampleKeys.Value, "sm2user") + " " + Path.Combine(SampleKeys.Value, "sealmaker") + " " + keys);
             Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", keys);
-            // The sample CA's CRL, served where Resource.BJCA_SM2_CRL points; SM2CertOper.DownloadCACrlFile writes it
-            // to C:\tmp\bjca_sm2.crl, which Mono (MONO_IOMAP) puts in C:/tmp/ under the current folder.
-            Directory.CreateDirectory("C:/tmp");
-            crlServer.Prefixes.Add("http://127.0.0.1:18080/");
-            crlServer.Start();
-            Task.Run(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var ctx = crlServer.GetContext();
-                        ctx.Response.OutputStream.Write(crl, 0, crl.Length);
-                        ctx.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            });
         }
 
         public void Dispose()
         {
-            crlServer.Close();
+            crlServer.Dispose();
             Ukey.lastUserPinCode = null;
             Ukey.hasVerifyPinCode = false;
             Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", null);
@@ -84,26 +60,6 @@ namespace Security.Tests.SESeal
             Ukey.lastUserPinCode = "12345678";
             Ukey.hasVerifyPinCode = false;
             return JObject.Parse(job());
-        }
-
-        static readonly X509Certificate Ca = new X509CertificateParser().ReadCertificate(File.ReadAllBytes(Path.Combine(Native, "sample-ca", "ca.pem")));
-
-        /// <summary>Signs as the sample CA (SM3 with SM2).</summary>
-        static Asn1SignatureFactory CaSigner()
-        {
-            using (var pem = File.OpenText(Path.Combine(Native, "sample-ca", "ca.key")))
-                return new Asn1SignatureFactory("1.2.156.10197.1.501", (AsymmetricKeyParameter)new PemReader(pem).ReadObject());
-        }
-
-        /// <summary>A CRL of the sample CA revoking the given serial.</summary>
-        static byte[] Crl(BigInteger revoked)
-        {
-            var gen = new X509V2CrlGenerator();
-            gen.SetIssuerDN(Ca.SubjectDN);
-            gen.SetThisUpdate(DateTime.UtcNow.AddDays(-1));
-            gen.SetNextUpdate(DateTime.UtcNow.AddDays(30));
-            if (revoked != null) gen.AddCrlEntry(revoked, DateTime.UtcNow.AddDays(-1), 0);
-            return gen.Generate(CaSigner()).GetEncoded();
         }
 
         static JObject UserKey() => (JObject)Call(SESealOper.UsbKeyIsEnable)["Data"][0];
@@ -173,7 +129,7 @@ namespace Security.Tests.SESeal
 
             string asn = MakeSeal(UserCert(), DateTime.Now.AddYears(1));
             var maker = new X509CertificateParser().ReadCertificate(Convert.FromBase64String(Call(SESealOper.GetMakeSealUKey)["CertRawData"].ToString()));
-            crl = Crl(maker.SerialNumber);
+            crlServer.Served = CrlServer.Crl(maker.SerialNumber);
             Assert.Equal("制章人证书被吊销之后制作的电子印章无效", Call(() => SESealOper.SESeal_VerifySESeal(asn))["Reason"].ToString());
         }
 
@@ -226,7 +182,7 @@ namespace Security.Tests.SESeal
         {
             string cert = UserCert();
             Assert.Equal("0", Call(() => SESealOper.CheckCertValid(cert))["Code"].ToString());
-            crl = Crl(new X509CertificateParser().ReadCertificate(Convert.FromBase64String(cert)).SerialNumber);
+            crlServer.Served = CrlServer.Crl(new X509CertificateParser().ReadCertificate(Convert.FromBase64String(cert)).SerialNumber);
             Assert.Contains("被吊销", Call(() => SESealOper.CheckCertValid(cert))["Reason"].ToString());
         }
 
@@ -251,12 +207,12 @@ namespace Security.Tests.SESeal
             var csr = new Org.BouncyCastle.Pkcs.Pkcs10CertificationRequest(Convert.FromBase64String(req["CSR"].ToString().TrimEnd('\0')));
             var gen = new X509V3CertificateGenerator();
             gen.SetSerialNumber(BigInteger.ValueOf(0x2001));
-            gen.SetIssuerDN(Ca.SubjectDN);
+            gen.SetIssuerDN(CrlServer.Ca.SubjectDN);
             gen.SetSubjectDN(csr.GetCertificationRequestInfo().Subject);
             gen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             gen.SetNotAfter(DateTime.UtcNow.AddYears(1));
             gen.SetPublicKey(csr.GetPublicKey());
-            string cert = Convert.ToBase64String(gen.Generate(CaSigner()).GetEncoded());
+            string cert = Convert.ToBase64String(gen.Generate(CrlServer.CaSigner()).GetEncoded());
 
             Assert.Equal("0", Call(() => SESealOper.InstallCertOffLine(csp, container, 1, new StringBuilder(cert)))["Code"].ToString());
             Assert.Contains(cert, Call(SESealOper.UsbKeyIsEnable)["Data"][0]["ContainerInfos"].ToString());

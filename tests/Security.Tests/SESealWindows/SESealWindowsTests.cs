@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Windows.Forms;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.OpenSsl;
 using Org.BouncyCastle.X509;
 using Xunit;
 using Zalriza.License;
@@ -22,7 +17,7 @@ namespace Security.Tests.SESealWindows
     {
         static readonly string Keys = Path.Combine(Application.StartupPath, "keys");
         readonly string key = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        readonly HttpListener crlServer = new HttpListener();
+        readonly Security.Tests.SESeal.CrlServer crlServer;
 
         public SESealWindowsTests()
         {
@@ -36,37 +31,14 @@ namespace Security.Tests.SESealWindows
             Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", key);
             Ukey.lastUserPinCode = "12345678";
             Ukey.hasVerifyPinCode = false;
-            // An empty CRL of the sample CA, where Resource.BJCA_SM2_CRL points, for the seal checks before signing.
-            // 002 writes it to C:\tmp\bjca_sm2.crl, which MONO_IOMAP puts under C:/tmp/ in the current folder
-            Directory.CreateDirectory("C:/tmp");
+            // An empty CRL of the sample CA, for the seal checks before signing
+            crlServer = new Security.Tests.SESeal.CrlServer();
             File.Delete("C:/tmp/bjca_sm2.crl");
-            var gen = new X509V2CrlGenerator();
-            gen.SetIssuerDN(new X509CertificateParser().ReadCertificate(File.ReadAllBytes(Path.Combine(Keys, "ca", "ca.pem"))).SubjectDN);
-            gen.SetThisUpdate(DateTime.UtcNow.AddDays(-1));
-            gen.SetNextUpdate(DateTime.UtcNow.AddDays(30));
-            byte[] crl;
-            using (var pem = File.OpenText(Path.Combine(Keys, "ca", "ca.key")))
-                crl = gen.Generate(new Asn1SignatureFactory("1.2.156.10197.1.501", (AsymmetricKeyParameter)new PemReader(pem).ReadObject())).GetEncoded();
-            crlServer.Prefixes.Add("http://127.0.0.1:18080/");
-            crlServer.Start();
-            Task.Run(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var ctx = crlServer.GetContext();
-                        ctx.Response.OutputStream.Write(crl, 0, crl.Length);
-                        ctx.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            });
         }
 
         public void Dispose()
         {
-            crlServer.Close();
+            crlServer.Dispose();
             File.Delete("C:/tmp/bjca_sm2.crl");
             Ukey.lastUserPinCode = null;
             Ukey.hasVerifyPinCode = false;
