@@ -103,29 +103,20 @@ static const char *card(const char *dev)
     return env;
 }
 
-static unsigned char *read_file(const char *dir, const char *name, long *len)
+static unsigned char *read_file(const char *dir, const char *name, size_t *len)
 {
     char path[PATH_MAX];
     unsigned char *data = NULL;
-    FILE *f;
     snprintf(path, sizeof path, "%s/%s", dir, name);
-    f = fopen(path, "rb");
-    if (f == NULL) return NULL;
-    if (fseek(f, 0, SEEK_END) == 0 && (*len = ftell(f)) >= 0 && fseek(f, 0, SEEK_SET) == 0
-        && (data = malloc((size_t)*len + 1)) != NULL && fread(data, 1, (size_t)*len, f) != (size_t)*len) {
-        free(data);
-        data = NULL;
-    }
-    fclose(f);
-    return data;
+    return ks_read_all(path, &data, len) == 0 ? data : NULL;
 }
 
 static X509 *read_cert(const char *dir)
 {
-    long len = 0;
+    size_t len = 0;
     unsigned char *der = read_file(dir, "sign.cer", &len);
     const unsigned char *p = der;
-    X509 *cert = der != NULL ? d2i_X509(NULL, &p, len) : NULL;
+    X509 *cert = der != NULL ? d2i_X509(NULL, &p, (long)len) : NULL;
     free(der);
     return cert;
 }
@@ -276,7 +267,7 @@ EXPORT uint32_t EPS_SealVerify(const char *url, const char *dev, EPS_VERIFY_INFO
 {
     const char *dir = card(dev);
     unsigned char *picture;
-    long len = 0;
+    size_t len = 0;
     X509 *cert;
     (void)progress;
     (void)param;
@@ -287,7 +278,7 @@ EXPORT uint32_t EPS_SealVerify(const char *url, const char *dev, EPS_VERIFY_INFO
     *ok = X509_cmp_current_time(X509_get0_notBefore(cert)) < 0 && X509_cmp_current_time(X509_get0_notAfter(cert)) > 0;
     X509_free(cert);
     picture = read_file(dir, "seal.png", &len);
-    if (picture == NULL || len > (long)sizeof info->pbPicCompress) {
+    if (picture == NULL || len > sizeof info->pbPicCompress) {
         free(picture);
         return EPS_ERR_FILE;
     }
@@ -319,7 +310,7 @@ EXPORT uint32_t EPS_Sign(const char *tsa_url, const char *dev, const unsigned ch
     const unsigned char *p = der;
     size_t der_len = sizeof der;
     uint32_t digest_len = 32, r = EPS_ERR_FAIL;
-    long key_len = 0;
+    size_t key_len = 0;
     unsigned char *pem;
     BIO *bio;
     EVP_PKEY *key = NULL;
@@ -411,7 +402,7 @@ EXPORT uint32_t EPS_ReadExtFile(const char *dev, uint32_t file, uint32_t offset,
     const char *dir = card(dev);
     char name[32];
     unsigned char *content;
-    long size = 0;
+    size_t size = 0;
     (void)flags;
     if (dir == NULL) return EPS_ERR_NO_DEVICE;
     if (data == NULL) return EPS_ERR_PARAM;

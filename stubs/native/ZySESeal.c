@@ -147,26 +147,6 @@ static void utf16_to_utf8(const uint16_t *in, char *out, size_t cap)
     out[n] = '\0';
 }
 
-static int read_all(const char *path, unsigned char **data, size_t *len)
-{
-    FILE *f = fopen(path, "rb");
-    long size;
-    if (f == NULL) return -1;
-    if (fseek(f, 0, SEEK_END) != 0 || (size = ftell(f)) < 0 || fseek(f, 0, SEEK_SET) != 0) {
-        fclose(f);
-        return -1;
-    }
-    *data = malloc(size > 0 ? (size_t)size : 1);
-    if (*data == NULL || fread(*data, 1, (size_t)size, f) != (size_t)size) {
-        free(*data);
-        fclose(f);
-        return -1;
-    }
-    fclose(f);
-    *len = (size_t)size;
-    return 0;
-}
-
 static int write_all(const char *path, const unsigned char *data, size_t len)
 {
     char tmp[PATH_MAX];
@@ -500,7 +480,7 @@ static int read_container_file(void *handle, const char *container, const char *
     if (s == NULL) return last_error;
     if (out == NULL || len == NULL) return fail(ZY_ERR_PARAM, "invalid parameter");
     if (container_file(s->dir, container, file, path, sizeof path) != ZY_OK) return last_error;
-    if (read_all(path, &data, &size) != 0) return fail(ZY_ERR_IO, "cannot read %s", path);
+    if (ks_read_all(path, &data, &size) != 0) return fail(ZY_ERR_IO, "cannot read %s", path);
     if (size > *len) {
         free(data);
         *len = (uint32_t)size;
@@ -546,7 +526,7 @@ static int read_key_file(struct session *s, uint32_t id, unsigned char *out, uin
     if (s == NULL) return last_error;
     if (out == NULL || len == NULL) return fail(ZY_ERR_PARAM, "invalid parameter");
     if (key_file(s, id, path, sizeof path) != ZY_OK) return last_error;
-    if (read_all(path, &data, &size) != 0) return fail(ZY_ERR_IO, "cannot read file %u", id);
+    if (ks_read_all(path, &data, &size) != 0) return fail(ZY_ERR_IO, "cannot read file %u", id);
     if (size > *len) {
         free(data);
         *len = (uint32_t)size;

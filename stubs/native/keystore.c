@@ -132,3 +132,24 @@ int ks_set(const char *dir, const char *name, const char *value)
     }
     return 0;
 }
+
+/* The whole file at path, in a buffer the caller frees. */
+int ks_read_all(const char *path, unsigned char **data, size_t *len)
+{
+    FILE *f = fopen(path, "rb");
+    long size;
+    if (f == NULL) return -1;
+    if (fseek(f, 0, SEEK_END) != 0 || (size = ftell(f)) < 0 || fseek(f, 0, SEEK_SET) != 0) {
+        fclose(f);
+        return -1;
+    }
+    *data = malloc(size > 0 ? (size_t)size : 1);
+    if (*data == NULL || fread(*data, 1, (size_t)size, f) != (size_t)size) {
+        free(*data);
+        fclose(f);
+        return -1;
+    }
+    fclose(f);
+    *len = (size_t)size;
+    return 0;
+}

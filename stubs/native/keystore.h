@@ -22,5 +22,6 @@ int ks_is_key(const char *dir);
 int ks_get(const char *dir, const char *name, char *value, size_t cap);
 int ks_get_int(const char *dir, const char *name, int fallback);
 int ks_set(const char *dir, const char *name, const char *value);
+int ks_read_all(const char *path, unsigned char **data, size_t *len);
 
 #endif
