@@ -53,7 +53,7 @@ namespace iTextSharp.text.pdf
                 return null;
             byte[] contents = dic.GetAsString(L.PdfName.Contents).GetOriginalBytesOrBytes();
             long[] range = ByteRange(dic);
-            var pk = PdfPKCS7.ForVerify(contents, RangeBytes(range), dic.Get(L.PdfName.Subfilter)?.ToString());
+            var pk = PdfPKCS7.ForVerify(contents, RangeBytes(range));
             var reason = dic.GetAsString(L.PdfName.Reason);
             if (reason != null)
                 pk.Reason = reason.ToUnicodeString();

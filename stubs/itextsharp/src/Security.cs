@@ -208,7 +208,7 @@ namespace iTextSharp.text.pdf.security
             return verified.Value;
         }
 
-        internal static PdfPKCS7 ForVerify(byte[] contents, byte[] rangeData, string subFilter)
+        internal static PdfPKCS7 ForVerify(byte[] contents, byte[] rangeData)
         {
             var ci = ContentInfo.GetInstance(new Asn1InputStream(contents).ReadObject());
             var sd = SignedData.GetInstance(ci.Content);
