@@ -68,9 +68,17 @@ key sm2user "Longmai mToken GM3000 CSP V1.1" "SimKey-SM2-User" "SIMKEY0000000001
 sm2pair "$target/sm2user/containers/user-sm2" "/C=CN/O=Security sample/CN=Sample SM2 User"
 
 key rsauser "Zhong Tian CSP V1.1" "SimKey-RSA-User" "SIMKEY0000000002"
-mkdir -p "$target/rsauser/containers/user-rsa"
-openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 1825 -subj "/C=CN/O=Security sample/CN=Sample RSA User" \
-    -keyout "$target/rsauser/containers/user-rsa/sign.key" -outform DER -out "$target/rsauser/containers/user-rsa/sign.cer" 2>/dev/null
+rsa="$target/rsauser/containers/user-rsa"
+mkdir -p "$rsa"
+# Mono's certificate store (merge signing takes the key from there) drops an RSA private key whose private exponent
+# is shorter than the modulus, so such a key is drawn again
+while
+    openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 1825 -subj "/C=CN/O=Security sample/CN=Sample RSA User" \
+        -keyout "$rsa/sign.key" -outform DER -out "$rsa/sign.cer" 2>/dev/null
+    d="$(openssl rsa -in "$rsa/sign.key" -noout -text | awk '/^privateExponent/{f=1;next} /^[a-z]/{f=0} f{gsub(/[ :]/,"");printf "%s",$0}')"
+    d="${d#00}"
+    [ ${#d} -lt 512 ]
+do :; done
 
 key sealmaker "HNCA-HaiTai Cryptographic Service Provider" "SimKey-SealMaker" "SIMKEY0000000003"
 sm2pair "$target/sealmaker/containers/sealmaker-sm2" "/C=CN/O=Security sample/CN=Sample Seal Maker"
