@@ -654,10 +654,14 @@ namespace Zalriza.Common
                     Process[] p = System.Diagnostics.Process.GetProcesses();
                     foreach (Process process in p)
                     {
+                        try
+                        {
                         if (process.ProcessName == pinfo.name)
                         {
                            process.Kill();
                         }
+                        }
+                        catch (InvalidOperationException) { } // Mono reads a name only when asked (Windows keeps it from the list): a process that has exited since has none
                     }
                 }
             }
