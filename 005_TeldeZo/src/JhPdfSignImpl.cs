@@ -2053,7 +2053,7 @@ namespace TeldeZo
             string signedData;
             if (param.SignType == 4)
             {
-                signedData = KeywordSign(param, server);
+                signedData = KeywordSign01(param, server);
             }
             else
             {
@@ -2144,7 +2144,7 @@ namespace TeldeZo
             string signedData;
             if (param.SignType == 4)
             {
-                signedData = KeywordSign(param, server);
+                signedData = KeywordSign01(param, server);
             }
             else
             {

@@ -1,4 +1,6 @@
-using System.Diagnostics;
+﻿using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TeldeZo;
 using Xunit;
@@ -31,6 +33,30 @@ namespace Security.Tests.TeldeZo
                     sid = impl.CloudApprove(Env.Param(file2, 1).Replace("</cert>", "</cert>" + approve));
                     Assert.DoesNotContain("ERROR", sid);
                     Assert.Contains("<verify>1</verify><certcn>clouduser</certcn>", impl.SignatureInfo(file2));
+                }
+                finally { server.Kill(); }
+            }
+        }
+
+        [Fact]
+        public void CloudSignAndApprove_KeywordSignsEachMatchByServer()
+        {
+            JhPdfSignImpl impl = new JhPdfSignImpl();
+            using (Process server = Env.CloudServer(impl))
+            {
+                try
+                {
+                    string file = Env.Pdf(Env.Dir(), 2, guids: 1);
+                    Assert.DoesNotContain("ERROR", impl.CloudSign(Env.Param(file, 4)));
+                    iTextSharp.text.pdf.AcroFields fields = new iTextSharp.text.pdf.PdfReader(file).AcroFields;
+                    Assert.Equal(new[] { 1, 2 }, fields.GetSignatureNames().Select(n => fields.GetFieldPositions(n)[0].page).OrderBy(p => p));
+                    Assert.Equal(2, Regex.Matches(impl.SignatureInfo(file), "<verify>1</verify><certcn>clouduser</certcn>").Count);
+
+                    string approve = "<seal><approveText>Approved</approveText><approveFSize>20</approveFSize><approveWidth>200</approveWidth><approveHeight>60</approveHeight></seal>";
+                    string file2 = Env.Pdf(Env.Dir(), 2, guids: 1);
+                    Assert.DoesNotContain("ERROR", impl.CloudApprove(Env.Param(file2, 4).Replace("</cert>", "</cert>" + approve)));
+                    Assert.Equal(2, Regex.Matches(impl.SignatureInfo(file2), "<verify>1</verify><certcn>clouduser</certcn>").Count);
+                    Assert.Equal("ERROR:5145", impl.CloudSign(Env.Param(Env.Pdf(Env.Dir()), 4).Replace("SIGNHERE", "NOWHERE")));
                 }
                 finally { server.Kill(); }
             }

@@ -32,8 +32,8 @@ namespace Security.Tests.TeldeZo
             return dir;
         }
 
-        /// <summary>A PDF of the given pages, each with the word SIGNHERE.</summary>
-        public static string Pdf(string dir, int pages = 1, string name = "a.pdf")
+        /// <summary>A PDF of the given pages, each with the word SIGNHERE (and, with the default count of GUIDs, an overflow page).</summary>
+        public static string Pdf(string dir, int pages = 1, string name = "a.pdf", int guids = 100)
         {
             string file = Path.Combine(dir, name);
             using (FileStream fs = new FileStream(file, FileMode.Create))
@@ -44,7 +44,7 @@ namespace Security.Tests.TeldeZo
                 Font font = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false));
                 for (int i = 1; i <= pages; i++)
                 {
-                    doc.Add(new Paragraph("Contract page " + i + " SIGNHERE " + string.Join(" ", new int[100].Select(_ => Guid.NewGuid())), font));
+                    doc.Add(new Paragraph("Contract page " + i + " SIGNHERE " + string.Join(" ", new int[guids].Select(_ => Guid.NewGuid())), font));
                     if (i < pages)
                         doc.NewPage();
                 }
