@@ -1884,7 +1884,7 @@ namespace Zalriza.License
                 }
                 else
                 {
-                    ret = (int)pulRetryCount;
+                    ret = pulRetryCount > 0 ? (int)pulRetryCount : -100;
                 }
             }
             return ret;
@@ -1980,7 +1980,7 @@ namespace Zalriza.License
                 }
                 else
                 {
-                    ret = (int)pulRetryCount;
+                    ret = pulRetryCount > 0 ? (int)pulRetryCount : -100;
                 }
             }
             return ret;
@@ -2082,7 +2082,7 @@ namespace Zalriza.License
                 }
                 else
                 {
-                    ret = (int)pulRetryCount;
+                    ret = pulRetryCount > 0 ? (int)pulRetryCount : -100;
                 }
             }
             return ret;
@@ -2125,6 +2125,7 @@ namespace Zalriza.License
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 ret = CardApi.ChangeUserPincode(_handle, dlg.StrOldPin, dlg.StrNewPin, ref retryNum);
+                if (ret == 0) lastUserPinCode = dlg.StrNewPin;
             }
             return ret;
         }
@@ -2136,7 +2137,9 @@ namespace Zalriza.License
         /// <returns>成功返回0 失败返回 -1</returns>
         public int ChangeUserPin(String oldPwd, String newPwd, ref uint retryNum)
         {
-            return CardApi.ChangeUserPincode(_handle, oldPwd, newPwd, ref retryNum);
+            int ret = CardApi.ChangeUserPincode(_handle, oldPwd, newPwd, ref retryNum);
+            if (ret == 0) lastUserPinCode = newPwd;
+            return ret;
         }
 
         public void Dispose()

@@ -118,11 +118,31 @@ namespace Security.Tests.License
                 Assert.Equal(0, key.VerifyUserPin("xyz67890"));
                 Assert.True(Ukey.hasVerifyPinCode);
 
-                for (int i = 6; i > 0; i--)
+                for (int i = 6; i > 1; i--)
                     Assert.Equal(i - 1, key.VerifyUserPin("00000000"));
+                Assert.NotEqual(0, key.VerifyUserPin("00000000"));
                 // Locked: even the right PIN is refused.
+                Assert.NotEqual(0, key.VerifyUserPin("xyz67890"));
                 Assert.NotEqual(0, key.ChangeUserPin("xyz67890", "abc12345", ref retry));
                 Assert.Equal(0u, retry);
+            }
+        }
+
+        [Fact]
+        public void ChangePin_ThenReadSeal_WithNoPromptNorTrySpent()
+        {
+            string dir = Keys("sm2user");
+            using (var key = new Ukey(true))
+            {
+                Assert.Equal(0, key.VerifyUserPin(Pin));
+                uint retry = 0;
+                Assert.Equal(0, key.ChangeUserPin(Pin, "abc12345", ref retry));
+                var prompts = new List<Form>();
+                byte[] buffer = new byte[8192];
+                int len = 0;
+                Assert.Equal(0, Answer(f => f is InputPinCodeForm, f => { prompts.Add(f); f.Close(); }, () => key.ReadFileSESeal(buffer, ref len)));
+                Assert.Empty(prompts);
+                Assert.Contains("userretries=6", File.ReadAllText(Path.Combine(dir, "sm2user", "key.ini")));
             }
         }
 
