@@ -2425,7 +2425,7 @@ namespace JhPdfSignLib
             try
             {
                 //打开wps文件
-                System.Type type = System.Type.GetTypeFromProgID("Wps.Application");
+                System.Type type = System.Type.GetType("Mono.Runtime") == null ? System.Type.GetTypeFromProgID("Wps.Application") : System.Type.GetType("Wps.Application, Wps");
                 object obj = System.Activator.CreateInstance(type);
                 object[] _params = new object[1];
                 _params[0] = true;

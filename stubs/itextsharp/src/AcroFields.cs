@@ -109,8 +109,7 @@ namespace iTextSharp.text.pdf
             // The revision is cut at its end of file; what follows in it is the signature's own object
             var ms = new MemoryStream();
             ms.Write(b, 0, cut);
-            ms.Position = 0;
-            return ms;
+            return new io.RASInputStream(new io.ArraySource(ms.ToArray()));
         }
 
         private long RevisionEnd(string name)

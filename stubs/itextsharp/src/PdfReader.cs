@@ -104,5 +104,8 @@ namespace iTextSharp.text.io
     public class RASInputStream : MemoryStream
     {
         public RASInputStream(IRandomAccessSource source) : base(((ArraySource)source).Bytes, false) { }
+
+        /// <summary>Reads at most what remains, as iTextSharp's stream does, whatever the count asked for.</summary>
+        public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, (int)Math.Min(count, Length - Position));
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -227,6 +228,17 @@ namespace Security.Tests.PdfSign
         }
 
         [Fact]
+        public void DeleteFingerSign_FromASmallPdf_GivesBackItsUnsignedRevision()
+        {
+            File.WriteAllText(F("a.txt"), "contract");
+            Assert.Equal(0, p.ConvertWordToPdf(F("a.txt"), F("a.pdf")));
+            Assert.True(new FileInfo(F("a.pdf")).Length < 2048);
+            Assert.Equal(0, p.SetFingerSign(F("a.pdf"), F("f.pdf"), Png("finger.png"), "template-1", 1, 100, 100, 60, 30));
+            Assert.Equal(0, p.DeleteFingerSign(F("f.pdf"), (int)p.GetLastSignatureXrefId(F("f.pdf"))));
+            Assert.Equal(File.ReadAllBytes(F("a.pdf")), File.ReadAllBytes(F("f.pdf")));
+        }
+
+        [Fact]
         public void GreyOut_SealsMarkedInvalidAndConsistent()
         {
             string signed = Sign(Pdf("a.pdf", "contract"), F("s1.pdf"));
@@ -261,6 +273,18 @@ namespace Security.Tests.PdfSign
             Assert.Equal(new[] { 1, 1 }, new[] { p.GetPageNum(F("t.pdf")), p.GetPageNum(F("pic.pdf")) });
             Assert.Equal(0, p.MergePdfFile(a, F("t.pdf"), F("merged.pdf")));
             Assert.Equal(2, p.GetPageNum(F("merged.pdf")));
+        }
+
+        [Fact]
+        public void ConvertWPSToPdf_DocxParagraphsOnThePdf()
+        {
+            using (var zip = new ZipArchive(File.Create(F("a.docx")), ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry("word/document.xml").Open()))
+                w.Write("<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>"
+                    + "<w:p><w:r><w:t>Party A: Zhang</w:t></w:r></w:p><w:p><w:r><w:t>Party B: Li</w:t></w:r></w:p></w:body></w:document>");
+            Assert.Equal(0, p.ConvertWPSToPdf(F("a.docx"), F("a.pdf")));
+            Assert.Equal(2, p.SearchKeyword(F("a.pdf"), "Party").Split('|').Length);
+            Assert.NotEqual("", p.SearchKeyword(F("a.pdf"), "B: Li"));
         }
 
         [Fact]
