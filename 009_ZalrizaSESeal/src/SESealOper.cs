@@ -864,9 +864,9 @@ namespace Zalriza.SESeal
         public static string VerifyUsbKeyAuth()
         {
             string strJson = "{\"Code\":-1, \"Reason\":\"没有UKey插入\"}";
-            strJson = UsbKeyIsEnable();
+            string keysJson = UsbKeyIsEnable();
 
-            JObject jsonObject = (JObject)JsonConvert.DeserializeObject(strJson);
+            JObject jsonObject = (JObject)JsonConvert.DeserializeObject(keysJson);
             if (jsonObject != null)
             {
                 if (int.Parse(jsonObject["Code"].ToString()) > 0)

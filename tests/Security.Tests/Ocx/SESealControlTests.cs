@@ -143,6 +143,27 @@ namespace Security.Tests.Ocx
         }
 
         [Fact]
+        public void CertLogin_NoKey_OffersTheWindowsStore()
+        {
+            var cert = new X509Certificate2(Path.Combine(keys, "sm2user/containers/user-sm2/sign.cer"));
+            Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", Path.Combine(keys, "none"));
+            Assert.Equal(-1, (int)Json(page.SESeal_GetUserUKey())["Code"]);
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(cert);
+            try
+            {
+                Assert.Equal(cert.SerialNumber, (string)Json(WithDialogs(page.CertLogin, f => Click(f, "OK")))["CertSN"]);
+            }
+            finally
+            {
+                store.Remove(cert);
+                store.Close();
+            }
+            Assert.Equal("登录失败", (string)Json(WithDialogs(page.CertLogin, f => Click(f, "Cancel")))["Reason"]);
+        }
+
+        [Fact]
         public void Fingerprint_ReaderRegisterAndLogin()
         {
             Assert.Equal("0", (string)Json(page.IsHasFingerDevice())["Data"]);
