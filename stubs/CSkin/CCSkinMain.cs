@@ -1,7 +1,9 @@
 // Stand-in for the outside CSkin (CCWin) skin library, written from this project's callers.
 // CCSkinMain is a plain WinForms Form: the skin properties keep the values the designers give them and
 // the window is drawn by WinForms itself. The system buttons of the caption (SysButtonItems) become
-// small WinForms buttons at their Bounds whose clicks raise SysBottomClick.
+// small WinForms buttons at their Bounds whose clicks raise SysBottomClick; the caption boxes that ControlBox and
+// MinimizeBox ask for are such buttons at the caption's right end: close closes the form, minimise hands
+// WM_SYSCOMMAND/SC_MINIMIZE to the form's WndProc.
 using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
@@ -20,7 +22,11 @@ namespace CCWin
 
         public event SysBottomEventHandler SysBottomClick;
 
+        private const int WM_SYSCOMMAND = 0x0112;
+        private const int SC_MINIMIZE = 0xF020;
+
         private Image back;
+        private ToolTip tips;
 
         public CCSkinMain()
         {
@@ -67,7 +73,6 @@ namespace CCWin
 
         protected override void OnLoad(EventArgs e)
         {
-            ToolTip tips = null;
             foreach (CmSysButton item in SysButtonItems)
             {
                 if (!item.Visibale)
@@ -75,24 +80,44 @@ namespace CCWin
                     continue;
                 }
                 CmSysButton sysButton = item;
-                Button button = new Button
+                AddCaptionButton("sys_" + sysButton.Name, sysButton.Bounds, sysButton.SysButtonNorml, sysButton.ToolTip,
+                    (s, a) => OnSysBottomClick(new SysButtonEventArgs(sysButton)));
+            }
+            if (ControlBox)
+            {
+                Rectangle close = new Rectangle(new Point(ClientSize.Width - CloseBoxSize.Width, 0), CloseBoxSize);
+                AddCaptionButton("box_close", close, CloseNormlBack, null, (s, a) => Close());
+                if (MinimizeBox)
                 {
-                    Name = "sys_" + sysButton.Name,
-                    Bounds = sysButton.Bounds,
-                    Image = sysButton.SysButtonNorml,
-                    Anchor = AnchorStyles.Top | AnchorStyles.Right,
-                    TabStop = false
-                };
-                button.Click += (s, a) => OnSysBottomClick(new SysButtonEventArgs(sysButton));
-                if (!string.IsNullOrEmpty(sysButton.ToolTip))
-                {
-                    tips = tips ?? new ToolTip();
-                    tips.SetToolTip(button, sysButton.ToolTip);
+                    // As Windows does when a user minimises: the form's own WndProc gets WM_SYSCOMMAND with SC_MINIMIZE
+                    AddCaptionButton("box_mini", new Rectangle(new Point(close.X - MiniSize.Width, 0), MiniSize), MiniNormlBack, null, (s, a) =>
+                    {
+                        Message m = Message.Create(Handle, WM_SYSCOMMAND, (IntPtr)SC_MINIMIZE, IntPtr.Zero);
+                        WndProc(ref m);
+                    });
                 }
-                Controls.Add(button);
-                button.BringToFront();
             }
             base.OnLoad(e);
+        }
+
+        private void AddCaptionButton(string name, Rectangle bounds, Image image, string toolTip, EventHandler click)
+        {
+            Button button = new Button
+            {
+                Name = name,
+                Bounds = bounds,
+                Image = image,
+                Anchor = AnchorStyles.Top | AnchorStyles.Right,
+                TabStop = false
+            };
+            button.Click += click;
+            if (!string.IsNullOrEmpty(toolTip))
+            {
+                tips = tips ?? new ToolTip();
+                tips.SetToolTip(button, toolTip);
+            }
+            Controls.Add(button);
+            button.BringToFront();
         }
     }
 

@@ -292,6 +292,18 @@ namespace Security.Tests.JhSESealClient
         }
 
         [Fact]
+        public void J12_MinimiseBoxHidesTheWindowToTheTrayAndTheTraysShowBringsItBack()
+        {
+            form.Show();
+            ((Button)form.Controls.Find("box_mini", false).Single()).PerformClick();
+            Assert.False(form.Visible);
+            Assert.True(Get<NotifyIcon>("notifyIcon1").Visible);
+
+            Call("显示ToolStripMenuItem_Click");
+            Assert.True(form.Visible);
+        }
+
+        [Fact]
         public void J13_ChangeSkin()
         {
             form.Show();
