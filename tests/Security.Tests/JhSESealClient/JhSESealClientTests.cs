@@ -34,6 +34,9 @@ namespace Security.Tests.JhSESealClient
         {
             Run("cp", "-r " + Path.Combine(SampleKeys.Value, "sm2user") + " " + key);
             Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", key);
+            // A fresh key copy with the sample PIN, as at a program start: no PIN remembered (J6 changes it)
+            Zalriza.License.Ukey.lastUserPinCode = null;
+            Zalriza.License.Ukey.hasVerifyPinCode = false;
         }
 
         public void Dispose()
@@ -274,13 +277,17 @@ namespace Security.Tests.JhSESealClient
         }
 
         [Fact]
-        public void J12_MinimiseToTrayRestoreAndExitWithConfirmation()
+        public void J12_MinimiseBoxToTrayRestoreAndExitWithConfirmation()
         {
             form.Show();
-            var minimise = Message.Create(form.Handle, 0x0112, (IntPtr)0xF020, IntPtr.Zero);
-            typeof(frmSESealClient).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { minimise });
+            Button minimise = (Button)form.Controls.Find("box_mini", false).Single();
+            minimise.PerformClick();
             Assert.False(form.Visible);
+            Assert.True(Get<NotifyIcon>("notifyIcon1").Visible);
+            Call("显示ToolStripMenuItem_Click");
+            Assert.True(form.Visible);
 
+            minimise.PerformClick();
             Call("notifyIcon1_MouseDoubleClick", null, null);
             Assert.True(form.Visible);
             Assert.Equal(FormWindowState.Normal, form.WindowState);
@@ -289,18 +296,6 @@ namespace Security.Tests.JhSESealClient
             Assert.False(form.IsDisposed);
             WithDialogs(() => Call("toolStripMenuItem1_Click"), Answer(DialogResult.Yes));
             Assert.True(form.IsDisposed);
-        }
-
-        [Fact]
-        public void J12_MinimiseBoxHidesTheWindowToTheTrayAndTheTraysShowBringsItBack()
-        {
-            form.Show();
-            ((Button)form.Controls.Find("box_mini", false).Single()).PerformClick();
-            Assert.False(form.Visible);
-            Assert.True(Get<NotifyIcon>("notifyIcon1").Visible);
-
-            Call("显示ToolStripMenuItem_Click");
-            Assert.True(form.Visible);
         }
 
         [Fact]
