@@ -42,6 +42,7 @@ namespace Security.Tests.Ocx
             ForgetPin();
             Environment.SetEnvironmentVariable("ZYSESEAL_KEYS", null);
             Environment.SetEnvironmentVariable("ZKFP_READER_DIR", null);
+            Environment.SetEnvironmentVariable("TWAIN_SCANNER_DIR", null);
             Directory.Delete(keys, true);
         }
 
@@ -208,7 +209,7 @@ namespace Security.Tests.Ocx
         }
 
         [Fact]
-        public void Files_LocalFileImageAndScan()
+        public void Files_LocalFileAndImage()
         {
             string file = Path.Combine(keys, "page.txt");
             File.WriteAllText(file, "page file");
@@ -219,7 +220,21 @@ namespace Security.Tests.Ocx
             }));
             Assert.Equal("page file", Encoding.UTF8.GetString(Convert.FromBase64String((string)read["Data"])));
             Assert.Equal(-2, (int)Json(WithDialogs(page.Get_LocalImageBase64, f => Click(f, "Cancel")))["Code"]);
-            Assert.Equal("用户取消操作", (string)Json(WithDialogs(page.Get_ScanImageBase64, f => Click(f, "取消")))["Reason"]);
+        }
+
+        [Fact]
+        public void Scan_ThePageInTheScannerFolder()
+        {
+            string scanner = Path.Combine(keys, "scanner");
+            Directory.CreateDirectory(scanner);
+            Environment.SetEnvironmentVariable("TWAIN_SCANNER_DIR", scanner);
+            Func<Form, bool> confirm = f => { (f.AcceptButton ?? f.CancelButton).PerformClick(); return true; };
+            Assert.Equal(-2, (int)Json(WithDialogs(page.Get_ScanImageBase64, confirm))["Code"]);
+
+            File.Copy(Path.Combine(Bin, "keys/gacard/seal.png"), Path.Combine(scanner, "page.png"));
+            var scanned = Json(WithDialogs(page.Get_ScanImageBase64, confirm));
+            Assert.Equal(0, (int)scanned["Code"]);
+            Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(Path.Combine(scanner, "page.png"))), (string)scanned["Data"]);
         }
 
         [Fact]
