@@ -202,6 +202,7 @@ namespace Zalriza.Common
       byte[]upload = myHelper.JoinBytes(alParams);
       byte[]content;
 			myHelper.UploadData("http://localhost/UploadData/UploadAvatar.aspx", upload, out content);
+      Directory.CreateDirectory(Path.GetDirectoryName("c:\\response.text")); // under Mono (MONO_IOMAP) a folder "c:" of the working folder
       using (FileStream sr = 
                new FileStream( "c:\\response.text", FileMode.Create, FileAccess.Write, FileShare.Read))
       {

@@ -73,7 +73,9 @@ namespace Zalriza.Utility.Helper
             {
                 // Giving the canvas the source's dpi makes DrawImageUnscaled copy pixels one to
                 // one rather than resizing for a resolution difference.
-                canvas.SetResolution(srcBitmap.HorizontalResolution, srcBitmap.VerticalResolution);
+                // A source without a resolution (0 dpi, as a new Bitmap under Mono) leaves the canvas its own.
+                if (srcBitmap.HorizontalResolution > 0 && srcBitmap.VerticalResolution > 0)
+                    canvas.SetResolution(srcBitmap.HorizontalResolution, srcBitmap.VerticalResolution);
                 using (
                     var graphics = Graphics.FromImage(canvas))
                 {

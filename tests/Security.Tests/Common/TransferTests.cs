@@ -87,9 +87,9 @@ namespace Security.Tests.Common
         [Fact]
         public void Upload_FormPostsMultipartFieldsAndShowsReply()
         {
-            // The reply goes to c:\response.text, which Mono maps to c:/response.text below the current directory.
+            // The reply goes to c:\response.text, which Mono maps to c:/response.text below the current directory (the form makes the folder).
             string cwd = Environment.CurrentDirectory, dir = Path.Combine(Path.GetTempPath(), "upload-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "c:"));
+            Directory.CreateDirectory(dir);
             Environment.CurrentDirectory = dir;
             string file = Path.Combine(dir, "avatar.png");
             File.WriteAllText(file, "avatar bytes");

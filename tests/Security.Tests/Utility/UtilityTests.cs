@@ -20,7 +20,6 @@ namespace Security.Tests.Utility
         static Bitmap RedSquareOnWhite()
         {
             var bitmap = new Bitmap(40, 20);
-            bitmap.SetResolution(96, 96);
             using (var g = Graphics.FromImage(bitmap))
             {
                 g.Clear(Color.White);
@@ -36,6 +35,11 @@ namespace Security.Tests.Utility
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpeg.Take(2).ToArray());
             using (var decoded = new Bitmap(new MemoryStream(jpeg)))
                 Assert.Equal(40, decoded.Width);
+            string png = Path.GetTempFileName(), compressed = png + ".jpg";
+            RedSquareOnWhite().Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            ImageUtility.CompressImgFile(png, compressed, 50);
+            using (var decoded = new Bitmap(compressed))
+                Assert.Equal(new Size(40, 20), decoded.Size);
 
             var transparent = ImageUtility.TransparentBackground(RedSquareOnWhite(), Color.White, 10);
             Assert.Equal(0, transparent.GetPixel(0, 0).A);
