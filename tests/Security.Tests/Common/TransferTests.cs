@@ -41,6 +41,15 @@ namespace Security.Tests.Common
 
         static T Field<T>(object form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
+        // Hands the download's events to the form's thread, as the program's own message loop does (Mono's WindowsFormsSynchronizationContext
+        // posts to the thread that made the first control, which under xunit may be another test's thread).
+        sealed class FormContext : SynchronizationContext
+        {
+            readonly Control form;
+            public FormContext(Control form) { this.form = form; }
+            public override void Post(SendOrPostCallback d, object state) => form.BeginInvoke(d, state);
+        }
+
         static void PumpUntil(Func<bool> done)
         {
             for (int i = 0; i < 200 && !done(); i++) { Application.DoEvents(); Thread.Sleep(50); }
@@ -59,13 +68,14 @@ namespace Security.Tests.Common
                 { "/FileDownload/FileDownload.xml", "<FileDownload><UpdateTime Date=\"2026-12-18\" /></FileDownload>" },
             };
             var listener = Serve("http://127.0.0.1:18081/", pages, new List<string>());
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Environment.CurrentDirectory = dir;
+            var previous = SynchronizationContext.Current;
             try
             {
                 using (var form = new FileDownloadFrm())
                 {
                     form.Show();
+                    SynchronizationContext.SetSynchronizationContext(new FormContext(form));
                     form.Controls.OfType<CheckBox>().Single(c => c.Name == "cb_Sample").Checked = true;
                     Field<Button>(form, "btn_down").PerformClick();
                     PumpUntil(() => File.ReadAllText(conf).Contains("UpDate"));
@@ -76,6 +86,7 @@ namespace Security.Tests.Common
             }
             finally
             {
+                SynchronizationContext.SetSynchronizationContext(previous);
                 Environment.CurrentDirectory = cwd;
                 listener.Close();
                 File.Delete(conf);

@@ -211,15 +211,22 @@ namespace Security.Tests.Ocx
         [Fact]
         public void Files_LocalFileAndImage()
         {
-            string file = Path.Combine(keys, "page.txt");
+            string file = Path.Combine(keys, "page.txt"), cwd = Environment.CurrentDirectory;
             File.WriteAllText(file, "page file");
-            var read = Json(WithDialogs(page.Get_LocalFileBase64, f =>
+            // The dialogs open in the working folder (then in the one last shown, which must stay), not in bin: Mono's file dialog can hang
+            // when closed while it still makes thumbnails of the folder's images.
+            Environment.CurrentDirectory = Path.Combine(Bin, "keys");
+            try
             {
-                f.Controls.OfType<ComboBox>().First(c => c.Text == "").Text = file;
-                return Click(f, "Open");
-            }));
-            Assert.Equal("page file", Encoding.UTF8.GetString(Convert.FromBase64String((string)read["Data"])));
-            Assert.Equal(-2, (int)Json(WithDialogs(page.Get_LocalImageBase64, f => Click(f, "Cancel")))["Code"]);
+                var read = Json(WithDialogs(page.Get_LocalFileBase64, f =>
+                {
+                    f.Controls.OfType<ComboBox>().First(c => c.Text == "").Text = file;
+                    return Click(f, "Open");
+                }));
+                Assert.Equal("page file", Encoding.UTF8.GetString(Convert.FromBase64String((string)read["Data"])));
+                Assert.Equal(-2, (int)Json(WithDialogs(page.Get_LocalImageBase64, f => Click(f, "Cancel")))["Code"]);
+            }
+            finally { Environment.CurrentDirectory = cwd; }
         }
 
         [Fact]
