@@ -107,9 +107,9 @@ namespace iTextSharp.text.pdf
             if (cut <= 0)
                 return null;
             // The revision is cut at its end of file; what follows in it is the signature's own object
-            var ms = new MemoryStream();
-            ms.Write(b, 0, cut);
-            return new io.RASInputStream(new io.ArraySource(ms.ToArray()));
+            byte[] revision = new byte[cut];
+            System.Array.Copy(b, revision, cut);
+            return new io.RASInputStream(new io.ArraySource(revision));
         }
 
         private long RevisionEnd(string name)
