@@ -7,6 +7,8 @@ bash stubs/native/build.sh && bash stubs/native/make_sample_keys.sh bin/keys >/d
 export MONO_IOMAP=all
 # the runner sits beside the assemblies, so that the code finds its files and libraries from Application.StartupPath
 cp "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/* bin/
+# the tests start from a home of their own: Mono keeps the file dialog's last folder and the certificate stores there
+export HOME=$PWD/bin/home && rm -rf "$HOME" && mkdir -p "$HOME"
 (cd bin && timeout 2400 xvfb-run -a mono xunit.console.exe Security.Tests.dll -noappdomain -parallel none) 2>&1 | tee bin/test-output.log
 summary=$(grep -E "Total: [0-9]+" bin/test-output.log | tail -1)
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
