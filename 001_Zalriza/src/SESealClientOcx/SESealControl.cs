@@ -407,12 +407,13 @@ namespace SESealClientOcx
         {
             string strFingerMsg = "{\"Code\":-1, \"Reason\":\"指纹识别失败\"}";
             string strDataBasePath = string.Format("{0}\\finger.db", System.IO.Path.GetTempPath());
+            new System.Net.WebClient().DownloadFile(urlFingerDB, strDataBasePath);
             FingerIdentifyFrm fingerFrm = new FingerIdentifyFrm();
             fingerFrm.dataBasePath = strDataBasePath;
             fingerFrm.IsRegister = false;
             if (fingerFrm.ShowDialog() == DialogResult.OK)
             {
-                strFingerMsg = "{\"Code\":0, \"Reason\":\"指纹识别成功\", \"User_ID\":\"4a91f0807c6444549eb9bb3be842e552\", \"FingerBase64\":\"" + fingerFrm.fingerBase64 + "\"}";
+                strFingerMsg = "{\"Code\":0, \"Reason\":\"指纹识别成功\", \"User_ID\":\"" + fingerFrm.userid + "\", \"FingerBase64\":\"" + fingerFrm.fingerBase64 + "\"}";
                 MessageBox.Show( strFingerMsg); 
             }
             System.IO.File.Delete(strDataBasePath);     

@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -178,14 +179,34 @@ namespace Security.Tests.Ocx
             var registered = Json(WithDialogs(() => page.FingerRegister("0"), Finger(() => press(new[] { "1", "2", "3" }), "指纹识别完成，请执行注册!")));
             Assert.Equal(finger, Convert.FromBase64String((string)registered["FingerRegisterBase64"]).Take(finger.Length));
 
-            var login = Json(WithDialogs(() => page.FingerLogin(""), Finger(() => press(new[] { "4" }), "指纹库为空,需进入服务器后台识别!")));
-            Assert.Equal("指纹识别成功", (string)login["Reason"]);
+            // The fingerprint database, at a file URL, holds user 4242 with the registered finger.
+            string db = Path.Combine(keys, "finger.db");
+            using (var conn = new SQLiteConnection("Data Source=" + db))
+            {
+                conn.Open();
+                conn.ChangePassword("CHANGE_ME_DB_PASSWORD");
+            }
+            using (var conn = new SQLiteConnection("Data Source=" + db + ";password=CHANGE_ME_DB_PASSWORD"))
+            using (var cmd = new SQLiteCommand("create table finger(id integer primary key, userid integer, username text, userpic text, fingerindex integer, template_10 text not null);"
+                + "insert into finger(id, userid, fingerindex, template_10) values(1, @userid, 1, @template)", conn))
+            {
+                conn.Open();
+                cmd.Parameters.AddWithValue("userid", 4242);
+                cmd.Parameters.AddWithValue("template", (string)registered["FingerRegisterBase64"]);
+                cmd.ExecuteNonQuery();
+            }
+            string url = new Uri(db).AbsoluteUri;
+            var login = Json(WithDialogs(() => page.FingerLogin(url), Finger(() => press(new[] { "4" }), null)));
+            Assert.Equal(new object[] { 0, "4242" }, new object[] { (int)login["Code"], (string)login["User_ID"] });
             Assert.Equal(finger, Convert.FromBase64String((string)login["FingerBase64"]).Take(finger.Length));
+
+            finger = Encoding.ASCII.GetBytes("another-finger"); // what press writes from here on
+            Assert.Equal(-1, (int)Json(WithDialogs(() => page.FingerLogin(url), Finger(() => press(new[] { "5" }), null)))["Code"]);
         }
 
         /// <summary>Presses the finger once the fingerprint dialog asks for it (a press made before could be taken while
         /// the dialog is still loading, and its result overwritten by the prompt), then presses the dialog's button once
-        /// its status shows the capture; closes the message box after a login.</summary>
+        /// its status shows the capture (with a null status, any result of the press); closes the message box after a login.</summary>
         static Func<Form, bool> Finger(Action press, string status)
         {
             bool pressed = false;
@@ -200,7 +221,7 @@ namespace Security.Tests.Ocx
                     pressed = true;
                     return false;
                 }
-                else if (bar.Panels[0].Text != status)
+                else if (status == null ? bar.Panels[0].Text == "请按下手指!" : bar.Panels[0].Text != status)
                     return false;
                 else
                     ((Button)f.Controls.Find("btn_login", true)[0]).PerformClick();
