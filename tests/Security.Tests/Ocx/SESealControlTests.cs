@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using SESealClientOcx;
 using Xunit;
+using Zalriza.Common;
 using Zalriza.License;
 
 namespace Security.Tests.Ocx
@@ -181,14 +182,13 @@ namespace Security.Tests.Ocx
 
             // The fingerprint database, at a file URL, holds user 4242 with the registered finger.
             string db = Path.Combine(keys, "finger.db");
-            using (var conn = new SQLiteConnection("Data Source=" + db))
+            using (var form = new FingerIdentifyFrm { dataBasePath = db })
             {
-                conn.Open();
-                conn.ChangePassword("CHANGE_ME_DB_PASSWORD");
+                form.Show(); // the form's login run makes the database, with its finger table and password
+                form.Close();
             }
             using (var conn = new SQLiteConnection("Data Source=" + db + ";password=CHANGE_ME_DB_PASSWORD"))
-            using (var cmd = new SQLiteCommand("create table finger(id integer primary key, userid integer, username text, userpic text, fingerindex integer, template_10 text not null);"
-                + "insert into finger(id, userid, fingerindex, template_10) values(1, @userid, 1, @template)", conn))
+            using (var cmd = new SQLiteCommand("insert into finger(userid, fingerindex, template_10) values(@userid, 1, @template)", conn))
             {
                 conn.Open();
                 cmd.Parameters.AddWithValue("userid", 4242);
