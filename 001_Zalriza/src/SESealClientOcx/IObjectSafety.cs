@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace SESealClientOcx
 {
     [ComImport]
-    [Guid("0AD826AC-47FD-4CAA-B7C4-526A4926CD85")]
+    [Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IObjectSafety
     {
