@@ -22,7 +22,7 @@ namespace SESealClientOcx
         public string Get_OcxLocation()
         {
             string strFilePath = System.IO.Path.GetDirectoryName(new System.Uri(this.GetType().Assembly.CodeBase).LocalPath);
-            string strReturn = "{\"Code\":0, \"Reason\":\"成功\", \"Data\":\"" + strFilePath + "\"}";
+            string strReturn = "{\"Code\":0, \"Reason\":\"成功\", \"Data\":\"" + strFilePath.Replace("\\", "\\\\") + "\"}";
             return strReturn;
         }
         /// <summary>
@@ -187,6 +187,7 @@ namespace SESealClientOcx
             }
             else
                  strReturn = @"{""Code"":-2, ""Reason"":""用户取消操作""}";
+            openFileDialog1.Dispose();
             return strReturn;
         }
         /// <summary>
@@ -212,6 +213,7 @@ namespace SESealClientOcx
             }
             else
                  strReturn = @"{""Code"":-2, ""Reason"":""用户取消操作""}";
+            openFileDialog1.Dispose();
             return strReturn;
         }
 
@@ -234,6 +236,7 @@ namespace SESealClientOcx
             }
             else
                  strReturn = @"{""Code"":-2, ""Reason"":""用户取消操作""}";
+            scanForm.Dispose();
             return strReturn;
         }
         #endregion
@@ -416,6 +419,7 @@ namespace SESealClientOcx
                 strFingerMsg = "{\"Code\":0, \"Reason\":\"指纹识别成功\", \"User_ID\":\"" + fingerFrm.userid + "\", \"FingerBase64\":\"" + fingerFrm.fingerBase64 + "\"}";
                 MessageBox.Show( strFingerMsg); 
             }
+            fingerFrm.Dispose();
             System.IO.File.Delete(strDataBasePath);     
             return strFingerMsg;
         }
@@ -437,6 +441,7 @@ namespace SESealClientOcx
                 strFingerMsg = "{\"Code\":0, \"Reason\":\"指纹注册成功\", \"FingerRegisterBase64\":\"" + fingerFrm.fingerBase64 + "\"}";
 
             }
+            fingerFrm.Dispose();
             return strFingerMsg;
         }
 
