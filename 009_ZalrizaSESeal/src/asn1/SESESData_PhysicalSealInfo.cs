@@ -163,9 +163,7 @@ namespace Zalriza.SESeal.asn1
                 phyApprDept = val;
 
                 val = XmlUtil.GetElementText(proot, "phyApprDate");
-                DateTime dt;
-                if (DateTime.TryParse(val, out dt))
-                    phyApprDate = dt.ToShortDateString();
+                phyApprDate = val;
 
                 val = XmlUtil.GetElementText(proot, "enterprise");
                 enterprise = val;
