@@ -292,32 +292,33 @@ namespace Zalriza.SESeal.asn1
                    new float[]{ 0, 0, 0, 0, 1 }};
             ColorMatrix mColorMatrix = new ColorMatrix(nArray);
 
-            ImageAttributes mImageAttributes = new ImageAttributes();
-            mImageAttributes.SetColorMatrix(mColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-            //按指定大小建立图象
-            Bitmap tmpBitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
-            Graphics gp = Graphics.FromImage(tmpBitmap);
-            gp.SmoothingMode = SmoothingMode.AntiAlias;
-            gp.InterpolationMode = InterpolationMode.High;
-            if (isBlock == 0)
-            {//子章
-                gp.DrawImage(image, new System.Drawing.Rectangle(0, 0, width, height), srcX, srcY, width, height, GraphicsUnit.Pixel, mImageAttributes);
-            }
-            else
-            {//连章章
-                gp.DrawImage(image, new System.Drawing.Rectangle(0, 0, width, height), srcX, srcY, width, height, GraphicsUnit.Pixel);
-            }
-
-            //印章水印
-            if (wm != null)
+            using (ImageAttributes mImageAttributes = new ImageAttributes())
             {
-                wm.DrawWaterMark(gp, image.Width, image.Height, mImageAttributes);
+                mImageAttributes.SetColorMatrix(mColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+                //按指定大小建立图象
+                Bitmap tmpBitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+                using (Graphics gp = Graphics.FromImage(tmpBitmap))
+                {
+                    gp.SmoothingMode = SmoothingMode.AntiAlias;
+                    gp.InterpolationMode = InterpolationMode.High;
+                    if (isBlock == 0)
+                    {//子章
+                        gp.DrawImage(image, new System.Drawing.Rectangle(0, 0, width, height), srcX, srcY, width, height, GraphicsUnit.Pixel, mImageAttributes);
+                    }
+                    else
+                    {//连章章
+                        gp.DrawImage(image, new System.Drawing.Rectangle(0, 0, width, height), srcX, srcY, width, height, GraphicsUnit.Pixel);
+                    }
+
+                    //印章水印
+                    if (wm != null)
+                    {
+                        wm.DrawWaterMark(gp, image.Width, image.Height, mImageAttributes);
+                    }
+                }
+
+                return tmpBitmap;
             }
-
-
-            gp.Dispose();
-
-            return tmpBitmap;
         }
 
         public static Bitmap ToGray(Bitmap bmp)
@@ -353,12 +354,13 @@ namespace Zalriza.SESeal.asn1
             try
             {
                 byte[] b = ((Asn1OctetString)data).GetOctets();
-                System.IO.MemoryStream tempStream = new System.IO.MemoryStream(b, 0, b.Length);
-
-                System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream);
-                Bitmap tBitmap = opacityImg(pImage, pImage.Width, pImage.Height, 0, 0);
-                if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
-                image = tBitmap;
+                using (System.IO.MemoryStream tempStream = new System.IO.MemoryStream(b, 0, b.Length))
+                using (System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream))
+                {
+                    Bitmap tBitmap = opacityImg(pImage, pImage.Width, pImage.Height, 0, 0);
+                    if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
+                    image = tBitmap;
+                }
 
             }
             catch (Exception ex)
@@ -389,12 +391,14 @@ namespace Zalriza.SESeal.asn1
             try
             {
                 byte[] b = ((Asn1OctetString)data).GetOctets();
-                MemoryStream tempStream = new MemoryStream(b, 0, b.Length);
-
-                System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream);
-                Bitmap tBitmap = opacityImg(pImage, pImage.Width, pImage.Height, 0, 0);
-                if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
-                image = iTextSharp.text.Image.GetInstance(tBitmap, ImageFormat.Png);
+                using (MemoryStream tempStream = new MemoryStream(b, 0, b.Length))
+                using (System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream))
+                {
+                    Bitmap tBitmap = opacityImg(pImage, pImage.Width, pImage.Height, 0, 0);
+                    if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
+                    image = iTextSharp.text.Image.GetInstance(tBitmap, ImageFormat.Png);
+                    tBitmap.Dispose();
+                }
 
             }
             catch (Exception ex)
@@ -414,16 +418,18 @@ namespace Zalriza.SESeal.asn1
             try
             {
                 byte[] b = ((Asn1OctetString)data).GetOctets();
-                MemoryStream tempStream = new MemoryStream(b, 0, b.Length);
-
-                System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream);
-                int width = pImage.Width / sealCount;
-                for (int i = 0; i < sealCount; i++)
+                using (MemoryStream tempStream = new MemoryStream(b, 0, b.Length))
+                using (System.Drawing.Image pImage = System.Drawing.Image.FromStream(tempStream))
                 {
-                    Bitmap tBitmap = opacityImg(pImage, width, pImage.Height, i * width, 0);
-                    if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
-                    iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(tBitmap, ImageFormat.Png);
-                    imgList.Add(image);
+                    int width = pImage.Width / sealCount;
+                    for (int i = 0; i < sealCount; i++)
+                    {
+                        Bitmap tBitmap = opacityImg(pImage, width, pImage.Height, i * width, 0);
+                        if (5 == projectFlag) tBitmap = ToGray(tBitmap);//如果是灰度图
+                        iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(tBitmap, ImageFormat.Png);
+                        tBitmap.Dispose();
+                        imgList.Add(image);
+                    }
                 }
 
             }
