@@ -322,7 +322,9 @@ namespace Zalriza.SESeal.asn1
                 {
                     //兼容其他系统的代码
                     DateTime tmp;
-                    bool bval = DateTime.TryParse(type_str, out tmp);
+                    bool bval = DateTime.TryParse(type_str, out tmp) || DateTime.TryParseExact(type_str, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out tmp);
+                    if (!bval)
+                        return 2;
                     this.createDate = new DerUtcTime(tmp);
                 }
 
@@ -331,7 +333,9 @@ namespace Zalriza.SESeal.asn1
                 {
                     //兼容其他系统的代码
                     DateTime tmp;
-                    bool bval = DateTime.TryParse(type_str, out tmp);
+                    bool bval = DateTime.TryParse(type_str, out tmp) || DateTime.TryParseExact(type_str, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out tmp);
+                    if (!bval)
+                        return 2;
                     this.validStart = new DerUtcTime(tmp);
                 }
 
@@ -340,14 +344,16 @@ namespace Zalriza.SESeal.asn1
                 {
                     //兼容其他系统的代码
                     DateTime tmp;
-                    bool bval = DateTime.TryParse(type_str, out tmp);
+                    bool bval = DateTime.TryParse(type_str, out tmp) || DateTime.TryParseExact(type_str, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out tmp);
+                    if (!bval)
+                        return 2;
                     this.validEnd = new DerUtcTime(tmp);
                 }
             }
             catch (Exception ex2)
             {
                 MyLog.WritLog("SESESPropertyInfo类中,函数LoadByXML异常:" + ex2.Message);
-                return 0;
+                return 2;
             }
             return 0;
         }
@@ -364,7 +370,7 @@ namespace Zalriza.SESeal.asn1
             root.AppendChild(e2);
 
             XmlElement e3 = xmlDoc.CreateElement("certList");
-            for (int i = 0; i < certList.Count; i++)
+            for (int i = 0; certList != null && i < certList.Count; i++)
             {
                 XmlElement e21 = xmlDoc.CreateElement("cert");
                 DerOctetString derOCS = (DerOctetString)certList.GetObjectAt(i);
@@ -374,15 +380,15 @@ namespace Zalriza.SESeal.asn1
             root.AppendChild(e3);
 
             XmlElement e4 = xmlDoc.CreateElement("createDate");
-            e4.InnerText = createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e4.InnerText = createDate == null ? "" : createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e4);
 
             XmlElement e5 = xmlDoc.CreateElement("validStart");
-            e5.InnerText = validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e5.InnerText = validStart == null ? "" : validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e5);
 
             XmlElement e6 = xmlDoc.CreateElement("validEnd");
-            e6.InnerText = validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e6.InnerText = validEnd == null ? "" : validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e6);
 
             return "<property>" + root.InnerXml + "</property>";
@@ -400,7 +406,7 @@ namespace Zalriza.SESeal.asn1
             root.AppendChild(e2);
 
             XmlElement e3 = xmlDoc.CreateElement("certList");
-            for (int i = 0; i < certList.Count; i++)
+            for (int i = 0; certList != null && i < certList.Count; i++)
             {
                 XmlElement e21 = xmlDoc.CreateElement("cert");
                 DerOctetString derOCS = (DerOctetString)certList.GetObjectAt(i);
@@ -410,15 +416,15 @@ namespace Zalriza.SESeal.asn1
             root.AppendChild(e3);
 
             XmlElement e4 = xmlDoc.CreateElement("createDate");
-            e4.InnerText = createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e4.InnerText = createDate == null ? "" : createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e4);
 
             XmlElement e5 = xmlDoc.CreateElement("validStart");
-            e5.InnerText = validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e5.InnerText = validStart == null ? "" : validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e5);
 
             XmlElement e6 = xmlDoc.CreateElement("validEnd");
-            e6.InnerText = validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            e6.InnerText = validEnd == null ? "" : validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             root.AppendChild(e6);
 
             return root;
