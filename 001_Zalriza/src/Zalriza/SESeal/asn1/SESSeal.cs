@@ -135,7 +135,10 @@ namespace Zalriza.SESeal.asn1
                 {
                     return 3;
                 }
-                this.signInfo.LoadByXML(documentElement);
+                else if (this.signInfo.LoadByXML(documentElement) > 0 && !string.IsNullOrEmpty(XmlUtil.GetElementText(documentElement, "signData")))
+                {
+                    return 4;
+                }
                 this.seSealData = sealData;
             }
             catch (Exception ex)
