@@ -103,13 +103,13 @@ namespace Zalriza.SESeal.asn1
                 if (sesesData == null)
                     sesesData = new SESESData();
                 if (sesesData.LoadByXML(extDatasEle)!=0)
-                    sesesData = null;       // 解析出错
+                    sesesData = new SESESData();       // 解析出错
             }
             catch (Exception ex)
             {
                 MyLog.WritLog("SESSealInfo类中,函数putSESesData异常:"
                     + ex.Message);
-                sesesData = null;
+                sesesData = new SESESData();
             }
         }
 
@@ -220,8 +220,11 @@ namespace Zalriza.SESeal.asn1
             {
                 docu.LoadXml("<root>" + xmlData + "</root>");
             }
-            catch (Exception)
+            catch (Exception ex)
             { 
+                MyLog.WritLog("SESSealInfo类中,函数LoadByXMLString异常:"
+                    + ex.Message);
+                return 1;
             };
             XmlElement signEle = docu.DocumentElement;
             return LoadByXML(signEle, null, 0);
@@ -231,7 +234,7 @@ namespace Zalriza.SESeal.asn1
             XmlElement sealInfoEle = xmlDoc.CreateElement("esealInfo");
             sealInfoEle.AppendChild(header.ToXML(xmlDoc));
             XmlElement esIDEle = xmlDoc.CreateElement("esID");
-            esIDEle.InnerText = esID.GetString();
+            esIDEle.InnerText = EsID;
             sealInfoEle.AppendChild(esIDEle);
             sealInfoEle.AppendChild(property.ToXML(xmlDoc));
             sealInfoEle.AppendChild(picture.ToXML(xmlDoc));
@@ -243,7 +246,7 @@ namespace Zalriza.SESeal.asn1
             XmlElement sealInfoEle = xmlDoc.CreateElement("esealInfo");
             sealInfoEle.AppendChild(header.ToXML(xmlDoc));
             XmlElement esIDEle = xmlDoc.CreateElement("esID");
-            esIDEle.InnerText = esID.GetString();
+            esIDEle.InnerText = EsID;
             sealInfoEle.AppendChild(esIDEle);
             sealInfoEle.AppendChild(property.ToXML(xmlDoc));
             sealInfoEle.AppendChild(picture.ToXML(xmlDoc));
@@ -604,6 +607,8 @@ namespace Zalriza.SESeal.asn1
             System.Drawing.SizeF crSize = new System.Drawing.SizeF();
             for (int i = 0; i < sizes.Length; i++)
             {
+                if (crFont != null)
+                    crFont.Dispose();
                 crFont = new System.Drawing.Font("Arial Black", sizes[i],
                     System.Drawing.FontStyle.Bold);
                 crSize = grap.MeasureString(content, crFont);
@@ -616,6 +621,8 @@ namespace Zalriza.SESeal.asn1
             grap.DrawString(content, crFont, semiTransBrush2,
                 (width - crSize.Width) / 2,
                 height / 2 - crSize.Height / 2, System.Drawing.StringFormat.GenericDefault);
+            crFont.Dispose();
+            semiTransBrush2.Dispose();
         }
         public void DrawWMImage(System.Drawing.Graphics grap, int width, int height,
             System.Drawing.Imaging.ImageAttributes imageAtt)
@@ -632,10 +639,11 @@ namespace Zalriza.SESeal.asn1
                         System.Drawing.GraphicsUnit.Pixel);
                     gp.Dispose();
                     btp.MakeTransparent(System.Drawing.Color.White);
-                    grap.DrawImage(btp, new System.Drawing.Rectangle(height / 4,
-                        height / 4, height / 2, height / 2),
-                        0, 0, height / 2, height / 2, System.Drawing.GraphicsUnit.Pixel,
+                    grap.DrawImage(btp, new System.Drawing.Rectangle(width / 4,
+                        height / 4, width / 2, height / 2),
+                        0, 0, width / 2, height / 2, System.Drawing.GraphicsUnit.Pixel,
                         imageAtt);
+                    btp.Dispose();
                     image.Dispose();
                 }
             }
