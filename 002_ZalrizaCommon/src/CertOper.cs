@@ -76,42 +76,49 @@ namespace Zalriza.Common
             subjectName = "CN=" + subjectName;
             X509Store my = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             my.Open(OpenFlags.ReadWrite);
-
-            X509Certificate2Enumerator enumerator = my.Certificates.GetEnumerator();
-            while (enumerator.MoveNext())
+            bool found = false;
+            try
             {
-                X509Certificate2 cer = enumerator.Current;
-                if (cer.Subject == subjectName)
+                X509Certificate2Enumerator enumerator = my.Certificates.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    byte[] bytes = cer.Export(X509ContentType.Pfx, password);
-                    using (FileStream fs = new FileStream(pfxFileName, FileMode.Create))
+                    X509Certificate2 cer = enumerator.Current;
+                    if (cer.Subject == subjectName)
                     {
-                        for (int i = 0; i < bytes.Length; i++)
+                        found = true;
+                        byte[] bytes = cer.Export(X509ContentType.Pfx, password);
+                        using (FileStream fs = new FileStream(pfxFileName, FileMode.Create))
                         {
-                            fs.WriteByte(bytes[i]);
-                        }
-                        fs.Seek(0, SeekOrigin.Begin);
-
-                        for (int i = 0; i < fs.Length; i++)
-                        {
-                            if (bytes[i] != fs.ReadByte())
+                            for (int i = 0; i < bytes.Length; i++)
                             {
-                                fs.Close();
-                                return false;
+                                fs.WriteByte(bytes[i]);
                             }
-                        }
-                        fs.Close();
-                    }
+                            fs.Seek(0, SeekOrigin.Begin);
 
-                    if (isDelFromStore)
-                    {
-                        my.Remove(cer);
+                            for (int i = 0; i < fs.Length; i++)
+                            {
+                                if (bytes[i] != fs.ReadByte())
+                                {
+                                    fs.Close();
+                                    return false;
+                                }
+                            }
+                            fs.Close();
+                        }
+
+                        if (isDelFromStore)
+                        {
+                            my.Remove(cer);
+                        }
                     }
                 }
             }
-            my.Close();
+            finally
+            {
+                my.Close();
+            }
             my = null;
-            return true;
+            return found;
         }
 
         /// <summary>
@@ -124,37 +131,44 @@ namespace Zalriza.Common
             subjectName = "CN=" + subjectName;
             X509Store my = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             my.Open(OpenFlags.ReadWrite);
-
-            X509Certificate2Enumerator enumerator = my.Certificates.GetEnumerator();
-            while (enumerator.MoveNext())
+            bool found = false;
+            try
             {
-                X509Certificate2 cer = enumerator.Current;
-                if (cer.Subject == subjectName)
+                X509Certificate2Enumerator enumerator = my.Certificates.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    byte[] bytes = cer.Export(X509ContentType.Cert);
-                    using (FileStream fs = new FileStream(cerFileName, FileMode.Create))
+                    X509Certificate2 cer = enumerator.Current;
+                    if (cer.Subject == subjectName)
                     {
-                        for (int i = 0; i < bytes.Length; i++)
+                        found = true;
+                        byte[] bytes = cer.Export(X509ContentType.Cert);
+                        using (FileStream fs = new FileStream(cerFileName, FileMode.Create))
                         {
-                            fs.WriteByte(bytes[i]);
-                        }
-                        fs.Seek(0, SeekOrigin.Begin);
-
-                        for (int i = 0; i < fs.Length; i++)
-                        {
-                            if (bytes[i] != fs.ReadByte())
+                            for (int i = 0; i < bytes.Length; i++)
                             {
-                                fs.Close();
-                                return false;
+                                fs.WriteByte(bytes[i]);
                             }
-                        }
-                        fs.Close();
-                    } 
+                            fs.Seek(0, SeekOrigin.Begin);
+
+                            for (int i = 0; i < fs.Length; i++)
+                            {
+                                if (bytes[i] != fs.ReadByte())
+                                {
+                                    fs.Close();
+                                    return false;
+                                }
+                            }
+                            fs.Close();
+                        } 
+                    }
                 }
             }
-            my.Close();
+            finally
+            {
+                my.Close();
+            }
             my = null;
-            return true;
+            return found;
         }
 
 
@@ -205,6 +219,7 @@ namespace Zalriza.Common
                 X509Certificate2 cer = enumerator.Current;
                 if (cer.Subject == subjectName)
                 {
+                    my.Close();
                     return cer;
                 }
             }
@@ -413,7 +428,7 @@ namespace Zalriza.Common
 
             strJSON = "{\"Code\":" + "0"
                 + ", \"Reason\":\"成功\" , \"CertSN\":\"" + selectedCert.SerialNumber
-                + "\", \"SubjectName\":\"" + selectedCert.SubjectName
+                + "\", \"SubjectName\":\"" + HttpUtility.JavaScriptStringEncode(selectedCert.SubjectName)
                 + "\",  \"CertRawData\":\"" + certData + "\"}";
             return strJSON;
         }
