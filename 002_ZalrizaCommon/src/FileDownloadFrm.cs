@@ -374,7 +374,7 @@ namespace Zalriza.Common
                     xElem2.SetAttribute("value", appValue);
                     xNode.AppendChild(xElem2);
                 }
-                doc.Save(Application.StartupPath + "\\" + path);
+                doc.Save(path);
             }
             catch (XmlException ex)
             {
@@ -390,20 +390,21 @@ namespace Zalriza.Common
             string filePath = Dir + "FileDownload/FileDownload.xml";
             try
             {
-                WebClient wc = new WebClient();
-                Stream stream = wc.OpenRead(filePath);
-                XmlTextReader reader = new XmlTextReader(stream);
-                reader.XmlResolver = null;
-                while (reader.Read())
+                using (WebClient wc = new WebClient())
+                using (Stream stream = wc.OpenRead(filePath))
                 {
-                    if (reader.Name == "UpdateTime")
+                    XmlTextReader reader = new XmlTextReader(stream);
+                    reader.XmlResolver = null;
+                    while (reader.Read())
                     {
-                        date = reader.GetAttribute("Date");
-                        break;
+                        if (reader.Name == "UpdateTime")
+                        {
+                            date = reader.GetAttribute("Date");
+                            break;
+                        }
                     }
+                    reader.Close();
                 }
-                reader.Close();
-                stream.Close();
             }
             catch (WebException wex)
             {
@@ -522,10 +523,11 @@ namespace Zalriza.Common
             WebClient wc = new WebClient();
             DataSet cDs = new DataSet();
             cDs.Locale = CultureInfo.InvariantCulture;
+            Stream stream = null;
 
             try
             {
-                Stream stream = wc.OpenRead(filePath);
+                stream = wc.OpenRead(filePath);
                 cDs.ReadXml(stream);
                 DataTable updateTable = cDs.Tables["UpdateFileList"];
                 StringBuilder updateFiles = new StringBuilder();
@@ -548,10 +550,18 @@ namespace Zalriza.Common
             catch (WebException)
             {
             }
+            finally
+            {
+                if (stream != null)
+                    stream.Close();
+                wc.Dispose();
+            }
             return tempfilenames;
         }
         private void UpdaterManyProjectStart()
         {
+            this.downWebClient.Dispose();
+            this.downWebClient = new WebClient();
             float tempf = 0;
             //当前下载进度改变时的操作
             this.downWebClient.DownloadProgressChanged += (wcsender, ex) =>
@@ -666,6 +676,7 @@ namespace Zalriza.Common
                 }
             }
 
+            count = arrayDownFiles.Count;
             try
             {
                 UpdaterManyProjectStart();
