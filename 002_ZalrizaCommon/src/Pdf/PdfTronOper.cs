@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using pdftron.PDF;
 
 namespace Zalriza.Common.Pdf
@@ -29,27 +30,49 @@ namespace Zalriza.Common.Pdf
                     Directory.CreateDirectory(pdfPath);
                 }
 
-                FileStream fsPdf = new FileStream(pdfFileName, FileMode.Open, FileAccess.Read);
-                PDFDoc doc = new PDFDoc(fsPdf);
-                fsPdf.Close();
-                int count = doc.GetPageCount();
-                string fileName = string.Empty;
-                for (int i = 0; i < count; i++)
+                PDFDoc doc;
+                using (FileStream fsPdf = new FileStream(pdfFileName, FileMode.Open, FileAccess.Read))
                 {
-                    fileName = pdfPath + "\\" + string.Format("img-{0}.png", i + 1);
-                    if (File.Exists(fileName))
+                    doc = new PDFDoc(fsPdf);
+                }
+                int count;
+                try
+                {
+                    count = doc.GetPageCount();
+                    string fileName = string.Empty;
+                    for (int i = 0; i < count; i++)
                     {
-                        File.Delete(fileName);
+                        fileName = pdfPath + "\\" + string.Format("img-{0}.png", i + 1);
+                        if (File.Exists(fileName))
+                        {
+                            File.Delete(fileName);
+                        }
                     }
                 }
-                doc.Close();
-                strResult = "{\"Code\":0, \"Reason\":\"成功\", \"FilePath\":\"" + pdfFileName + "\", \"PageCount\":" + count + "}";
+                finally
+                {
+                    doc.Close();
+                }
+                strResult = "{\"Code\":0, \"Reason\":\"成功\", \"FilePath\":\"" + JsonEscape(pdfFileName) + "\", \"PageCount\":" + count + "}";
             }
             catch (Exception ex)
             {
-                strResult = "{\"Code\":-2, \"Reason\":\"错误:" + ex.Message + "\"}";
+                strResult = "{\"Code\":-2, \"Reason\":\"错误:" + JsonEscape(ex.Message) + "\"}";
             }
             return strResult;
+        }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null) return string.Empty;
+            StringBuilder sb = new StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                else if (c < 0x20) sb.AppendFormat("\\u{0:x4}", (int)c);
+                else sb.Append(c);
+            }
+            return sb.ToString();
         }
     }
 }
