@@ -42,9 +42,11 @@ namespace Spire.Pdf
 
     public class PdfPageBase
     {
-        internal PdfPageBase(SizeF size) { Canvas = new PdfCanvas(size); }
+        internal PdfPageBase(SizeF size) { Canvas = new PdfCanvas(size); Size = size; }
 
         public PdfCanvas Canvas { get; }
+
+        public SizeF Size { get; }
     }
 
     public class PdfPageCollection

@@ -38,24 +38,29 @@ namespace Zalriza.Common.Pdf
                 // 创建一个PdfDocument类的对象
                 PdfDocument doc = new PdfDocument();     
 
-                // 加载指定路径下的PDF
-                doc.LoadFromFile(fileName);
+                try
+                {
+                    // 加载指定路径下的PDF
+                    doc.LoadFromFile(fileName);
 
-                pdfInfo.Author = doc.DocumentInformation.Author;
-                pdfInfo.Creator = doc.DocumentInformation.Creator;
-                pdfInfo.Keywords = doc.DocumentInformation.Keywords;
-                pdfInfo.Subject = doc.DocumentInformation.Subject;
-                pdfInfo.Title = doc.DocumentInformation.Title;
-                pdfInfo.Producer = doc.DocumentInformation.Producer;
-                // Width and Height come from the document-level PageSettings rather than from any
-                // page in doc.Pages, so one size is reported whatever the individual pages
-                // measure.
-                pdfInfo.Width = doc.PageSettings.Width;
-                pdfInfo.Height = doc.PageSettings.Height;
-                pdfInfo.PageCount = doc.Pages.Count;
-                pdfInfo.Version = doc.FileInfo.Version.ToString();
-                doc.Close();
-                return pdfInfo;
+                    pdfInfo.Author = doc.DocumentInformation.Author;
+                    pdfInfo.Creator = doc.DocumentInformation.Creator;
+                    pdfInfo.Keywords = doc.DocumentInformation.Keywords;
+                    pdfInfo.Subject = doc.DocumentInformation.Subject;
+                    pdfInfo.Title = doc.DocumentInformation.Title;
+                    pdfInfo.Producer = doc.DocumentInformation.Producer;
+                    // Width and Height come from the first page in doc.Pages when there is one, so
+                    // that page's actual size is reported rather than the defaults for new pages.
+                    pdfInfo.Width = doc.Pages.Count > 0 ? doc.Pages[0].Size.Width : doc.PageSettings.Width;
+                    pdfInfo.Height = doc.Pages.Count > 0 ? doc.Pages[0].Size.Height : doc.PageSettings.Height;
+                    pdfInfo.PageCount = doc.Pages.Count;
+                    pdfInfo.Version = doc.FileInfo.Version.ToString();
+                    return pdfInfo;
+                }
+                finally
+                {
+                    doc.Close();
+                }
             }
             catch (Exception e)
             {
@@ -73,8 +78,9 @@ namespace Zalriza.Common.Pdf
         public static string ConvertPdfToImage(string pdfFileName, string pdfPath)
         {
             // The result is a JSON-shaped string built by concatenation: code 0 with PageCount
-            // once the loop has finished, or code -2 carrying the exception message when clearing
-            // the folder, opening the file or rendering throws.
+            // once every page has been saved, code -3 when saving a page fails, or code -2
+            // carrying the exception message when clearing the folder, opening the file or
+            // rendering throws.
             string resultInfo = "{\"Code\":-1, \"Reason\":\"异常操作\"}";
             try
             {
@@ -95,54 +101,75 @@ namespace Zalriza.Common.Pdf
                 FileStream fsW = new FileStream(pdfFileName, FileMode.Open, FileAccess.Read); 
                 // The document is built from the open stream, and the stream is closed straight
                 // after construction, before any page is rendered.
-                PdfDocument doc = new PdfDocument(fsW);
-
-                // 关闭引用
-                fsW.Close();
+                PdfDocument doc;
+                try
+                {
+                    doc = new PdfDocument(fsW);
+                }
+                finally
+                {
+                    // 关闭引用
+                    fsW.Close();
+                }
                  
                 
                 // 获取Pdf页数
                 int pageCount = doc.Pages.Count;
+                bool pageFailed = false;
 
-                // Page indexes start at 0 for SaveAsImage, but file names start at 1: index 0
-                // writes pdfPath\img-1.png and index 2 writes pdfPath\img-3.png.
-                for (int i = 0; i < doc.Pages.Count; i++)
+                try
                 {
-                    string outFile = pdfPath +"\\" + string.Format("img-{0}.png", (i+1));
-                    if (File.Exists(outFile))
+                    // Page indexes start at 0 for SaveAsImage, but file names start at 1: index 0
+                    // writes pdfPath\img-1.png and index 2 writes pdfPath\img-3.png.
+                    for (int i = 0; i < doc.Pages.Count; i++)
                     {
-                        File.Delete(outFile);
-                    } 
+                        string outFile = pdfPath +"\\" + string.Format("img-{0}.png", (i+1));
+                        if (File.Exists(outFile))
+                        {
+                            File.Delete(outFile);
+                        } 
 
-                    //转换pdf为图片格式
-                    using (System.Drawing.Image image = doc.SaveAsImage(i))
-                    {
-                        // A failed save of one page is caught here, so the loop carries on with
-                        // the remaining pages instead of leaving through the outer catch.
-                        try
+                        //转换pdf为图片格式
+                        using (System.Drawing.Image image = doc.SaveAsImage(i))
                         {
-                            image.Save(outFile, System.Drawing.Imaging.ImageFormat.Png);
-                        }
-                        catch (Exception ex)
-                        {
-                            resultInfo = "{\"Code\":-3, \"Reason\":\"错误:"+ ex.Message +"\"}";
-                        }
-                       
-                    };
+                            // A failed save of one page is caught here, so the loop carries on with
+                            // the remaining pages instead of leaving through the outer catch.
+                            try
+                            {
+                                image.Save(outFile, System.Drawing.Imaging.ImageFormat.Png);
+                            }
+                            catch (Exception ex)
+                            {
+                                pageFailed = true;
+                                resultInfo = "{\"Code\":-3, \"Reason\":\"错误:"+ EscapeJson(ex.Message) +"\"}";
+                            }
+                           
+                        };
+                    }
                 }
-
-                // 释放PdfDocument 对象
-                doc.Close();
+                finally
+                {
+                    // 释放PdfDocument 对象
+                    doc.Close();
+                }
 
                 // pageCount was read once before the loop, so a three-page file gives {"Code":0,
                 // "Reason":"成功", "PageCount":3}.
-                resultInfo = "{\"Code\":0, \"Reason\":\"成功\",  \"PageCount\":" + pageCount.ToString() + "}";
+                if (!pageFailed)
+                {
+                    resultInfo = "{\"Code\":0, \"Reason\":\"成功\",  \"PageCount\":" + pageCount.ToString() + "}";
+                }
             }
             catch (System.Exception ex)
             {
-                resultInfo = "{\"Code\":-2, \"Reason\":\"错误:" + ex.Message + "\"}";
+                resultInfo = "{\"Code\":-2, \"Reason\":\"错误:" + EscapeJson(ex.Message) + "\"}";
             }
             return resultInfo;
+        }
+
+        private static string EscapeJson(string s)
+        {
+            return (s ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t");
         }
 
         //将 PDF 转换成 Word
@@ -150,9 +177,15 @@ namespace Zalriza.Common.Pdf
         {
             PdfDocument htmldoc = new PdfDocument(); 
             // There is no try/catch, so load and save errors propagate straight to the caller.
-            htmldoc.LoadFromFile(pdfFileName);
-            htmldoc.SaveToFile(wordFileName, FileFormat.DOC);
-            htmldoc.Close();
+            try
+            {
+                htmldoc.LoadFromFile(pdfFileName);
+                htmldoc.SaveToFile(wordFileName, FileFormat.DOC);
+            }
+            finally
+            {
+                htmldoc.Close();
+            }
         }
 
         /// <summary>
@@ -166,9 +199,15 @@ namespace Zalriza.Common.Pdf
           
             // htmlUrl is handed to Spire.PDF's HTML loader, which lays the page out into PDF pages
             // before the whole document is saved to pdfFileName.
-            doc.LoadFromHTML(htmlUrl, false, true, true);
-            doc.SaveToFile(pdfFileName);
-            doc.Close();
+            try
+            {
+                doc.LoadFromHTML(htmlUrl, false, true, true);
+                doc.SaveToFile(pdfFileName);
+            }
+            finally
+            {
+                doc.Close();
+            }
         }
 
         /// <summary>
@@ -181,9 +220,15 @@ namespace Zalriza.Common.Pdf
             Spire.Pdf.PdfDocument doc = new Spire.Pdf.PdfDocument();
             // The whole document is loaded and written out in one SaveToFile call with
             // FileFormat.HTML; errors propagate to the caller.
-            doc.LoadFromFile(pdfFileName);
-            doc.SaveToFile(htmlFileName, FileFormat.HTML);
-            doc.Close();
+            try
+            {
+                doc.LoadFromFile(pdfFileName);
+                doc.SaveToFile(htmlFileName, FileFormat.HTML);
+            }
+            finally
+            {
+                doc.Close();
+            }
         }
 
         /// <summary>
@@ -196,9 +241,15 @@ namespace Zalriza.Common.Pdf
             Spire.Pdf.PdfDocument doc = new Spire.Pdf.PdfDocument();
             // Data flows from xpsFileName into pdfFileName: the XPS file is loaded and saved as a
             // PDF.
-            doc.LoadFromXPS(xpsFileName);
-            doc.SaveToFile(pdfFileName);
-            doc.Close();
+            try
+            {
+                doc.LoadFromXPS(xpsFileName);
+                doc.SaveToFile(pdfFileName);
+            }
+            finally
+            {
+                doc.Close();
+            }
         }
 
         /// <summary>
@@ -211,9 +262,15 @@ namespace Zalriza.Common.Pdf
             Spire.Pdf.PdfDocument doc = new Spire.Pdf.PdfDocument();
             // Data flows from pdfFileName into xpsFileName: the PDF is loaded and saved with
             // FileFormat.XPS.
-            doc.LoadFromFile(pdfFileName);
-            doc.SaveToFile(xpsFileName, FileFormat.XPS);
-            doc.Close();
+            try
+            {
+                doc.LoadFromFile(pdfFileName);
+                doc.SaveToFile(xpsFileName, FileFormat.XPS);
+            }
+            finally
+            {
+                doc.Close();
+            }
         }
 
         /// <summary>
@@ -231,9 +288,9 @@ namespace Zalriza.Common.Pdf
 
         public static bool PDFWatermarkSeal(string inputfilepath, string outputfilepath, Bitmap imgSeal, int iPageIndex, int sealWidth, int sealHeight, float top, float left)
         {
+            PdfDocument pdfVar = new PdfDocument();
             try
             {
-                PdfDocument pdfVar = new PdfDocument();
                 pdfVar.LoadFromFile(inputfilepath);
                 // iPageIndex is zero-based, so an index equal to or above the page count returns
                 // false before anything is drawn. Any other exception, from loading, drawing or
@@ -253,12 +310,15 @@ namespace Zalriza.Common.Pdf
                 // The stamped copy goes to outputfilepath, and the file at inputfilepath is not
                 // rewritten unless both paths are the same.
                 pdfVar.SaveToFile(outputfilepath);
-                pdfVar.Close();
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                pdfVar.Close();
             }
         }
 
@@ -276,9 +336,9 @@ namespace Zalriza.Common.Pdf
         /// <returns>true成功,false失败</returns>
         public static bool PDFWatermarkBmp(string inputfilepath, string outputfilepath, Bitmap bmpSign, int iPageIndex, int bmpWidth, int bmpHeight, float top, float left)
         {
+            PdfDocument pdfVar = new PdfDocument();
             try
             {
-                PdfDocument pdfVar = new PdfDocument();
                 pdfVar.LoadFromFile(inputfilepath);
                 // Same page rule as the seal overload: an index at or beyond the page count
                 // returns false, and every exception is turned into false.
@@ -293,12 +353,15 @@ namespace Zalriza.Common.Pdf
                 // given, with no millimetre conversion, so they are read directly as PDF points.
                 pageVar.Canvas.DrawImage(pdfImgSign, top, left, bmpWidth, bmpHeight);
                 pdfVar.SaveToFile(outputfilepath);
-                pdfVar.Close();
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                pdfVar.Close();
             }
         }
 
@@ -313,9 +376,9 @@ namespace Zalriza.Common.Pdf
         /// <returns></returns>
         public static bool PDFWatermarkSeal(string inputfilepath, string outputfilepath, string pfxPath, string modelPicName, int iPageIndex, int sealWidth, int sealHeight, float top, float left)
         {
+            PdfDocument pdfVar = new PdfDocument();
             try
             {
-                PdfDocument pdfVar = new PdfDocument();
                 pdfVar.LoadFromFile(inputfilepath);
                 if (iPageIndex >= pdfVar.Pages.Count)
                 {
@@ -351,12 +414,15 @@ namespace Zalriza.Common.Pdf
                 signature.ConfiguerGraphicPath = modelPicName;
                 signature.DocumentPermissions = PdfCertificationFlags.ForbidChanges;//设置电子签名文档权限为禁止修改
                 pdfVar.SaveToFile(outputfilepath);
-                pdfVar.Close();
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                pdfVar.Close();
             }
         }
 
@@ -370,9 +436,9 @@ namespace Zalriza.Common.Pdf
         /// <returns></returns>
         public static bool PDFWatermarkBmp(string inputfilepath, string outputfilepath, string pfxPath, string modelPicName, int iPageIndex, int bmpWidth, int bmpHeight, float top, float left)
         {
+            PdfDocument pdfVar = new PdfDocument();
             try
             {
-                PdfDocument pdfVar = new PdfDocument();
                 pdfVar.LoadFromFile(inputfilepath);
                 if (iPageIndex >= pdfVar.Pages.Count)
                 {
@@ -395,12 +461,15 @@ namespace Zalriza.Common.Pdf
                 // later change to its permissions in this method.
                 signature.DocumentPermissions = PdfCertificationFlags.AllowFormFill;
                 pdfVar.SaveToFile(outputfilepath);
-                pdfVar.Close();
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                pdfVar.Close();
             }
         }
 
@@ -415,9 +484,9 @@ namespace Zalriza.Common.Pdf
         /// <returns></returns>
         public static bool PDFWatermark(string inputfilepath, string outputfilepath, string modelPicName, float top, float left)
         {
+            PdfDocument pdfVar = new PdfDocument();
             try
             {
-                PdfDocument pdfVar = new PdfDocument();
                 pdfVar.LoadFromFile(inputfilepath);
                 // Every page is stamped. A document with no pages draws nothing but is still saved
                 // and returns true.
@@ -439,12 +508,15 @@ namespace Zalriza.Common.Pdf
                     pageVar.Canvas.DrawImage(image, top, left, width, height);
                 }
                 pdfVar.SaveToFile(outputfilepath);
-                pdfVar.Close();
                 return true;
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                pdfVar.Close();
             }
         }
     }
