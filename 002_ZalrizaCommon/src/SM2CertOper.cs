@@ -222,7 +222,7 @@ namespace Zalriza.Common
             byte[] c1Bbyte = C1.GetOctets();
             byte[] c2Bbyte = C2.GetOctets();
             byte[] c3Bbyte = C3.GetOctets();
-            if (c1Bbyte == null || c2Bbyte == null || c3Bbyte == null || c1Bbyte.Length < 64 || c3Bbyte.Length != 32) { return null; }
+            if (c1Bbyte == null || c2Bbyte == null || c3Bbyte == null || c1Bbyte.Length < 65 || c3Bbyte.Length != 32) { return null; }
             byte[] pubKey = new byte[64];
             Array.Copy(c1Bbyte, 1, pubKey, 0, 64);
             byte[] c1c3c2 = new byte[pubKey.Length + c2Bbyte.Length + c3Bbyte.Length];
@@ -304,7 +304,7 @@ namespace Zalriza.Common
 
                 return metohdSM3Hashed;
             }
-            catch (Exception e) { }
+            catch (Exception e) { MyLog.WritLog("SM3摘要异常:" + e.Message); }
             return null;
         }
         // 传入数据摘要
@@ -319,7 +319,7 @@ namespace Zalriza.Common
 
                 return metohdSM3Hashed;
             }
-            catch (Exception e) { }
+            catch (Exception e) { MyLog.WritLog("SM3摘要异常:" + e.Message); }
             return null;
         }
         // 传入密钥摘要，不验证，此方法需确认传入密钥相互匹配
@@ -348,7 +348,7 @@ namespace Zalriza.Common
 
                 return metohdSM3Hashed;
             }
-            catch (Exception e) { }
+            catch (Exception e) { MyLog.WritLog("SM3摘要异常:" + e.Message); }
             return null;
         }
         #endregion
@@ -445,27 +445,31 @@ namespace Zalriza.Common
             }
             try
             {
-                if (File.Exists(filename))
-                {
-                    File.Delete(filename);
-                }
-
                 WebRequest req = WebRequest.Create(new Uri(sCrlUrl));
-                HttpWebResponse rsp = (HttpWebResponse)req.GetResponse();
-                Stream sTemp = rsp.GetResponseStream();
-                Stream sFile = File.Create(filename);
-                byte[] fByte = new byte[1024];
-                int fNum = 0;
-                do
+                using (HttpWebResponse rsp = (HttpWebResponse)req.GetResponse())
+                using (Stream sTemp = rsp.GetResponseStream())
                 {
-                    fNum = sTemp.Read(fByte, 0, fByte.Length);
-                    if (fNum > 0) { sFile.Write(fByte, 0, fNum); }
-                } while (fNum > 0);
-                sFile.Close();
-                sTemp.Close();
+                    if (File.Exists(filename))
+                    {
+                        File.Delete(filename);
+                    }
+                    using (Stream sFile = File.Create(filename))
+                    {
+                        byte[] fByte = new byte[1024];
+                        int fNum = 0;
+                        do
+                        {
+                            fNum = sTemp.Read(fByte, 0, fByte.Length);
+                            if (fNum > 0) { sFile.Write(fByte, 0, fNum); }
+                        } while (fNum > 0);
+                        sFile.Close();
+                    }
+                    sTemp.Close();
+                }
                 if (caname.Contains("天威诚信"))
                 {
                     string tmpfile = @"C:\tmp\tmp.crl";
+                    if (File.Exists(tmpfile)) { File.Delete(tmpfile); }
                     File.Move(filename, tmpfile);
                     using (FileStream FStream = new FileStream(tmpfile, FileMode.Open, FileAccess.Read))
                     {
@@ -566,7 +570,7 @@ namespace Zalriza.Common
         public static string GetCertInfo(string certB64)
         {
             X509Certificate2 cert = new X509Certificate2(Convert.FromBase64String(certB64));
-            return cert.FriendlyName;
+            return cert.GetNameInfo(X509NameType.SimpleName, false);
         }
         //字符转Hex
         public static string HexEncode(byte[] data)
