@@ -43,7 +43,8 @@ if(j == addresses.Length)break;
  //建立连接
  IPEndPoint ipEndpoint = new IPEndPoint(addresses[j], 123);
  
- Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+ using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+ {
  socket.Connect(ipEndpoint);
  socket.ReceiveTimeout = 300;
  //发送Ntp服务器 请求时间 
@@ -51,6 +52,7 @@ if(j == addresses.Length)break;
  //接受Ntp服务器 时间数据
  socket.Receive(data);
  socket.Close();
+ }
  isok = true;
  break;
  }catch(Exception ex1)
