@@ -107,6 +107,11 @@ namespace Zalriza.Common.XML
                 // The table is written through XmlSerializer, and the writer is closed before the
                 // builder is read so its buffered output reaches the string. A null table gives an
                 // empty string.
+                if (string.IsNullOrEmpty(dt.TableName))
+                {
+                    dt = dt.Copy();
+                    dt.TableName = "Table";
+                }
                 System.Xml.XmlWriter writer = XmlWriter.Create(sb);
                 System.Xml.Serialization.XmlSerializer xmlSer = new System.Xml.Serialization.XmlSerializer(typeof(DataTable));
                 xmlSer.Serialize(writer, dt);
