@@ -188,9 +188,16 @@ namespace Zalriza.Common
 			string contentType = "application/octet-stream";
 			// The whole file goes into one array sized from the stream length, so Convert.ToInt32
 			// throws for files over the Int32 range.
-			byte []postData =new byte[fs.Length];
-			fs.Read(postData, 0,Convert.ToInt32(fs.Length));
-			fs.Close();
+			byte []postData;
+			try
+			{
+				postData =new byte[fs.Length];
+				fs.Read(postData, 0,Convert.ToInt32(fs.Length));
+			}
+			finally
+			{
+				fs.Close();
+			}
 
       CreateBytes myHelper = new CreateBytes();
       ArrayList alParams = new ArrayList();
@@ -203,10 +210,17 @@ namespace Zalriza.Common
       byte[]content;
 			myHelper.UploadData("http://localhost/UploadData/UploadAvatar.aspx", upload, out content);
       Directory.CreateDirectory(Path.GetDirectoryName("c:\\response.text")); // under Mono (MONO_IOMAP) a folder "c:" of the working folder
-      using (FileStream sr = 
-               new FileStream( "c:\\response.text", FileMode.Create, FileAccess.Write, FileShare.Read))
+      try
       {
-        sr.Write(content, 0, content.Length);
+        using (FileStream sr = 
+                 new FileStream( "c:\\response.text", FileMode.Create, FileAccess.Write, FileShare.Read))
+        {
+          sr.Write(content, 0, content.Length);
+        }
+      }
+      catch (UnauthorizedAccessException ex)
+      {
+        MessageBox.Show(ex.Message);
       }
 
 			txtResponse.Text = Encoding.UTF8.GetString(content);
