@@ -182,7 +182,7 @@ namespace Zalriza.Common.gm
                 ecc_cipher[i + 64 + 64 + 32 + 4] = cipher[i + 32 + 32 + 1];
             }
 
-            byte[] _len = System.Text.Encoding.UTF8.GetBytes(mLen.ToString());
+            byte[] _len = BitConverter.GetBytes(mLen);
             for (int i = 0; i < _len.Length; i++)
             {
                 ecc_cipher[(64 + 64 + 32) + i] = _len[i];
@@ -571,13 +571,13 @@ namespace Zalriza.Common.gm
                 
                 byte[] x = c1.XCoord.ToBigInteger().ToByteArrayUnsigned();
                 byte[] y = c1.YCoord.ToBigInteger().ToByteArrayUnsigned();
-                for (int j = 0; j < y.Length; j++)
+                for (int j = 0; j < x.Length; j++)
                 {
-                    ecc_cipher.XCoordinate[j + 32] = y[j];
+                    ecc_cipher.XCoordinate[j + 32] = x[j];
                 }
-                for (int k = 0; k < x.Length; k++)
+                for (int k = 0; k < y.Length; k++)
                 {
-                    ecc_cipher.YCoordinate[k + 32] = x[k];
+                    ecc_cipher.YCoordinate[k + 32] = y[k];
                 }
 
                 int length = source.Length + 64 + 64 + 32 + 4;
@@ -625,9 +625,8 @@ namespace Zalriza.Common.gm
 
             SM2 sm2 = SM2.Instance;
 
-            byte[] sm2_ks = ((Asn1Object)Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(
-                (AsymmetricKeyParameter)new PemReader(new StringReader(Encoding.UTF8.GetString(privateKey)),
-                new MyPasswordFinder("")).ReadObject()).ToAsn1Object()).GetEncoded("UTF-8");
+            byte[] sm2_ks = ((ECPrivateKeyParameters)new PemReader(new StringReader(Encoding.UTF8.GetString(privateKey)),
+                new MyPasswordFinder("")).ReadObject()).D.ToByteArrayUnsigned();
             BigInteger ks = new BigInteger(1, sm2_ks);
 
 
@@ -655,10 +654,10 @@ namespace Zalriza.Common.gm
 
             for (int i = 0; i < 32; i++)
             {
-                ecc_cipher.XCoordinate[i] = encryptedData[i];
-                ecc_cipher.YCoordinate[i] = encryptedData[i + 64];
-                x[i] = encryptedData[i];
-                y[i] = encryptedData[i + 64];
+                ecc_cipher.XCoordinate[i] = encryptedData[i + 32];
+                ecc_cipher.YCoordinate[i] = encryptedData[i + 96];
+                x[i] = encryptedData[i + 32];
+                y[i] = encryptedData[i + 96];
             }
             BigInteger g1 = new BigInteger(1, x);
             BigInteger g2 = new BigInteger(1, y);
@@ -680,12 +679,17 @@ namespace Zalriza.Common.gm
             cipher.Init_dec(ks, c1);
 
            
-            cipher.Decrypt(c3);
+            cipher.Decrypt(inData);
 
             
-            cipher.Dofinal(inData);
+            byte[] digest = new byte[32];
+            cipher.Dofinal(digest);
+            if (!Arrays.ConstantTimeAreEqual(c3, digest))
+            {
+                return null;
+            }
 
-            return c3;
+            return inData;
 
         }
 
@@ -902,7 +906,7 @@ namespace Zalriza.Common.gm
 
 
             //公钥验签
-            Boolean flag = Verify_bykey(IDA, Hex.Decode(UserKey), source, dd);
+            Boolean flag = Verify_bykey(IDA, Hex.Decode(UserKey), source, userKey);
 
             byte[] sig1 = Sign_bykey(IDA, Hex.Decode(userD),source);
             Boolean flag1 = Verify_bykey(IDA, Hex.Decode(UserKey), source, sig1);
@@ -912,7 +916,7 @@ namespace Zalriza.Common.gm
             String kk=Encoding.UTF8.GetString(Hex.Encode(pp));
 
 
-            String yyy = Hex.ToHexString(Decrypt_bykey(Hex.Decode(userD), userKey));
+            String yyy = Hex.ToHexString(Decrypt_bykey(Hex.Decode(userD), pp));
 
             Console.ReadLine();
            
