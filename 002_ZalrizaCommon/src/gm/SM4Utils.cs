@@ -277,7 +277,10 @@ namespace Zalriza.Common.gm
                     {
                         fs.Write(decrypted, 0, decrypted.Length);
                     }
-                    ArrayUtility.IsEqual(encBytes, decrypted);
+                    if (!ArrayUtility.IsEqual(encBytes, decrypted))
+                    {
+                        Console.Out.WriteLine("解密结果与原文不一致");
+                    }
                 }
             }
         }
