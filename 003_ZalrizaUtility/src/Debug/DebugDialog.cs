@@ -48,9 +48,9 @@ namespace Zalriza.Utility.Debug
         private void DebugDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             Hide();
-            // Cancelling the close keeps the form from being disposed, so later Log calls and Init
+            // Cancelling a user close keeps the form from being disposed, so later Log calls and Init
             // still work on the hidden window.
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
         }
 
         protected override void Dispose(bool disposing)
