@@ -129,8 +129,11 @@ namespace Zalriza.Utility.Helper
         public static void CompressImgFile(string srcFile, string destFile, long level)
         {
             // The loaded image is copied into a new Bitmap, and that copy is what gets compressed.
-            var srcBitMap = new Bitmap(Image.FromFile(srcFile));
-            Compress(srcBitMap, destFile, level);
+            using (var srcImage = Image.FromFile(srcFile))
+            using (var srcBitMap = new Bitmap(srcImage))
+            {
+                Compress(srcBitMap, destFile, level);
+            }
         }
 
         /// <summary>
@@ -377,6 +380,7 @@ namespace Zalriza.Utility.Helper
                 }
                 result[index] = newBitmap;
             }
+            originalBitmap.Dispose();
             return result;
         }
 
