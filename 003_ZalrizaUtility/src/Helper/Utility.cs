@@ -20,13 +20,19 @@ namespace Zalriza.Utility.Helper
         {
             // GetTempFileName creates an empty file, which Truncate then opens for reading and
             // writing.
-            return new FileStream(Path.GetTempFileName(), FileMode.Truncate, FileAccess.ReadWrite);
+            return new FileStream(Path.GetTempFileName(), FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
         }
 
         public static Stream TempStream(Stream s, long length = 0)
         {
             string tempFileName = null;
-            return TempStream(s, ref tempFileName, length);
+            var result = TempStream(s, ref tempFileName, length);
+            if (tempFileName != null)
+            {
+                result.Dispose();
+                result = new FileStream(tempFileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
+            }
+            return result;
         }
 
         /// <summary>
