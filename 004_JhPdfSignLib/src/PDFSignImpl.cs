@@ -80,7 +80,13 @@ namespace JhPdfSignLib
         /// </summary>
         ~PDFSignImpl()
         {
-            iTextRelease();
+            try
+            {
+                iTextRelease();
+            }
+            catch (System.Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -247,8 +253,7 @@ namespace JhPdfSignLib
             {
                 PdfReader reader = new PdfReader(srcFile);
                 PdfStamper stamp = new PdfStamper(reader, new System.IO.FileStream(desFile, System.IO.FileMode.CreateNew));
-                stamp.SetEncryption(Encoding.UTF8.GetBytes(userPassWord), null, PdfWriter.ALLOW_MODIFY_CONTENTS, false);
-                stamp.SetEncryption(Encoding.UTF8.GetBytes(userPassWord), null, PdfWriter.ALLOW_COPY, false);
+                stamp.SetEncryption(Encoding.UTF8.GetBytes(userPassWord), null, PdfWriter.ALLOW_MODIFY_CONTENTS | PdfWriter.ALLOW_COPY, PdfWriter.ENCRYPTION_AES_128);
                 stamp.Close();
                 reader.Close();
             }
@@ -650,7 +655,7 @@ namespace JhPdfSignLib
             try
             {
                 //文件流
-                FileStream fo = new FileStream(pdfpath, FileMode.OpenOrCreate);
+                FileStream fo = new FileStream(pdfpath, FileMode.Create);
                 int bufferSize = 512 * 1024;
                 byte[] btmp = new byte[bufferSize];
                 BufferedStream buffStream = new BufferedStream(fo);
@@ -790,7 +795,7 @@ namespace JhPdfSignLib
             {
                 //R,G,B
                 string[] colors = color.Split(',');
-                if (colors.Length > 1 && colors.Length <= 3)
+                if (colors.Length > 2 && colors.Length <= 3)
                 {
                     R = Convert.ToInt32(colors[0]);
                     G = Convert.ToInt32(colors[1]);
@@ -839,7 +844,7 @@ namespace JhPdfSignLib
                         drawWidth += 1 * letteLen;
                     }
 
-                    if (drawWidth >= imgWidth)
+                    if (drawWidth >= imgWidth && drawWidth > (IsChinese(temp) ? 2 : 1) * letteLen)
                     {
                         //文字数达到指定宽度进行换行，当前文字移到下一行重新计算
                         textContent = textContent.Insert(countLen, "\n");
@@ -1226,7 +1231,10 @@ namespace JhPdfSignLib
                 {
                     return "";
                 }
-                m_streamOutput = CreateBufferedStream();
+                if (m_streamOutput == null)
+                {
+                    m_streamOutput = CreateBufferedStream();
+                }
                 AcroFields fields = pdfReader.AcroFields;
                 List<String> names = fields.GetSignatureNames();
                 List<PRAcroForm.FieldInformation> infos = pdfReader.AcroForm.Fields;
@@ -2000,7 +2008,7 @@ namespace JhPdfSignLib
         /// </summary>
         private Stream CreateBufferedStream()
         {
-            return new FileStream(getCreateSignatureTmpFile(), FileMode.Create, FileAccess.ReadWrite);
+            return new FileStream(getCreateSignatureTmpFile(), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
         }
 
         /// <summary>
@@ -2737,7 +2745,10 @@ namespace JhPdfSignLib
                             exc.Add(PdfName.CONTENTS, SIGN_RANGE_SIZE * 2 + 2);
                             m_signatureAppearance.PreClose(exc, true, m_signInfo.MergeRange);
                             //增加签名
-                            this.AddSignData(m_signInfo.MergeSignResult, m_signInfo.MergeHashB64, true);
+                            if ((errCode = this.AddSignData(m_signInfo.MergeSignResult, m_signInfo.MergeHashB64, true)) > 0)
+                            {
+                                return errCode;
+                            }
 
                             reader = this.GetOutputB64();
                         }
@@ -2881,11 +2892,11 @@ namespace JhPdfSignLib
         {
             try
             {
-                System.Security.Cryptography.SHA1CryptoServiceProvider sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider();
-                sha1.TransformBlock(signature, 0, signature.Length, signature, 0);
-                sha1.TransformFinalBlock(signature, 0, 0);
+                System.Security.Cryptography.SHA256CryptoServiceProvider sha256 = new System.Security.Cryptography.SHA256CryptoServiceProvider();
+                sha256.TransformBlock(signature, 0, signature.Length, signature, 0);
+                sha256.TransformFinalBlock(signature, 0, 0);
 
-                byte[] nonce = sha1.Hash;  //摘要
+                byte[] nonce = sha256.Hash;  //摘要
 
                 iTextSharp.text.pdf.security.TSAClientBouncyCastle client = new iTextSharp.text.pdf.security.TSAClientBouncyCastle(timestampUrl);//Create the Timestamp Request object with the message digest
 
@@ -3445,7 +3456,18 @@ namespace JhPdfSignLib
             ICollection<Org.BouncyCastle.X509.X509Crl> crlList = new List<Org.BouncyCastle.X509.X509Crl>();
             Org.BouncyCastle.X509.X509CrlParser crlParser = new Org.BouncyCastle.X509.X509CrlParser();
             //从文件中添加CRL文件
-            crlList.Add(crlParser.ReadCrl(new FileStream("F:\\MySvnData\\ca21crl27.crl", FileMode.Open, FileAccess.Read)));
+            try
+            {
+                using (FileStream crlStream = new FileStream("F:\\MySvnData\\ca21crl27.crl", FileMode.Open, FileAccess.Read))
+                {
+                    crlList.Add(crlParser.ReadCrl(crlStream));
+                }
+            }
+            catch (System.Exception e)
+            {
+                MyLog.WritLog("执行VerifyCertificate失败:" + e.Message);
+                return verifyResult;
+            }
             string vd = CertificateVerification.VerifyCertificate(bcCert, crlList, DateTime.Now);
             if (vd == null) { verifyResult = 1; }
             else if (vd.Contains("revoked"))
@@ -3743,7 +3765,10 @@ namespace JhPdfSignLib
             PdfSignatureAppearance signApper = new PdfSignatureAppearance(pdfStamper.Stamper, rafsRec, AllPositions[0].page, DateTime.Now, fieldName);
             signApper.SetTempFile(getCreateSignatureTmpFile());
             signApper.Originalout = fos;
-            signApper.SignatureGraphic.SetAbsolutePosition(rafsRec.Left, rafsRec.Bottom);
+            if (signApper.SignatureGraphic != null)
+            {
+                signApper.SignatureGraphic.SetAbsolutePosition(rafsRec.Left, rafsRec.Bottom);
+            }
             signApper.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.GRAPHIC;
             signApper.Reason = "11111111";
             signApper.Contact = "22222222";
@@ -3753,6 +3778,9 @@ namespace JhPdfSignLib
             AcroFields.Item item = fields.GetFieldItem(fieldName);
             item.MarkUsed(fields, AcroFields.Item.WRITE_WIDGET);
             item.WriteToAll(PdfName.P, pdfStamper.Writer.GetPageReference(AllPositions[0].page), AcroFields.Item.WRITE_WIDGET);
+            pdfStamper.Close();
+            fos.Close();
+            pdfReader.Close();
             return "";
         }
     }

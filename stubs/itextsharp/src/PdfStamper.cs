@@ -69,6 +69,9 @@ namespace iTextSharp.text.pdf
         public virtual void SetEncryption(byte[] userPassword, byte[] ownerPassword, int permissions, bool strength128Bits)
             => S.SetEncryption(userPassword, ownerPassword, permissions, strength128Bits);
 
+        public virtual void SetEncryption(byte[] userPassword, byte[] ownerPassword, int permissions, int encryptionType)
+            => S.SetEncryption(userPassword, ownerPassword, permissions, encryptionType);
+
         /// <summary>Writes the document. A signing stamper is finished by its appearance's Close instead.</summary>
         public virtual void Close()
         {

@@ -45,6 +45,7 @@ namespace iTextSharp.text.pdf
     {
         public const int ALLOW_MODIFY_CONTENTS = 8;
         public const int ALLOW_COPY = 16;
+        public const int ENCRYPTION_AES_128 = 2;
 
         internal readonly L.PdfWriter W;
         // References taken from a signing stamper's writer: they stand for its signature dictionary

@@ -85,7 +85,7 @@ namespace iTextSharp.text.pdf.security
         }
     }
 
-    /// <summary>Asks a time-stamp server (RFC 3161, over HTTP) for a token on a SHA-1 imprint.</summary>
+    /// <summary>Asks a time-stamp server (RFC 3161, over HTTP) for a token on a SHA-256 imprint.</summary>
     public class TSAClientBouncyCastle : ITSAClient
     {
         private readonly string url;
@@ -96,7 +96,7 @@ namespace iTextSharp.text.pdf.security
         {
             var gen = new TimeStampRequestGenerator();
             gen.SetCertReq(true);
-            var request = gen.Generate(TspAlgorithms.Sha1, imprint, Org.BouncyCastle.Math.BigInteger.ValueOf(DateTime.Now.Ticks));
+            var request = gen.Generate(TspAlgorithms.Sha256, imprint, Org.BouncyCastle.Math.BigInteger.ValueOf(DateTime.Now.Ticks));
             byte[] body = request.GetEncoded();
             var http = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
             http.Method = "POST";
@@ -178,7 +178,7 @@ namespace iTextSharp.text.pdf.security
             Asn1Set unsigned = null;
             if (tsaClient != null)
             {
-                byte[] token = tsaClient.GetTimeStampToken(DigestUtilities.CalculateDigest("SHA1", sig));
+                byte[] token = tsaClient.GetTimeStampToken(DigestUtilities.CalculateDigest("SHA256", sig));
                 unsigned = new DerSet(new Attribute(Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken,
                     new DerSet(Asn1Object.FromByteArray(token))));
             }
