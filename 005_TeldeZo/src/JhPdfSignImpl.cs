@@ -587,6 +587,7 @@ namespace TeldeZo
                                 int pnSize = 0;
                                 infoTip = "三所电子印章签署:EPS_SealVerify...";
                                 retCode = Ga3CardApi.EPS_SealVerify(ESealOper.VERIFY_URL, pDevice, ptr, ref pnSize, IntPtr.Zero, IntPtr.Zero, 0);
+                                Marshal.FreeHGlobal(ptr);
                                 if (retCode != 0)
                                 {
                                     goto error;
@@ -607,6 +608,8 @@ namespace TeldeZo
                                         if (EPS_ERROR_PIN_ERROR == retCode)
                                         {
                                             MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n");
+                                            ESealOper.lastUserPinCode = null;
+                                            Ga3CardApi.EPS_Finalize(0);
                                             return ERROR_FLAG + 5147;
                                         }
                                         else
@@ -631,6 +634,7 @@ namespace TeldeZo
                                             userPinCodeFrm.m_passType = "请输入4至16位数字PIN码:";
                                             if (userPinCodeFrm.ShowDialog() != DialogResult.OK)
                                             {
+                                                Ga3CardApi.EPS_Finalize(0);
                                                 return ERROR_FLAG + 5148;
                                             }
                                             string lastUserPinCode = userPinCodeFrm.LastUserPinCode;
@@ -658,6 +662,7 @@ namespace TeldeZo
                                         {
                                             if (MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n是否重新输入？", "提示", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Cancel)
                                             {
+                                                Ga3CardApi.EPS_Finalize(0);
                                                 return ERROR_FLAG + 5149;
                                             }
                                         }
@@ -668,7 +673,7 @@ namespace TeldeZo
                                     }
                                     if (nUserpin <= 0)
                                     {
-                                        goto eps_sign;
+                                        goto error;
                                     }
                                 }
                                 eps_sign:
@@ -704,6 +709,7 @@ namespace TeldeZo
                                         Marshal.StructureToPtr(certinfo, ptrParam, false);
                                         infoTip = "三所电子印章签署:EPS_Digest circle...";
                                         retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
+                                        Marshal.FreeHGlobal(ptrParam);
                                         if (retCode == 0)
                                         {
                                             for (uint k = 16; k < 32; k++)
@@ -749,6 +755,7 @@ namespace TeldeZo
                             infoTip = "三所电子印章签署:EPS_GetLastErrString...";
                             infoTip = "三所电子印章签署:failed " + strErr;
                             MyLog.WritLog("三所电子印章,签章失败, 错误代码:" + retCode.ToString() + ",错误信息:" + strErr);
+                            Ga3CardApi.EPS_Finalize(0);
                             return ERROR_FLAG + 5151;
                         }
                     endEPS_Sign:
@@ -1085,6 +1092,7 @@ namespace TeldeZo
                                 int pnSize = 0;
                                 infoTip = "三所电子印章签署:EPS_SealVerify...";
                                 retCode = Ga3CardApi.EPS_SealVerify(ESealOper.VERIFY_URL, pDevice, ptr, ref pnSize, IntPtr.Zero, IntPtr.Zero, 0);
+                                Marshal.FreeHGlobal(ptr);
                                 if (retCode != 0)
                                 {
                                     goto error;
@@ -1105,7 +1113,9 @@ namespace TeldeZo
                                         if (EPS_ERROR_PIN_ERROR == retCode)
                                         {
                                             MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n");
+                                            ESealOper.lastUserPinCode = null;
                                             strJson = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + nUserpin + "\"}";
+                                            Ga3CardApi.EPS_Finalize(0);
                                             return strJson;
                                         }
                                         else
@@ -1131,6 +1141,7 @@ namespace TeldeZo
                                             if (userPinCodeFrm.ShowDialog() != DialogResult.OK)
                                             {
                                                 strJson = "{\"Code\":-1, \"Reason\":\"用户取消操作\"}";
+                                                Ga3CardApi.EPS_Finalize(0);
                                                 return strJson;
                                             }
                                             string lastUserPinCode = userPinCodeFrm.LastUserPinCode;
@@ -1159,6 +1170,7 @@ namespace TeldeZo
                                             if (MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n是否重新输入？", "提示", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Cancel)
                                             {
                                                 strJson = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + nUserpin + "\"}";
+                                                Ga3CardApi.EPS_Finalize(0);
                                                 return strJson;
                                             }
                                         }
@@ -1169,7 +1181,7 @@ namespace TeldeZo
                                     }
                                     if (nUserpin <= 0)
                                     {
-                                            goto eps_sign;
+                                            goto error;
                                     }
                                 }
                             eps_sign:
@@ -1205,6 +1217,7 @@ namespace TeldeZo
                                         Marshal.StructureToPtr(certinfo, ptrParam, false);
                                         infoTip = "三所电子印章签署:EPS_Digest circle...";
                                         retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
+                                        Marshal.FreeHGlobal(ptrParam);
                                         if (retCode == 0)
                                         {
                                             for (uint i = 16; i < 32; i++)
@@ -1252,6 +1265,7 @@ namespace TeldeZo
                             infoTip = "三所电子印章签署:failed " + strErr;
                             MyLog.WritLog("三所电子印章,签章失败, 错误代码:" + retCode.ToString() + ",错误信息:" + strErr);
                             strJson = "{\"Code\":-1, \"Reason\":\"三所电子印章,签章失败, 错误代码:" + retCode.ToString() + ",错误信息:" + strErr + "\"}";
+                            Ga3CardApi.EPS_Finalize(0);
                             return strJson;
                         }
                     endEPS_Sign:
@@ -1583,6 +1597,7 @@ namespace TeldeZo
                 String strRet;
                 if (param.SignType == 4)
                 {
+                    param.File.FileName = fInfo.FullName;
                     strRet = this.KeywordSign(param, cloudServer);
                 }
                 else
@@ -1680,6 +1695,7 @@ namespace TeldeZo
                                     int pnSize = 0;
                                     infoTip = "三所电子印章签署:EPS_SealVerify...";
                                     retCode = Ga3CardApi.EPS_SealVerify(ESealOper.VERIFY_URL, pDevice, ptr, ref pnSize, IntPtr.Zero, IntPtr.Zero, 0);
+                                    Marshal.FreeHGlobal(ptr);
                                     if (retCode != 0)
                                     {
                                         goto error;
@@ -1700,7 +1716,9 @@ namespace TeldeZo
                                             if (EPS_ERROR_PIN_ERROR == retCode)
                                             {
                                                 MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n");
+                                                ESealOper.lastUserPinCode = null;
                                                 strJson = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + nUserpin + "\"}";
+                                                Ga3CardApi.EPS_Finalize(0);
                                                 return strJson;
                                             }
                                             else
@@ -1726,6 +1744,7 @@ namespace TeldeZo
                                                 if (userPinCodeFrm.ShowDialog() != DialogResult.OK)
                                                 {
                                                     strJson = "{\"Code\":-1, \"Reason\":\"用户取消操作\"}";
+                                                    Ga3CardApi.EPS_Finalize(0);
                                                     return strJson;
                                                 }
                                                 string lastUserPinCode = userPinCodeFrm.LastUserPinCode;
@@ -1754,6 +1773,7 @@ namespace TeldeZo
                                                 if (MessageBox.Show("PIN码输入错误，剩余次数：" + nUserpin + "!\n是否重新输入？", "提示", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Cancel)
                                                 {
                                                     strJson = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + nUserpin + "\"}";
+                                                    Ga3CardApi.EPS_Finalize(0);
                                                     return strJson;
                                                 }
                                             }
@@ -1764,7 +1784,7 @@ namespace TeldeZo
                                         }
                                         if (nUserpin <= 0)
                                         {
-                                            goto eps_sign;
+                                            goto error;
                                         }
                                     }
                                 eps_sign:
@@ -1800,6 +1820,7 @@ namespace TeldeZo
                                             Marshal.StructureToPtr(certinfo, ptrParam, false);
                                             infoTip = "三所电子印章签署:EPS_Digest circle...";
                                             retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
+                                            Marshal.FreeHGlobal(ptrParam);
                                             if (retCode == 0)
                                             {
                                                 for (uint i = 16; i < 32; i++)
@@ -1847,6 +1868,7 @@ namespace TeldeZo
                                 infoTip = "三所电子印章签署:failed " + strErr;
                                 MyLog.WritLog("三所电子印章,签章失败, 错误代码:" + retCode.ToString() + ",错误信息:" + strErr);
                                 strJson = "{\"Code\":-1, \"Reason\":\"三所电子印章,签章失败, 错误代码:" + retCode.ToString() + ",错误信息:" + strErr + "\"}";
+                                Ga3CardApi.EPS_Finalize(0);
                                 return strJson;
                             }
                         endEPS_Sign:
@@ -2067,10 +2089,12 @@ namespace TeldeZo
             {
                 // Write output file
                 byte[] fileOut = Convert.FromBase64String(signedData);
-                FileStream fs = new FileStream(param.File.FileName, FileMode.Create);
-                fs.Write(fileOut, 0, fileOut.Length);
-                fs.Flush();
-                fs.Close();
+                using (FileStream fs = new FileStream(param.File.FileName, FileMode.Create))
+                {
+                    fs.Write(fileOut, 0, fileOut.Length);
+                    fs.Flush();
+                    fs.Close();
+                }
             }
             catch (Exception)
             {
@@ -2158,10 +2182,12 @@ namespace TeldeZo
             {
                 // Write output file
                 byte[] fileOut = Convert.FromBase64String(signedData);
-                FileStream fs = new FileStream(param.File.FileName, FileMode.Create);
-                fs.Write(fileOut, 0, fileOut.Length);
-                fs.Flush();
-                fs.Close();
+                using (FileStream fs = new FileStream(param.File.FileName, FileMode.Create))
+                {
+                    fs.Write(fileOut, 0, fileOut.Length);
+                    fs.Flush();
+                    fs.Close();
+                }
             }
             catch (Exception)
             {
@@ -2378,9 +2404,9 @@ namespace TeldeZo
             try
             {
                 // Write output file
+                byte[] fileOut = Convert.FromBase64String(qrRet);
                 using (FileStream fs = new FileStream(filePath, FileMode.Create))
                 {
-                    byte[] fileOut = Convert.FromBase64String(qrRet);
                     fs.Write(fileOut, 0, fileOut.Length);
                 }
                 return "{\"Code\":0, \"Reason\":\"二维码添加成功\"}";
@@ -2552,11 +2578,11 @@ namespace TeldeZo
                         {
                             if (data == "")
                             {
-                                data = dc.ColumnName + "=" + dataRow[dc.ColumnName];
+                                data = dc.ColumnName + "=" + HttpHelper.UrlEncode(dataRow[dc.ColumnName].ToString(), Encoding.UTF8);
                             }
                             else
                             {
-                                data += "&" + dc.ColumnName + "=" + dataRow[dc.ColumnName];
+                                data += "&" + dc.ColumnName + "=" + HttpHelper.UrlEncode(dataRow[dc.ColumnName].ToString(), Encoding.UTF8);
                             }
                         }
 

@@ -44,6 +44,7 @@ namespace TeldeZo.pdfsign.param
         public String FileName
         {
             get { return fileName; }
+            internal set { fileName = value; }
         }
 
         public String HashB64
