@@ -116,6 +116,7 @@ namespace TeldeZo.pdfsign.param
                     }
                     sourceFilePath = result;
                     destFilePath = result2;
+                    iMutilFile = 1;
                 }
                 else
                 {
