@@ -89,7 +89,8 @@ namespace TeldeZo.pdfsign.template
         {
             PdfContentByte cb = stamp.GetOverContent(page);
             System.Resources.ResourceManager rm = global::TeldeZo.Properties.Resources.ResourceManager;
-            String imageName = name.Substring(0, name.LastIndexOf('.'));
+            int dotIndex = name.LastIndexOf('.');
+            String imageName = dotIndex < 0 ? name : name.Substring(0, dotIndex);
             iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance((System.Drawing.Image)(rm.GetObject(imageName, global::TeldeZo.Properties.Resources.Culture)), System.Drawing.Imaging.ImageFormat.Png);
             img.Alignment = align;
             img.ScaleAbsolute(width, height);
