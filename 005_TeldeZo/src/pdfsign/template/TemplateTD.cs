@@ -200,6 +200,10 @@ namespace TeldeZo.pdfsign.template
         private string CatParamText(string content)
         {
             int index = text.IndexOf("(tg_mk)");
+            if (index < 0)
+            {
+                return text + content;
+            }
             String prefix = text.Substring(0, index);
             String suffix = text.Substring(index + 7);
             return prefix + content + suffix;
