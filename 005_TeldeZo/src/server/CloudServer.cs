@@ -909,7 +909,7 @@ namespace TeldeZo.server
 
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
                 string reponse = HttpUtil.PostJsonResponse(ServerURLConfig.ZyURIVerifyUsernameAndPswd, sb.ToString());
                 if (String.IsNullOrEmpty(reponse))
@@ -941,7 +941,7 @@ namespace TeldeZo.server
                 requestJSON.Add("SignId", paramSign.SId);
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
 
                 //发出请求
@@ -975,7 +975,7 @@ namespace TeldeZo.server
                 requestJSON.Add("SEALCODE", sealCode);
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
 
                 //发出请求
@@ -1010,7 +1010,7 @@ namespace TeldeZo.server
                 requestJSON.Add("SEALIMAGEMD5", sealImgMd5);
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
 
                 //发出请求
@@ -1046,7 +1046,7 @@ namespace TeldeZo.server
                 requestJSON.Add("SignId", paramSign?.SId);
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
 
                 //发出请求
@@ -1080,7 +1080,7 @@ namespace TeldeZo.server
                 requestJSON.Add("SignId", paramSign.SId);
                 foreach (string a in requestJSON.Keys)
                 {
-                    sb.AppendFormat("{0}={1}&", a, requestJSON[a]);
+                    sb.AppendFormat("{0}={1}&", a, HttpHelper.UrlEncode(requestJSON[a], Encoding.UTF8));
                 }
 
                 //发出请求

@@ -238,7 +238,7 @@ namespace CloudServerStub
                 {
                     int eq = pair.IndexOf('=');
                     if (eq > 0)
-                        form[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+                        form[pair.Substring(0, eq)] = HttpUtility.UrlDecode(pair.Substring(eq + 1));
                 }
             }
             Func<string, string> p = k => form.ContainsKey(k) ? form[k] : "";
