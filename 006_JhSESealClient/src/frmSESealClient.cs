@@ -896,7 +896,7 @@ namespace JhSESealClient
             {
                 try
                 {
-                    using (Ukey uKey = new Ukey(Encoding.UTF8.GetString(csp), Encoding.UTF8.GetString(devNames).Trim('\0')))
+                    using (Ukey uKey = new Ukey(Encoding.UTF8.GetString(csp).Trim('\0'), Encoding.UTF8.GetString(devNames).Trim('\0')))
                     {
                         uKey.ImportPfxCert(dialog.FileName, "", Guid.NewGuid().ToString(), true);
                     }
@@ -1174,6 +1174,8 @@ namespace JhSESealClient
         {
             ToolStripMenuItem item = (ToolStripMenuItem)sender;
 
+            try
+            {
             if (!item.Checked)
             {
                 //没有选中则进行开机自动启动设置
@@ -1201,6 +1203,11 @@ namespace JhSESealClient
 
                 IniHelper.SetIniPath(System.Windows.Forms.Application.StartupPath + "\\JhSESealClient.ini");
                 IniHelper.IniWriteValue("SYS", "StartRun", "false");
+            }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
