@@ -66,7 +66,7 @@ namespace Zalriza.License
                 return false;
             }
 
-            var regPwd = new System.Text.RegularExpressions.Regex(@"([a-zA-Z][0-9a-zA-Z]+[\da-zA-Z]*)");
+            var regPwd = new System.Text.RegularExpressions.Regex(@"^(?=.*[a-zA-Z])(?=.*\d).+$");
             return regPwd.IsMatch(pwd);
         }
 
