@@ -43,7 +43,7 @@ namespace Zalriza.License
 
         private void txt_passwd_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Return) //按回车触发登录按钮。
+            if (e.KeyCode == Keys.Return && btn_ok.Enabled) //按回车触发登录按钮。
             {
                 btn_ok_Click(sender, e);
             }
