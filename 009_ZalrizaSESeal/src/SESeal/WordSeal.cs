@@ -286,14 +286,21 @@ namespace Zalriza.SESeal.SESeal
 
             List<MatchItem> matches = new List<MatchItem>();
             iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(fileName);
-            int numberOfPages = reader.NumberOfPages;
-            for (int i = 1; i <= numberOfPages; i++)
+            try
             {
-                foreach (MatchItem matchTemp in matchPage(reader, i, keyword))
+                int numberOfPages = reader.NumberOfPages;
+                for (int i = 1; i <= numberOfPages; i++)
                 {
-                    matches.Add(matchTemp);
-                }
+                    foreach (MatchItem matchTemp in matchPage(reader, i, keyword))
+                    {
+                        matches.Add(matchTemp);
+                    }
 
+                }
+            }
+            finally
+            {
+                reader.Close();
             }
             return matches;
         }
