@@ -164,9 +164,8 @@ namespace Zalriza.SESeal
 
                 using (System.IO.FileStream fs = new FileStream(dlg.FileName, FileMode.Open, FileAccess.Read))
                 {
-                    // Only a single Read of at most 102400 bytes is made, so a longer file is cut
-                    // at that size.
-                    byte[] fileData = new byte[102400];
+                    // The buffer is sized to the whole file, so the single Read takes all of it.
+                    byte[] fileData = new byte[fs.Length];
                     int fileLen = fs.Read(fileData, 0, fileData.Length);
                     // Copies just the bytes actually read, so the Base64 text passed to
                     // SESeal_DecodeSESeal has no trailing zeros from the fixed buffer.
@@ -198,6 +197,8 @@ namespace Zalriza.SESeal
                     CardApi.ListHW(sb);
                     IntPtr container = IntPtr.Zero;
                     CardApi.ConnectDevAndBeginTransaction(sb, ref container);
+                    try
+                    {
                     // The 10240-byte buffer is a capacity, and pucCertLen tells ReadCertFromUKey
                     // how much room it has.
                     byte[] byteCert = new byte[10240];//如果是sm2证书 证书长度约1024
@@ -219,7 +220,7 @@ namespace Zalriza.SESeal
                     }
                     byte[] byteHashValue = new byte[100];//把Hash值计算出来后会填入此空间
                     // The certificate's raw bytes are passed along with the data, and the result
-                    // lands in the 100-byte byteHashValue buffer that is then signed whole.
+                    // lands in the 100-byte byteHashValue buffer, whose 32-byte digest is then signed.
                     CardApi.ComputeSM3(cert.RawData, cert.RawData.Length, data, data.Length, byteHashValue);
                     using (FileStream fs1 = new FileStream(@"D:\a112.hash", FileMode.CreateNew))
                     {
@@ -233,7 +234,7 @@ namespace Zalriza.SESeal
                     }
                     else
                     {
-                        CardApi.ComputeRSASignature(container, containerName, byteHashValue, byteHashValue.Length, szSignValue, ref unSelSealCount);
+                        CardApi.ComputeRSASignature(container, containerName, byteHashValue, 32, szSignValue, ref unSelSealCount);
                     }
                     // Trims the signature to the length the card reported; for example, 200
                     // capacity and 71 returned gives a 71-byte array.
@@ -249,7 +250,11 @@ namespace Zalriza.SESeal
                     // Verification is run on the trimmed signature against the original data and
                     // certificate, then the device is released.
                     CardApi.VerifySM2Signature(szSignValue1, data, data.Length, cert.RawData, cert.RawData.Length);
+                    }
+                    finally
+                    {
                     CardApi.DisconnectDevAndRelease(container);
+                    }
              
                 }
             }
@@ -267,6 +272,8 @@ namespace Zalriza.SESeal
                 int cul = CardApi.ListHW(sb);
                 IntPtr container = IntPtr.Zero;
                 int a = CardApi.ConnectDevAndBeginTransaction(sb, ref container);
+                try
+                {
                 byte[] byteCert = new byte[10240];//如果是sm2证书 证书长度约1024
                 uint pucCertLen = 10240;
                 StringBuilder containerName = new StringBuilder(1024);
@@ -298,7 +305,11 @@ namespace Zalriza.SESeal
                     fs1.Write(szSignValue, 0, (int)unSelSealCount);
                 }
                 CardApi.VerifySM2Signature(szSignValue1, data, data.Length, cert.RawData, cert.RawData.Length);
+                }
+                finally
+                {
                 CardApi.DisconnectDevAndRelease(container);
+                }
             }
         }
 
@@ -446,6 +457,7 @@ namespace Zalriza.SESeal
             // Every selection starts from blank labels, so an owner whose key has no seal shows an
             // empty seal area.
             ClearContent();
+            g_curSelComboxItem = null;
             foreach (UKeyInfo uKeyInfo in g_uKeyInfos)
             {
                 foreach (ContainerInfo containerInfo in uKeyInfo.ContainerInfos)
@@ -505,7 +517,7 @@ namespace Zalriza.SESeal
         {
             if (g_curSelComboxItem != null)
             {
-                if (g_curSelComboxItem.DevName == "" || g_curSelComboxItem.CspName == "")
+                if (string.IsNullOrEmpty(g_curSelComboxItem.DevName) || string.IsNullOrEmpty(g_curSelComboxItem.CspName))
                 {
                     return;
                 }
