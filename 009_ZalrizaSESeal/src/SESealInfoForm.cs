@@ -147,13 +147,13 @@ namespace Zalriza.SESeal
 
             String sealdata = "";
             sealdata = Convert.ToBase64String(ImageUtility.ToBitmapBytes(pic_make_sealImg.Image));
-            String[] psize = txt_make_physealsize.Text.Split('X');
+            String[] psize = txt_make_physealsize.Text.Split('X', 'x');
             int w = 0;
             int h = 0;
             if (psize.Length > 1)
             {
-                w = (int.Parse(psize[0] ?? "0"));
-                h = (int.Parse(psize[1] ?? "0"));
+                int.TryParse(psize[0], out w);
+                int.TryParse(psize[1], out h);
             }
             int psealtype = 1;
             if (txt_sealtype.Text == "公章")
@@ -218,9 +218,9 @@ namespace Zalriza.SESeal
                     {
 
                         String sealinfo_base64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(saveSealinfo));
-                        SESealOper.SESeal_DownloadSealInfoAndSESeal(g_devName, g_cspName, g_containerName, sealinfo_base64, data_makeinfo);
+                        String download_str = SESealOper.SESeal_DownloadSealInfoAndSESeal(g_devName, g_cspName, g_containerName, sealinfo_base64, data_makeinfo);
 
-                        JObject seseal_data = (JObject)JsonConvert.DeserializeObject(seseal_str);
+                        JObject seseal_data = (JObject)JsonConvert.DeserializeObject(download_str);
                         if (seseal_data != null && seseal_data["Code"].ToString() == "0")
                         {
                             MessageBox.Show("制作完成!");
@@ -346,6 +346,7 @@ namespace Zalriza.SESeal
                         if (ukey.SESealAuthIsExist())
                         {
                             byte[] sealAuth = ukey.ReadSESealAuth();
+                            makeAuth = Encoding.UTF8.GetString(sealAuth);
                             LoadSESealAuth(sealAuth);
                         }
                     }
@@ -460,7 +461,15 @@ namespace Zalriza.SESeal
             dlg.FilterIndex = 0;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                pic_make_sealImg.Image = Image.FromFile(dlg.FileName);
+                Image oldImage = pic_make_sealImg.Image;
+                using (Image fileImage = Image.FromFile(dlg.FileName))
+                {
+                    pic_make_sealImg.Image = new Bitmap(fileImage);
+                }
+                if (oldImage != null)
+                {
+                    oldImage.Dispose();
+                }
                 pic_make_sealImg.SizeMode = PictureBoxSizeMode.StretchImage;
             }
         }
