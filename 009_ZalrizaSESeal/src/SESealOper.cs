@@ -1040,7 +1040,7 @@ namespace Zalriza.SESeal
                     IntPtr hDev = IntPtr.Zero;
                     if (CardApi.ConnectDev(System.Text.Encoding.UTF8.GetBytes(Device), cspname, ref hDev) != 0)
                     {
-                        break;
+                        continue;
                     }
                     //获取USBKEY序列号
                     Byte[] serialID = new Byte[128];
@@ -1139,7 +1139,7 @@ namespace Zalriza.SESeal
 
                     if (CardApi.DisconnectDevAndRelease(hDev) != 0)
                     {
-                        break;
+                        continue;
                     }
 
                     using (Ukey Ukey = new Ukey(Device, cspname.ToString()))
@@ -1293,7 +1293,7 @@ namespace Zalriza.SESeal
                     IntPtr hDev = IntPtr.Zero;
                     if (CardApi.ConnectDev(System.Text.Encoding.UTF8.GetBytes(Device1), cspname, ref hDev) != 0)
                     {
-                        break;
+                        continue;
                     }
 
                     Byte[] serialID = new Byte[128];
@@ -1601,7 +1601,10 @@ namespace Zalriza.SESeal
                     //3、算签名数据
                     byte[] signedData = new byte[200];
                     uint signedLen = 200;
-                    mUkey.SM2Signature(conName, pbData, pbData.Length, signedData, ref signedLen);
+                    if (mUkey.SM2Signature(conName, pbData, pbData.Length, signedData, ref signedLen) != 0)
+                    {
+                        return "{\"Code\":-2, \"Reason\":\"签名失败\"}";
+                    }
 
                     byte[] pbSign = new byte[signedLen];
                     Array.Copy(signedData, pbSign, signedLen);
@@ -1882,7 +1885,7 @@ namespace Zalriza.SESeal
 
                     if (CardApi.SESealParse_SESealDataASNToXml(SESealData, SESealData.Length, ref bXml[0]))
                     {
-                        strJson = "{\"Code\":0, \"Reason\":\"从key中读取读取电子印章XML成功\", \"Data\":\"" + Encoding.UTF8.GetString(bXml) + "\"}";
+                        strJson = "{\"Code\":0, \"Reason\":\"从key中读取读取电子印章XML成功\", \"Data\":" + JsonConvert.ToString(Encoding.UTF8.GetString(bXml).Trim('\0')) + "}";
                     }
                     else
                     {
@@ -1980,7 +1983,7 @@ namespace Zalriza.SESeal
 
                 if (CardApi.SESealParse_SESealDataASNToXml(asnData, asnData.Length, ref bXml[0]))
                 {
-                    strJson = "{\"Code\":0, \"Reason\":\"成功\", \"Data\":\"" + Encoding.UTF8.GetString(bXml) + "\"}";
+                    strJson = "{\"Code\":0, \"Reason\":\"成功\", \"Data\":" + JsonConvert.ToString(Encoding.UTF8.GetString(bXml).Trim('\0')) + "}";
                 }
                 else
                 {
@@ -2261,7 +2264,7 @@ namespace Zalriza.SESeal
 
                     if (CardApi.SESealParse_SESealDataASNToXml(SESealData, SESealData.Length, ref bXml[0]))
                     {
-                        strJson = "{\"Code\":0, \"Reason\":\"从key中读取读取电子印章XML成功\", \"Data\":\"" + Encoding.UTF8.GetString(bXml) + "\"}";
+                        strJson = "{\"Code\":0, \"Reason\":\"从key中读取读取电子印章XML成功\", \"Data\":" + JsonConvert.ToString(Encoding.UTF8.GetString(bXml).Trim('\0')) + "}";
                     }
                     else
                     {
@@ -2575,6 +2578,17 @@ namespace Zalriza.SESeal
                         MyLog.WritLog("执行SESealSign_Verify:电子印章格式错误");
                         return "{\"Code\":-3, \"Reason\":\"电子印章格式错误\"}";
                     }
+                    if (CardApi.SESealParse_VerifySESealASNData(asnSealData, asnSealData.Length) != 0)
+                    {
+                        MyLog.WritLog("执行SESealSign_Verify:验证电子印章数据错误");
+                        return "{\"Code\":-3, \"Reason\":\"验证电子印章数据错误\"}";
+                    }
+                    string sealResion = "";
+                    if (!VerifyCertRoot(new X509Certificate2(Convert.FromBase64String(seseal.signInfo.Cert)), ref sealResion))
+                    {
+                        MyLog.WritLog("执行SESealSign_Verify:验证制章人证书的信任链根证书失败," + sealResion);
+                        return "{\"Code\":-3, \"Reason\":\"验证制章人证书的信任链根证书失败. " + sealResion + "\"}";
+                    }
 
 
                     string signingTimeStr = Encoding.UTF8.GetString(signTime).Trim('\0');
@@ -2727,7 +2741,8 @@ namespace Zalriza.SESeal
 
             try
             {
-                url = "http://localhost:4337/api/SESeal";
+                if (string.IsNullOrEmpty(url))
+                    url = "http://localhost:4337/api/SESeal";
 
                 string json = JsonConvert.SerializeObject(new Hashtable() { { "appId", "YOUR_APP_ID" }, { "sealCode", sealCode }, { "certSN", certSN } });
 
@@ -3087,7 +3102,7 @@ namespace Zalriza.SESeal
             byte[] R = new byte[32];
             byte[] S = new byte[32];
             byte[] Hash = new byte[32];
-            byte[] Cipher = new byte[16];
+            byte[] Cipher = new byte[cipherData.Length - 164];
             for (int i = 0; i < 32; ++i)
             {
                 R[i] = cipherData[i + nl];
@@ -3121,15 +3136,15 @@ namespace Zalriza.SESeal
                     if (isHeigh)
                         nl = 32;
 
-                    byte[] cipherData = new byte[(int)(32 * 2 + 32 + 32 + 4 + Cipher.Length)];
+                    byte[] cipherData = new byte[(int)(64 * 2 + 32 + 4 + Cipher.Length)];
                     Array.Copy(R, 0, cipherData, 0 + nl, 32);
                     Array.Copy(S, 0, cipherData, 64 + nl, 32);
-                    Array.Copy(Hash, 0, cipherData, 32 * 2 + 32, 32);
-                    Array.Copy(Cipher, 0, cipherData, 32 * 2 + 32 + 32 + 4, Cipher.Length);
+                    Array.Copy(Hash, 0, cipherData, 64 * 2, 32);
+                    Array.Copy(Cipher, 0, cipherData, 64 * 2 + 32 + 4, Cipher.Length);
                     byte[] len = ArrayUtility.IntToHex(Cipher.Length);
                     for (int i = 0; i < len.Length; ++i)
                     {
-                        cipherData[32 * 2 + 32 + 32 + 4 - 4 + i] = len[i];
+                        cipherData[64 * 2 + 32 + i] = len[i];
                     }
 
                     return cipherData;
