@@ -54,6 +54,13 @@ namespace Zalriza.SESeal
                 return false;
         }
 
+        private static bool IsExistsCurrentSqliteDB()
+        {
+            if (string.IsNullOrEmpty(sqlitDBFile))
+                return IsExistsSqliteDB();
+            return System.IO.File.Exists(sqlitDBFile);
+        }
+
         public static void CreateSqliteDB()
         {
             CreateSqliteDB(sqlitDBFile);
@@ -97,6 +104,8 @@ namespace Zalriza.SESeal
                     );";
                 SQLiteOper sqliteOper = new SQLiteOper();
                 sqliteOper.OpenDatabase(sqlitDBFile);
+                try
+                {
                 sqliteOper.ExecuteNonQuery(sqlDDl);
 
                 string sqlDDl2 = @"CREATE TABLE [fileSignLog] (
@@ -133,7 +142,11 @@ namespace Zalriza.SESeal
                     [SysFlag] INTEGER  NULL
                     );";
                 sqliteOper.ExecuteNonQuery(sqlDDl2);
-                sqliteOper.CloseDatabase();
+                }
+                finally
+                {
+                    sqliteOper.CloseDatabase();
+                }
             }
             catch (Exception ex)
             {
@@ -191,10 +204,12 @@ namespace Zalriza.SESeal
             if (signIds == "")
                 return -1;
 
-            if (IsExistsSqliteDB())
+            if (IsExistsCurrentSqliteDB())
             {
                 SQLiteOper sqliteOper = new SQLiteOper();
                 sqliteOper.OpenDatabase(sqlitDBFile);
+                try
+                {
 
                 string[] arr_signid = signIds.Split(',');
                 //先清主表
@@ -205,7 +220,11 @@ namespace Zalriza.SESeal
                 }
                 sqlDelCmd = sqlDelCmd.TrimEnd(',') + ")";
                 sqliteOper.ExecuteNonQuery(sqlDelCmd);              
-                sqliteOper.CloseDatabase();
+                }
+                finally
+                {
+                    sqliteOper.CloseDatabase();
+                }
                 return 0;
             }
             else
@@ -224,15 +243,21 @@ namespace Zalriza.SESeal
             if( signId == "")
                 return ;            
 
-            if (IsExistsSqliteDB())
+            if (IsExistsCurrentSqliteDB())
             {
                 SQLiteOper sqliteOper = new SQLiteOper();
                 sqliteOper.OpenDatabase(sqlitDBFile);
+                try
+                {
 
                 string sqlDelCmd = @"update fileSignLog set IsActive = 2 where  SignId = '" + (signId == null ? null : signId.Replace("'", "''")) + "'";
          
                 sqliteOper.ExecuteNonQuery(sqlDelCmd);
-                sqliteOper.CloseDatabase();
+                }
+                finally
+                {
+                    sqliteOper.CloseDatabase();
+                }
                 return ;
             }
             else
@@ -244,10 +269,12 @@ namespace Zalriza.SESeal
         //重置日志状态 允许手工提交
         public static void UpdateUnSignLogCache(string signIds)
         {           
-            if (IsExistsSqliteDB())
+            if (IsExistsCurrentSqliteDB())
             {
                 SQLiteOper sqliteOper = new SQLiteOper();
                 sqliteOper.OpenDatabase(sqlitDBFile);
+                try
+                {
 
                 string[] arr_signid = signIds.Split(',');
                 string sqlCmd = "update fileSignLog set IsActive = 1 where  IsActive = 0 ";
@@ -262,7 +289,11 @@ namespace Zalriza.SESeal
                     sqlCmd = sqlCmd.TrimEnd(',') + ")";
                 }
                 sqliteOper.ExecuteNonQuery(sqlCmd);
-                sqliteOper.CloseDatabase();
+                }
+                finally
+                {
+                    sqliteOper.CloseDatabase();
+                }
                 
             }
 
@@ -274,19 +305,25 @@ namespace Zalriza.SESeal
         /// <returns></returns>
         public static DataTable QuerySignLogCache(string signIds)
         {
-            if (IsExistsSqliteDB())
+            if (IsExistsCurrentSqliteDB())
             {
                 try
                 {
                     SQLiteOper sqliteOper = new SQLiteOper();
                     sqliteOper.OpenDatabase(sqlitDBFile);
+                    try
+                    {
 
                     string sqlCmd = @"select * from fileSignLog where IsActive = 1 ";
                     DataTable dt = new DataTable();
 
                     dt = sqliteOper.ExecuteQuery(sqlCmd);
-                    sqliteOper.CloseDatabase();
                     return dt;
+                    }
+                    finally
+                    {
+                        sqliteOper.CloseDatabase();
+                    }
 
                 }
                 catch (MySQLiteException ex)
