@@ -361,6 +361,7 @@ namespace Zalriza.SESeal.asn1
                 wm.DrawWaterMark(graphics, image.Width, image.Height, imgAttributes);
             }
             graphics.Dispose();
+            imgAttributes.Dispose();
 
             return bitmap;
         }
@@ -398,6 +399,7 @@ namespace Zalriza.SESeal.asn1
              
 
                     Bitmap bitmap = this.opacityImg(src, src.Width, src.Height, 0, 0);
+                    src.Dispose();
                     if (projectFlag == 5)//5代表不可用章
                     {
                         bitmap = ToGray(bitmap);
@@ -426,12 +428,14 @@ namespace Zalriza.SESeal.asn1
                 byte[] datas = this.data.GetOctets();
                 System.Drawing.Image src = System.Drawing.Image.FromStream(new MemoryStream(datas, 0, datas.Length));
                     Bitmap bitmap = this.opacityImg(src, src.Width, src.Height, 0, 0);
+                    src.Dispose();
                     if (projectFlag == 5)//5代表不可用章
                     {
                         bitmap = ToGray(bitmap);
                     }
 
                     image = iTextSharp.text.Image.GetInstance(bitmap, System.Drawing.Imaging.ImageFormat.Png);
+                    bitmap.Dispose();
             }
             catch (Exception ex)
             {
@@ -453,15 +457,18 @@ namespace Zalriza.SESeal.asn1
                 System.Drawing.Image src = System.Drawing.Image.FromStream(new MemoryStream(datas, 0, datas.Length));
                 
                     Bitmap bitmap = this.opacityImg(src, src.Width, src.Height, 0, 0);
+                    src.Dispose();
                     bitmap = ToGray(bitmap);
-                    Graphics g = Graphics.FromImage(bitmap);
-                    Pen blackPen = new Pen(Color.Black, 4);
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                    using (Pen blackPen = new Pen(Color.Black, 4))
+                    {
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
                     g.DrawLine(blackPen, 0, bitmap.Height / 4, bitmap.Width, bitmap.Height / 4);
                     g.DrawLine(blackPen, 0, bitmap.Height * 3 / 4, bitmap.Width, bitmap.Height * 3 / 4);
                     image = iTextSharp.text.Image.GetInstance(bitmap, System.Drawing.Imaging.ImageFormat.Png);
-                    g.Dispose();
+                    }
+                    bitmap.Dispose();
                 
             }
             catch (Exception ex)
@@ -493,8 +500,10 @@ namespace Zalriza.SESeal.asn1
                         bitmap = ToGray(bitmap);
                     }
                     iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(bitmap, System.Drawing.Imaging.ImageFormat.Png);
+                    bitmap.Dispose();
                     list.Add(image);
                 }
+                src.Dispose();
             }
             catch (Exception ex)
             {
@@ -523,11 +532,15 @@ namespace Zalriza.SESeal.asn1
                         g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
                         g.DrawLine(blackPen, 0, bitmap.Height / 4, bitmap.Width, bitmap.Height / 4);
                         g.DrawLine(blackPen, 0, bitmap.Height * 3 / 4, bitmap.Width, bitmap.Height * 3 / 4);
+                        blackPen.Dispose();
+                        g.Dispose();
 
                         iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(bitmap, System.Drawing.Imaging.ImageFormat.Png);
+                        bitmap.Dispose();
                         list.Add(image);
                     
                 }
+                src.Dispose();
             }
             catch (Exception ex)
             {
