@@ -339,7 +339,7 @@ namespace Zalriza.SESeal.asn1
         /// 元素值加载出一个完整的印章属性信息.
         /// </summary>
         /// <param name="sealInfo">签章XML</param>
-        /// <returns>2: 缺少必要元素 0: 成功(发生异常时也返回0)</returns>
+        /// <returns>2: 缺少必要元素或元素值无效 0: 成功(发生异常时也返回0)</returns>
         public int LoadByXML(XmlElement sealInfo)
         {
             try
@@ -402,6 +402,7 @@ namespace Zalriza.SESeal.asn1
                         catch (Exception ex)
                         {
                             MyLog.WritLog("SESESPropertyInfo类中,函数LoadByXML, 解析证书异常:" + ex.Message);
+                            return 2;
                         }
                     }
                     this.certList = new DerSequence(v);
@@ -412,7 +413,10 @@ namespace Zalriza.SESeal.asn1
                 if (string.IsNullOrEmpty(value) == false)
                 {
                     DateTime dtTemp;
-                    DateTime.TryParse(value, out dtTemp);
+                    if (!DateTime.TryParse(value, out dtTemp) && !DateTime.TryParseExact(value, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dtTemp))
+                    {
+                        return 2;
+                    }
                     this.createDate = new DerUtcTime(dtTemp);
                 }
 
@@ -421,7 +425,10 @@ namespace Zalriza.SESeal.asn1
                 if (string.IsNullOrEmpty(value) == false)
                 {
                     DateTime dtTemp;
-                    DateTime.TryParse(value, out dtTemp);
+                    if (!DateTime.TryParse(value, out dtTemp) && !DateTime.TryParseExact(value, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dtTemp))
+                    {
+                        return 2;
+                    }
                     this.validStart = new DerUtcTime(dtTemp);
                 }
 
@@ -430,7 +437,10 @@ namespace Zalriza.SESeal.asn1
                 if (string.IsNullOrEmpty(value) == false)
                 {
                     DateTime dtTemp;
-                    DateTime.TryParse(value, out dtTemp);
+                    if (!DateTime.TryParse(value, out dtTemp) && !DateTime.TryParseExact(value, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dtTemp))
+                    {
+                        return 2;
+                    }
                     this.validEnd = new DerUtcTime(dtTemp);
                 }
                 
@@ -465,7 +475,7 @@ namespace Zalriza.SESeal.asn1
 
             // 增加印章的证书列表（签章证书）
             subElement = xmlDoc.CreateElement("certList");
-            for (int i = 0; i < certList.Count; i++)
+            for (int i = 0; certList != null && i < certList.Count; i++)
             {
                 XmlElement cert = xmlDoc.CreateElement("cert");
                 DerOctetString octets = (DerOctetString)certList[i];
@@ -476,17 +486,17 @@ namespace Zalriza.SESeal.asn1
 
             // 增加印章创建日期<createDate>印章创建日期</createDate>
             subElement = xmlDoc.CreateElement("createDate");
-            subElement.InnerText = createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = createDate == null ? "" : createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             // 增加印章有效起始日期<validStart>印章有效起始日期</validStart>
             subElement = xmlDoc.CreateElement("validStart");
-            subElement.InnerText = validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = validStart == null ? "" : validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             // 增加印章有效截至日期<validEnd>印章有效截至日期</validEnd>
             subElement = xmlDoc.CreateElement("validEnd");
-            subElement.InnerText = validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = validEnd == null ? "" : validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             return "<property>" + element.InnerXml + "</property>";
@@ -514,7 +524,7 @@ namespace Zalriza.SESeal.asn1
 
             // 增加印章的证书列表（签章证书）
             subElement = xmlDoc.CreateElement("certList");
-            for (int i = 0; i < certList.Count; i++)
+            for (int i = 0; certList != null && i < certList.Count; i++)
             {
                 XmlElement cert = xmlDoc.CreateElement("cert");
                 DerOctetString octets = (DerOctetString)certList[i];
@@ -525,17 +535,17 @@ namespace Zalriza.SESeal.asn1
 
             // 增加印章创建日期<createDate>印章创建日期</createDate>
             subElement = xmlDoc.CreateElement("createDate");
-            subElement.InnerText = createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = createDate == null ? "" : createDate.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             // 增加印章有效起始日期<validStart>印章有效起始日期</validStart>
             subElement = xmlDoc.CreateElement("validStart");
-            subElement.InnerText = validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = validStart == null ? "" : validStart.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             // 增加印章有效截至日期<validEnd>印章有效截至日期</validEnd>
             subElement = xmlDoc.CreateElement("validEnd");
-            subElement.InnerText = validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
+            subElement.InnerText = validEnd == null ? "" : validEnd.ToAdjustedDateTime().ToString("yyyy-MM-dd HH:mm:ss");
             element.AppendChild(subElement);
 
             return element;
