@@ -192,7 +192,7 @@ namespace Zalriza.SESeal.asn1
 
             // <version>1</version>
             subElement = xmlDoc.CreateElement("version");
-            subElement.InnerText = version.Value.IntValue.ToString();
+            subElement.InnerText = Version.ToString();
             element.AppendChild(subElement);
 
             // <makerid>印章制作系统ID</makerid>
@@ -220,7 +220,7 @@ namespace Zalriza.SESeal.asn1
 
             // <version>1</version>
             subElement = xmlDoc.CreateElement("version");
-            subElement.InnerText = version.Value.IntValue.ToString();
+            subElement.InnerText = Version.ToString();
             element.AppendChild(subElement);
 
             // <makerid>印章制作系统ID</makerid>
