@@ -195,7 +195,10 @@ namespace Zalriza.SESeal.asn1
                 }
 
                 // 加载印章数据签名.
-                signInfo.LoadByXML(root);
+                if (signInfo.LoadByXML(root) > 0 && !string.IsNullOrEmpty(XmlUtil.GetElementText(root, "signData")))
+                {
+                    return 4;
+                }
                 this.seSealData = sealData;
 
             }
