@@ -207,9 +207,11 @@ namespace Zalriza.SESeal.asn1
         {
             try
             {
-                System.Security.Cryptography.X509Certificates.X509Certificate2 x509 =
-                    new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetOctets());
-                return SM2CertOper.VerifyCertValid(x509, tm);
+                using (System.Security.Cryptography.X509Certificates.X509Certificate2 x509 =
+                    new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetOctets()))
+                {
+                    return SM2CertOper.VerifyCertValid(x509, tm);
+                }
             }
             catch (Exception e)
             {
