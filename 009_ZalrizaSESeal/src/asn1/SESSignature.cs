@@ -279,6 +279,8 @@ namespace Zalriza.SESeal.asn1
             System.Drawing.SizeF crSize  = new System.Drawing.SizeF();
             for (int i = 0; i < sizes.Length; i++)
             {
+                if (crFont != null)
+                    crFont.Dispose();
                 crFont = new System.Drawing.Font("Arial Black", sizes[i],
                   System.Drawing.FontStyle.Bold);
                 crSize = grap.MeasureString(content, crFont);
@@ -297,6 +299,8 @@ namespace Zalriza.SESeal.asn1
                       semiTransBrush2,
                       (width - crSize.Width) / 2, height / 2 - crSize.Height / 2,
                       System.Drawing.StringFormat.GenericDefault);
+            crFont.Dispose();
+            semiTransBrush2.Dispose();
         }
         /// <summary>
         /// 绘制图片类型水印
@@ -324,10 +328,11 @@ namespace Zalriza.SESeal.asn1
                     transparent.MakeTransparent(System.Drawing.Color.White);//白色是透明
 
                     grap.DrawImage(transparent,
-                        new System.Drawing.Rectangle(height / 4, height / 4, height / 2, height / 2),
+                        new System.Drawing.Rectangle(width / 4, height / 4, width / 2, height / 2),
                         0, 0,
-                        height / 2, height / 2, System.Drawing.GraphicsUnit.Pixel, imageAtt);
+                        width / 2, height / 2, System.Drawing.GraphicsUnit.Pixel, imageAtt);
 
+                    transparent.Dispose();
                     img.Dispose();
                 }
             }
