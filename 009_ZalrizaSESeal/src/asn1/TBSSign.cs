@@ -174,6 +174,7 @@ namespace Zalriza.SESeal.asn1
             {
                 byte[] bytes = Convert.FromBase64String(signDataBase64);
                 XmlDocument xmlDocXml = new XmlDocument();
+                xmlDocXml.XmlResolver = null;
                 xmlDocXml.LoadXml(Encoding.UTF8.GetString(bytes));
                 XmlElement documentElement = xmlDocXml.DocumentElement;
 
@@ -192,6 +193,7 @@ namespace Zalriza.SESeal.asn1
             try
             {
                 XmlDocument xml = new XmlDocument();
+                xml.XmlResolver = null;
                 xml.LoadXml(signData);
                 XmlElement documentElement = xml.DocumentElement;
                 if (eseal.LoadByXML(documentElement, wmEle,isBlock) > 0) return 3;
