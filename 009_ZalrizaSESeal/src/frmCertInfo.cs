@@ -32,6 +32,8 @@ namespace Zalriza.SESeal
             }
             if (this.txt_pfxFileName.Text != "" && File.Exists(this.txt_pfxFileName.Text) && this.txt_pfxPasswd.Text != "")
             {
+                curX509Cert = null;
+                m_pfxFileName = "";
                 byte[] byRdID = new byte[2048];
                 byte[] bySmName = new byte[2048];
                 byte[] pbyCertInfo = new byte[8192];
@@ -60,8 +62,14 @@ namespace Zalriza.SESeal
                     }
                     catch (Exception ex)
                     {
+                        curX509Cert = null;
+                        m_pfxFileName = "";
                         MessageBox.Show(ex.Message);
                     }
+                }
+                else
+                {
+                    MessageBox.Show("证书解析失败，请检查证书文件和密码!");
                 }
             }
         }
@@ -115,8 +123,11 @@ namespace Zalriza.SESeal
                 {
                     if (MessageBox.Show("证书已经存在，是否覆盖", "提示", MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
                     {
-                        File.Delete(targetPath);
-                        File.Copy(m_pfxFileName, targetPath);
+                        if (!string.Equals(Path.GetFullPath(m_pfxFileName), Path.GetFullPath(targetPath), StringComparison.OrdinalIgnoreCase))
+                        {
+                            File.Delete(targetPath);
+                            File.Copy(m_pfxFileName, targetPath);
+                        }
 
                         if (File.Exists(pemPath))
                         {
@@ -183,7 +194,7 @@ namespace Zalriza.SESeal
                 using (Zalriza.License.Ukey p_Ukey = new Zalriza.License.Ukey(System.Text.Encoding.UTF8.GetString(pfxCspName_Array),
                     System.Text.Encoding.UTF8.GetString(pBuffer).Trim((Char)0)))
                 {
-                    if (p_Ukey.ImportPfxCert(this.txt_pfxFileName.Text, this.txt_pfxPasswd.Text, Guid.NewGuid().ToString(), true))
+                    if (p_Ukey.ImportPfxCert(m_pfxFileName, this.txt_pfxPasswd.Text, Guid.NewGuid().ToString(), true))
                     {
                         MessageBox.Show("导入成功!");
                     }

@@ -129,7 +129,7 @@ namespace Security.Tests.SESealWindows
                 form.Show();
                 Get<TextBox>(form, "txt_pfxFileName").Text = Path.Combine(Keys, "pfx", "sm2user.pfx");
                 Get<TextBox>(form, "txt_pfxPasswd").Text = "wrong";
-                Call(form, "skinButton_Analyze_Click");
+                Assert.Equal(new[] { "证书解析失败，请检查证书文件和密码!" }, WithDialogs(() => Call(form, "skinButton_Analyze_Click")));
                 Assert.Equal("", Get<Label>(form, "lbl_certType").Text);
 
                 Get<TextBox>(form, "txt_pfxPasswd").Text = "12345678";
