@@ -54,9 +54,15 @@ namespace Zalriza.SESeal
                         if (jo["Code"].ToString() == "0")
                         {
                             byte[] signature = Convert.FromBase64String(jo["Data"].ToString());
-                            using (FileStream fs = new FileStream("", FileMode.CreateNew))
+                            using (SaveFileDialog sfd = new SaveFileDialog())
                             {
-                                fs.Write(signature, 0, signature.Length);
+                                if (sfd.ShowDialog() == DialogResult.OK)
+                                {
+                                    using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create))
+                                    {
+                                        fs.Write(signature, 0, signature.Length);
+                                    }
+                                }
                             }
                         }
                     }
