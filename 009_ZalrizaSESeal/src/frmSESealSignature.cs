@@ -439,7 +439,7 @@ namespace Zalriza.SESeal
                 string ContainerName = jAuth["ContainerName"].ToString();
                 // The whole source file is read into memory. Its length is cast to int, so this
                 // path handles files only up to int.MaxValue bytes.
-                using (FileStream fs = new FileStream(txtSrcFilePath.Text, FileMode.Open))
+                using (FileStream fs = new FileStream(txtSrcFilePath.Text, FileMode.Open, FileAccess.Read))
                 {
                     byte[] sourceData2 = new byte[fs.Length];
                     fs.Read(sourceData2, 0, (int)fs.Length);
@@ -812,21 +812,21 @@ namespace Zalriza.SESeal
                 return;
             }
             // The source file is read whole and closed before the signature file is opened.
-            FileStream fs = new FileStream(txtSrcFilePath.Text, FileMode.Open);
+            FileStream fs = new FileStream(txtSrcFilePath.Text, FileMode.Open, FileAccess.Read);
             byte[] sourceData = new byte[fs.Length];
             fs.Read(sourceData, 0, (int)fs.Length);
             fs.Dispose();
             fs.Close();
-            using (FileStream fs1 = new FileStream(txtDestFilePath.Text, FileMode.Open))
+            using (FileStream fs1 = new FileStream(txtDestFilePath.Text, FileMode.Open, FileAccess.Read))
             {
                 byte[] detachedSignedData = new byte[fs1.Length];
                 fs1.Read(detachedSignedData, 0, (int)fs1.Length);
                 // The original bytes and the detached signature go to SESealSign_Verify, each with
                 // its length. The success message appears only when Code is "0".
                 JObject jVerify = (JObject)JsonConvert.DeserializeObject(SESealOper.SESealSign_Verify(sourceData, sourceData.Length, detachedSignedData, detachedSignedData.Length));
-                if (jVerify == null || jVerify["Code"].ToString() != "0")
+                if (jVerify == null || Convert.ToString(jVerify["Code"]) != "0")
                 {
-                    MessageBox.Show(jVerify["Reason"].ToString());
+                    MessageBox.Show(jVerify == null ? "" : Convert.ToString(jVerify["Reason"]));
                     return;
                 }
                 MessageBox.Show("验证成功，签名有效");
