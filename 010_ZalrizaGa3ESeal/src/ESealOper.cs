@@ -90,9 +90,11 @@ namespace Zalriza.Ga3ESeal
 
                         if (ret != 0)
                         {
+                            Marshal.FreeHGlobal(pVerifyInfo);
                             goto _END;
                         }
                         Ga3CardApi.EPS_VERIFY_INFO VerifyInfo = (Ga3CardApi.EPS_VERIFY_INFO)Marshal.PtrToStructure(pVerifyInfo, typeof(Ga3CardApi.EPS_VERIFY_INFO));
+                        Marshal.FreeHGlobal(pVerifyInfo);
                         byte[] merged = new byte[VerifyInfo.dwPicCompressLen];
                         Array.Copy(VerifyInfo.pbPicCompress, merged, VerifyInfo.dwPicCompressLen);
                         float[] spec = Array.ConvertAll(VerifyInfo.szSealSpec.Split('/'), s => float.Parse(s));
@@ -181,7 +183,7 @@ _END:
                     }
                     else if( devCount > 1)
                     {
-                        retInfo = "{\"Code\":" + 0 + ", \"Reason\":\"一次只能插入一个UsbKey\"}";
+                        retInfo = "{\"Code\":" + (-1) + ", \"Reason\":\"一次只能插入一个UsbKey\"}";
                     }
                     else
                     {
@@ -236,6 +238,11 @@ _END:
                         ret = (uint)(ErrorCode.EPS_ERR_FOUND_USBKEY_OVERSE);
                         goto _END;
                     }
+                    if (devCount == 0)
+                    {
+                        ret = Ga3CardApi.EPS_Finalize(0);
+                        return "{\"Code\":-1, \"Reason\":\"没有UKey插入\"}";
+                    }
                     char* pDevice = *p;
 
                     Ga3CardApi.EPS_DEVICE_INFO devInfo = new Ga3CardApi.EPS_DEVICE_INFO();
@@ -273,6 +280,7 @@ _END:
                             MessageBox.Show("PIN码输入错误，剩余次数：" + retryCount + "!\n");
                             string retInfo = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + retryCount + "\"}";
                             ESealOper.hasVerifyPinCode = false;
+                            ESealOper.lastUserPinCode = null;
                             ret = Ga3CardApi.EPS_Finalize(0);
                             return retInfo;
                         }
@@ -344,6 +352,10 @@ _END:
                             goto _END;
                         }
                     }
+                    if (ret != 0)
+                    {
+                        goto _END;
+                    }
                     }
 
 _START:
@@ -358,10 +370,12 @@ _START:
 
                     if (ret != 0)
                     {
+                        Marshal.FreeHGlobal(pVerifyInfo);
                         goto _END;
                     }
 
                     Ga3CardApi.EPS_VERIFY_INFO VerifyInfo = (Ga3CardApi.EPS_VERIFY_INFO)Marshal.PtrToStructure(pVerifyInfo, typeof(Ga3CardApi.EPS_VERIFY_INFO));
+                    Marshal.FreeHGlobal(pVerifyInfo);
                     byte[] merged = new byte[VerifyInfo.dwPicCompressLen];
                     Array.Copy(VerifyInfo.pbPicCompress, merged, VerifyInfo.dwPicCompressLen);
                     float[] spec = Array.ConvertAll(VerifyInfo.szSealSpec.Split('/'), s => float.Parse(s));
@@ -450,6 +464,11 @@ _END:
                         ret = (uint)(ErrorCode.EPS_ERR_FOUND_USBKEY_OVERSE);
                         goto _END;
                     }
+                    if (devCount == 0)
+                    {
+                        ret = Ga3CardApi.EPS_Finalize(0);
+                        return "{\"Code\":-1, \"Reason\":\"没有UKey插入\"}";
+                    }
                     char* pDevice = *p;
                     Ga3CardApi.EPS_DEVICE_INFO devInfo = new Ga3CardApi.EPS_DEVICE_INFO();
                     ret = Ga3CardApi.EPS_GetDeviceInfo(*p, ref devInfo, 0);
@@ -463,6 +482,7 @@ _END:
                     pVerifyInfo = Marshal.AllocHGlobal(Data_Len);
                     int iVerifyLen = 0;
                     ret = Ga3CardApi.EPS_SealVerify(VERIFY_URL, pDevice, pVerifyInfo, ref iVerifyLen, (IntPtr)0, (IntPtr)0, 0);
+                    Marshal.FreeHGlobal(pVerifyInfo);
                     if (ret != 0)
                     {
                         goto _END;
@@ -480,6 +500,7 @@ _END:
                         {
                             MessageBox.Show("PIN码输入错误，剩余次数：" + retryCount + "!\n");
                             string retInfo = "{\"Code\":-1, \"Reason\":\"PIN码错误，重试次数为:" + retryCount + "\"}";
+                            ESealOper.lastUserPinCode = null;
                             ret = Ga3CardApi.EPS_Finalize(0);
                             return retInfo;
                         }
@@ -546,6 +567,10 @@ _END:
                             goto _END;
                         }
                     }
+                    if (ret != 0)
+                    {
+                        goto _END;
+                    }
 
 
 VerifyPinSuccess:
@@ -583,6 +608,7 @@ VerifyPinSuccess:
                             pCert = Marshal.AllocHGlobal(Data_Len1);
                             Marshal.StructureToPtr(certInfo, pCert, false);
                             ret = Ga3CardApi.EPS_Digest(toSigData, (uint)toSigData.Length, hashData, &dwHashDataLen, pCert, docAttr, 0);
+                            Marshal.FreeHGlobal(pCert);
                             if(ret == 0)
                             {
                                 for (uint i = 16; i < 32; i++)
