@@ -339,12 +339,22 @@ namespace Zalriza.Ga3ESeal
         /// when they are equal. It does no bounds checking, so both arrays must hold at least count
         /// bytes.
         /// </summary>
-        [DllImport("msvcrt.dll")]
-        public static extern IntPtr memcmp(Byte[] b1, Byte[] b2, IntPtr count);
+        public static IntPtr memcmp(Byte[] b1, Byte[] b2, IntPtr count)
+        {
+            return (IntPtr)memcmpNative(b1, b2, count);
+        }
+
+        [DllImport("msvcrt.dll", EntryPoint = "memcmp", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int memcmpNative(Byte[] b1, Byte[] b2, IntPtr count);
 
         // 字符串显示
-        [DllImport("ElectronicSeal.dll")]
-        public static extern string EPS_GetLastErrString(uint dwError);
+        public static string EPS_GetLastErrString(uint dwError)
+        {
+            return Marshal.PtrToStringAnsi(EPS_GetLastErrStringPtr(dwError));
+        }
+
+        [DllImport("ElectronicSeal.dll", EntryPoint = "EPS_GetLastErrString")]
+        private static extern IntPtr EPS_GetLastErrStringPtr(uint dwError);
 
         #endregion Static function
 

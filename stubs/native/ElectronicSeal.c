@@ -417,20 +417,20 @@ EXPORT uint32_t EPS_ReadExtFile(const char *dev, uint32_t file, uint32_t offset,
     return EPS_OK;
 }
 
-/* The runtime frees the returned text. */
-EXPORT char *EPS_GetLastErrString(uint32_t error)
+/* The text is the library's own: the caller does not free it. */
+EXPORT const char *EPS_GetLastErrString(uint32_t error)
 {
     switch (error) {
-    case EPS_OK: return strdup("success");
-    case EPS_ERR_PARAM: return strdup("invalid parameter");
-    case EPS_ERR_NO_DEVICE: return strdup("no e-seal card");
-    case EPS_ERR_FILE: return strdup("the card's data can't be read");
-    case EPS_ERR_NOT_LOGGED_IN: return strdup("the PIN has not been verified");
-    case EPS_ERR_VERIFY: return strdup("verification failed");
-    case EPS_ERR_MORE_DEVICE: return strdup("more than one device");
-    case EPS_ERR_PIN: return strdup("wrong PIN");
-    case EPS_ERR_PIN_LOCKED: return strdup("the PIN is locked");
-    case EPS_ERR_MALLOC: return strdup("memory allocation failed");
-    default: return strdup("failed");
+    case EPS_OK: return "success";
+    case EPS_ERR_PARAM: return "invalid parameter";
+    case EPS_ERR_NO_DEVICE: return "no e-seal card";
+    case EPS_ERR_FILE: return "the card's data can't be read";
+    case EPS_ERR_NOT_LOGGED_IN: return "the PIN has not been verified";
+    case EPS_ERR_VERIFY: return "verification failed";
+    case EPS_ERR_MORE_DEVICE: return "more than one device";
+    case EPS_ERR_PIN: return "wrong PIN";
+    case EPS_ERR_PIN_LOCKED: return "the PIN is locked";
+    case EPS_ERR_MALLOC: return "memory allocation failed";
+    default: return "failed";
     }
 }
