@@ -54,7 +54,7 @@ namespace Zalriza.Ga3ESeal
         private void txt_passwd_KeyDown(object sender, KeyEventArgs e)
         {
             //表示处理来自回车键
-            if (e.KeyCode == Keys.Enter)
+            if (e.KeyCode == Keys.Enter && txt_passwd.Text.Length >= 4)
                 btn_ok_Click(sender, e);
         }
     }
