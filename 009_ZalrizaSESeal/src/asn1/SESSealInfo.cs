@@ -141,12 +141,12 @@ namespace Zalriza.SESeal.asn1
                 if (sesesData == null)
                     sesesData = new SESESData();
                 if (sesesData.LoadByXML(extDatasEle) != 0)
-                    sesesData = null;
+                    sesesData = new SESESData();
             }
             catch (Exception e)
             {
                 MyLog.WritLog("SESSealInfo类中,函数putSESesData异常:" + e.Message);
-                sesesData = null;
+                sesesData = new SESESData();
             }
             
 
@@ -278,7 +278,11 @@ namespace Zalriza.SESeal.asn1
             {
                 xmlDoc.LoadXml("<root>" + xmlData + "</root>");
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                MyLog.WritLog("SESSealInfo类中,函数LoadByXMLString异常:" + ex.Message);
+                return 1;
+            }
             System.Xml.XmlElement root = xmlDoc.DocumentElement;
             return LoadByXML(root, null, 0);
         }
@@ -291,7 +295,7 @@ namespace Zalriza.SESeal.asn1
             System.Xml.XmlElement root = xmlDoc.CreateElement("esealInfo");
             root.AppendChild(header.ToXML(xmlDoc));
             System.Xml.XmlElement esIDEle = xmlDoc.CreateElement("esID");
-            esIDEle.InnerText = esID.GetString();
+            esIDEle.InnerText = EsID;
             root.AppendChild(esIDEle);
             root.AppendChild(property.ToXML(xmlDoc));
             root.AppendChild(picture.ToXML(xmlDoc));
@@ -306,7 +310,7 @@ namespace Zalriza.SESeal.asn1
             root.AppendChild(header.ToXML(xmlDoc));
 
             System.Xml.XmlElement esIDEle = xmlDoc.CreateElement("esID");
-            esIDEle.InnerText = esID.GetString();
+            esIDEle.InnerText = EsID;
             root.AppendChild(esIDEle);
             root.AppendChild(property.ToXML(xmlDoc));
             root.AppendChild(picture.ToXML(xmlDoc));
