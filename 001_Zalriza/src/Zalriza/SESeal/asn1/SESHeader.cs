@@ -152,7 +152,7 @@ namespace Zalriza.SESeal.asn1
             head.AppendChild(shead1);
 
             XmlElement shead2 = xmlDoc.CreateElement("version");
-            shead2.InnerText = version.Value.IntValue.ToString();
+            shead2.InnerText = Version.ToString();
             head.AppendChild(shead2);
 
             XmlElement shead3 = xmlDoc.CreateElement("makerid");
@@ -170,7 +170,7 @@ namespace Zalriza.SESeal.asn1
             head.AppendChild(shead1);
 
             XmlElement shead2 = xmlDoc.CreateElement("version");
-            shead2.InnerText = version.Value.IntValue.ToString();
+            shead2.InnerText = Version.ToString();
             head.AppendChild(shead2);
 
             XmlElement shead3 = xmlDoc.CreateElement("makerid");
