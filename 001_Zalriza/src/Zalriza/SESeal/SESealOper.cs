@@ -699,7 +699,7 @@ namespace Zalriza.SESeal
                     ret1 = CardApi.ConnectDev(Encoding.UTF8.GetBytes(device), cspName, ref phDev);
                     if (ret1 != 0)
                     {
-                        break;
+                        continue;
                     }
                     byte[] serialID = new byte[128];
                     ret1 = CardApi.GetSerialID(phDev, serialID);
@@ -917,7 +917,7 @@ namespace Zalriza.SESeal
                     ret = CardApi.ConnectDev(Encoding.UTF8.GetBytes(device), cspName, ref phDev);
                     if (ret != 0)
                     {
-                        break;
+                        continue;
                     }
                     byte[] serialID = new byte[128];
                     ret = CardApi.GetSerialID(phDev, serialID);
@@ -1429,7 +1429,8 @@ namespace Zalriza.SESeal
 
             try
             {
-                url = "http://localhost:4337/api/SESeal";
+                if (string.IsNullOrEmpty(url))
+                    url = "http://localhost:4337/api/SESeal";
                 Hashtable ht = new Hashtable();
                 ht.Add("appId", "YOUR_APP_ID");
                 ht.Add("sealCode", sealCode);
