@@ -1577,6 +1577,7 @@ namespace JhPdfSignLib
                 byte[] dt = System.Convert.FromBase64String(ss);
                 ss = System.Text.Encoding.UTF8.GetString(dt);
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                doc.XmlResolver = null;
                 doc.LoadXml(ss);
                 string seals = XmlUtil.GetSingleNodeInnerXml(doc, "/Signature/seal");
 
@@ -1720,6 +1721,7 @@ namespace JhPdfSignLib
                 byte[] dt = System.Convert.FromBase64String(ss);
                 ss = System.Text.Encoding.UTF8.GetString(dt);
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                doc.XmlResolver = null;
                 doc.LoadXml(ss);
                 signCert = XmlUtil.GetSingleNodeText(doc, "/Signature/certB64");
             }
