@@ -47,6 +47,7 @@ namespace Security.Tests.Ga3ESeal
             var keys = JObject.Parse(ESealOper.UsbKeyIsEnable());
             Assert.Equal(1, (int)keys["Code"]);
             Assert.Equal(cert, (string)keys["Data"][0]["ContainerInfos"][0]["CertDataBase64"]);
+            Assert.Equal(new DateTime(2026, 1, 1), (DateTime)keys["Data"][0]["sealInfo"]["property"]["CreateDate"]);
             Assert.Equal(cert, (string)JObject.Parse(ESealOper.GetUsbKeySignCert())["CertB64"]);
 
             var seal = JObject.Parse(ESealOper.GetUkeyESeal());
@@ -84,6 +85,7 @@ namespace Security.Tests.Ga3ESeal
             Assert.Equal(-1, (int)signed["Code"]);
             Assert.Contains("重试次数为:5", (string)signed["Reason"]);
             Assert.Contains("PIN码输入错误，剩余次数：5", Assert.Single(texts));
+            Assert.Null(ESealOper.lastUserPinCode);
         }
 
         [Fact]

@@ -91,6 +91,12 @@ namespace Security.Tests.Ocx
             Assert.Equal("SESealClientOcx V1.0.0.1", (string)Json(page.Get_Version())["Data"]);
             Assert.Equal(Bin, (string)Json(page.Get_OcxLocation())["Data"]);
             Assert.Equal("ocx", page.GetComponentType());
+
+            // a browser asks the control, by the standard IIDs, whether it is safe to script
+            Assert.Equal(new Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064"), typeof(IObjectSafety).GUID);
+            Guid dispatch = new Guid("00020400-0000-0000-C000-000000000046");
+            int supported = 0, enabled = 0;
+            Assert.Equal(0, ((IObjectSafety)page).GetInterfaceSafetyOptions(ref dispatch, ref supported, ref enabled));
         }
 
         [Fact]

@@ -162,10 +162,12 @@ namespace Security.Tests.PdfSign
         [Fact]
         public void Sign_SM2ThenRSA_BothVerify()
         {
+            File.WriteAllBytes(F("s1.pdf"), new byte[1 << 20]);
             string signed = Sign(Sign(Pdf("a.pdf", "contract"), F("s1.pdf")), F("s2.pdf"), "rsa", 300, 300);
             string list = p.GetAllSignature(signed);
             Assert.Equal(2, Regex.Matches(list, "<verify>1</verify>").Count);
             Assert.Contains("<signatureAlgorithm>SGD_SM3_SM2</signatureAlgorithm>", list);
+            Assert.EndsWith("%%EOF", File.ReadAllText(F("s1.pdf")).TrimEnd());
         }
 
         [Fact]
@@ -399,6 +401,7 @@ namespace Security.Tests.PdfSign
         {
             using (var img = new Bitmap(new MemoryStream(Convert.FromBase64String(p.GenerateImage("Approved by the board of directors", 1, 12, "255,0,0", 120, 40)))))
                 Assert.Equal(120, img.Width);
+            Assert.True(Task.Run(() => p.GenerateImage("AB", 1, 12, "255,0,0", 5, 40)).Wait(10000));
             p.CreateSignArea(Pdf("a.pdf", "x"), F("area.pdf"), "Area1", 1);
             Assert.Equal(1, p.GetSignNum(F("area.pdf")));
         }

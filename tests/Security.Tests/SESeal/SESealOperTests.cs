@@ -114,6 +114,7 @@ namespace Security.Tests.SESeal
             Assert.Equal(asn, Call(() => SESealOper.SESeal_GetUsbKeySESealASN(dev, csp))["Data"].ToString());
             string xml = Call(() => SESealOper.SESeal_ReadUsbKeySESealXML(dev, csp))["Data"].ToString();
             Assert.Contains("<esID>ES-0001</esID>", xml);
+            Assert.DoesNotContain("\0", xml);
             Assert.Contains("ES-0001", Call(() => SESealOper.SESeal_GetUsbKeySESealJson(dev, csp))["Data"].ToString());
             Assert.Equal(xml, Call(() => SESealOper.SESeal_DecodeSESeal(asn))["Data"].ToString());
             Assert.Contains("Sample Co", Call(() => SESealOper.SESeal_GetUsbKeySealInfo(dev, csp))["Data"].ToString());

@@ -44,6 +44,12 @@ namespace Security.Tests.TeldeZo
             Assert.Equal(3, ret["Data"].ToString().Split(',').Length);
             Assert.Contains("<verify>1</verify>", impl.SignatureInfo(Path.Combine(dst, "a.pdf")));
             Assert.Contains("<verify>1</verify>", impl.SignatureInfo(Path.Combine(dst, "b.pdf")));
+
+            // keyword signing searches each file of the folder
+            dst = Path.Combine(Env.Dir(), "out");
+            param = Env.Param("", 4).Replace("<fileName></fileName>", "<iMutilFile>1</iMutilFile><sourceFilePath>" + src + "</sourceFilePath><destFilePath>" + dst + "</destFilePath>");
+            Assert.Equal(0, (int)JObject.Parse(impl.UsbKeySignMutilFiles(param))["Code"]);
+            Assert.Contains("<verify>1</verify>", impl.SignatureInfo(Path.Combine(dst, "b.pdf")));
         }
 
         [Fact]
