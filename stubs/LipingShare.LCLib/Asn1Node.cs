@@ -1,5 +1,5 @@
 // Stand-in for the outside LipingShare.LCLib ASN.1 library, written from this project's callers
-// (009's frmSESealSignature tree view). BouncyCastle's Asn1InputStream reads each BER/DER object;
+// (Zalriza.SESeal's frmSESealSignature tree view). BouncyCastle's Asn1InputStream reads each BER/DER object;
 // the node keeps where the object stands in the data (offset, header and content lengths), its
 // identifier octet, its children (the objects inside a constructed encoding) and the text of its value.
 using System;

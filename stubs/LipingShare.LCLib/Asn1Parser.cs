@@ -1,5 +1,5 @@
 // Stand-in for the outside LipingShare.LCLib ASN.1 library, written from this project's callers
-// (009's frmSESealSignature tree view): loads a DER/BER file, or the first block of a PEM file, into
+// (Zalriza.SESeal's frmSESealSignature tree view): loads a DER/BER file, or the first block of a PEM file, into
 // an Asn1Node tree, and shows the nodes in a WinForms TreeView.
 using System;
 using System.IO;

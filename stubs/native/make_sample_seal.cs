@@ -1,4 +1,4 @@
-// Puts a seal on the sample SM2 user key with the project's own seal code (009's SESealOper), as the seal-making
+// Puts a seal on the sample SM2 user key with the project's own seal code (Zalriza.SESeal's SESealOper), as the seal-making
 // window does: the seal information is encoded, the seal-making card signs it, and the seal and its information are
 // written to the user key. Run by make_sample_keys.sh with Mono's csharp, ZYSESEAL_KEYS naming the sample keys.
 using System.IO;

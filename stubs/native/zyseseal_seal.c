@@ -4,7 +4,7 @@
  * SESealInfoForm.cs): the SESealParse_* functions and the SESeal_* seal-making authorization ones.
  *
  * The ASN.1 structures and the XML element names are those of the project's own classes in
- * 009_ZalrizaSESeal/src/asn1, so that what is written here the C# side reads, and back:
+ * Zalriza.SESeal/src/asn1, so that what is written here the C# side reads, and back:
  *   SESSeal      ::= SEQUENCE { esealInfo SESSealInfo, signInfo SESSignInfo }
  *   SESSealInfo  ::= SEQUENCE { header SESHeader, esID IA5String, property SESESPropertyInfo,
  *                               picture SESESPictureInfo, extDatas OCTET STRING (XML of PhysicalSealInfo) }

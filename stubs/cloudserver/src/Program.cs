@@ -1,4 +1,4 @@
-// Stand-in for the cloud sign server of 005's TeldeZo.server.CloudServer (a server that can't be had), written from
+// Stand-in for the cloud sign server of TeldeZo's TeldeZo.server.CloudServer (a server that can't be had), written from
 // that class's requests and parsers: the .action XML exchanges (<inDatas> in, <outDatas> out) and the JSON services
 // (form k=v& in, {"Code":..} out), over HTTP on 127.0.0.1 only. It holds one account with its password and mobile,
 // an RSA certificate and key it makes at start, and seals; it signs the hashes it is sent for real (detached PKCS#7,

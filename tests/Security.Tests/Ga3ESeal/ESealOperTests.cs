@@ -9,7 +9,7 @@ using Security.Tests.License;
 
 namespace Security.Tests.Ga3ESeal
 {
-    /// <summary>010's GA e-seal card jobs through ESealOper, on a copy of the sample card (bin/keys/gacard) in the
+    /// <summary>Zalriza.Ga3ESeal's GA e-seal card jobs through ESealOper, on a copy of the sample card (bin/keys/gacard) in the
     /// card stand-in libElectronicSeal.so; the verification and time-stamp addresses point at this machine.</summary>
     public class ESealOperTests : IDisposable
     {

@@ -30,7 +30,7 @@ using Zalriza.SESeal;
 
 namespace Security.Tests.PdfSign
 {
-    /// <summary>004's PDF jobs through PDFSignImpl, on PDFs the tests make and copies of the sample keys.</summary>
+    /// <summary>JhPdfSignLib's PDF jobs through PDFSignImpl, on PDFs the tests make and copies of the sample keys.</summary>
     public class PdfSignTests : IDisposable
     {
         static readonly string Native = Path.Combine(Path.GetDirectoryName(typeof(PdfSignTests).Assembly.Location), "..", "stubs", "native");

@@ -14,7 +14,7 @@ using Zalriza.SESeal;
 
 namespace Security.Tests.SESeal
 {
-    /// <summary>The seal jobs of 009's SESealOper, called as the programs call them, on copies of the sample keys:
+    /// <summary>The seal jobs of Zalriza.SESeal's SESealOper, called as the programs call them, on copies of the sample keys:
     /// the SM2 user key and the seal-making card.</summary>
     public class SESealOperTests : IDisposable
     {

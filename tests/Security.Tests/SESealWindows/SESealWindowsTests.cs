@@ -12,7 +12,7 @@ using Zalriza.SESeal;
 
 namespace Security.Tests.SESealWindows
 {
-    /// <summary>009's own windows, driven through their handlers on a copy of the sample SM2 user key.</summary>
+    /// <summary>Zalriza.SESeal's own windows, driven through their handlers on a copy of the sample SM2 user key.</summary>
     public class SESealWindowsTests : IDisposable
     {
         static readonly string Keys = Path.Combine(Application.StartupPath, "keys");
