@@ -266,13 +266,12 @@ namespace Zalriza.Utility.Helper
         /// <returns></returns>
         public static Bitmap CutEdge(Bitmap orignalBitmap)
         {
-            // Despite their names, top ends as the largest x, left as the largest y, right as the
-            // smallest x and bottom as the smallest y of pixels whose alpha is above 0. right and
-            // bottom start at the far edge so any hit lowers them.
-            int left = 0;
-            int top = 0;
-            int right = orignalBitmap.Width - 1;
-            int bottom = orignalBitmap.Height - 1;
+            // The largest and smallest x and y of pixels whose alpha is above 0. minX and minY
+            // start at the far edge so any hit lowers them.
+            int maxY = 0;
+            int maxX = 0;
+            int minX = orignalBitmap.Width - 1;
+            int minY = orignalBitmap.Height - 1;
 
             for (int i = 0; i < orignalBitmap.Width; i++)
             {
@@ -280,18 +279,18 @@ namespace Zalriza.Utility.Helper
                 {
                     if (orignalBitmap.GetPixel(i, j).A > 0)
                     {
-                        top = i > top ? i : top;
-                        left = j > left ? j : left;
-                        right = i < right ? i : right;
-                        bottom = j < bottom ? j : bottom;
+                        maxX = i > maxX ? i : maxX;
+                        maxY = j > maxY ? j : maxY;
+                        minX = i < minX ? i : minX;
+                        minY = j < minY ? j : minY;
                     }
                 }
             }
 
             // w and h are the x and y spans of the non-transparent pixels: for hits spanning x
             // 10..109 and y 5..54, w = 99, h = 49, and copying starts at (10, 5).
-            var w = top - right;
-            var h = left - bottom;
+            var w = maxX - minX;
+            var h = maxY - minY;
 
             // Returns null only when both spans are under 20. A fully transparent image also gives
             // null, because then w = 0 - (Width - 1) and h = 0 - (Height - 1).
@@ -308,7 +307,7 @@ namespace Zalriza.Utility.Helper
                 {
                     for (int j = 0; j < h; j++)
                     {
-                        section.SetPixel(i, j, orignalBitmap.GetPixel(i + right, j + bottom));
+                        section.SetPixel(i, j, orignalBitmap.GetPixel(i + minX, j + minY));
                     }
                 }
                 return section;
