@@ -80,12 +80,12 @@ namespace Zalriza.Common
                 signer.BlockUpdate(sourceData, 0, sourceData.Length);
                 BigInteger[] signlist = DerDecode(signer.GenerateSignature());
                 byte[] signaBit = new byte[128];
-                byte[] tmpreal = signlist[0].ToByteArrayUnsigned();
-                byte[] tmpimage = signlist[1].ToByteArrayUnsigned();
+                byte[] rBytes = signlist[0].ToByteArrayUnsigned();
+                byte[] sBytes = signlist[1].ToByteArrayUnsigned();
                 for (int i = 0; i < 32; i++)
                 {
-                    if (tmpreal.Length > i) { signaBit[64 - tmpreal.Length + i] = tmpreal[i]; }
-                    if (tmpimage.Length > i) { signaBit[128 - tmpimage.Length + i] = tmpimage[i]; }
+                    if (rBytes.Length > i) { signaBit[64 - rBytes.Length + i] = rBytes[i]; }
+                    if (sBytes.Length > i) { signaBit[128 - sBytes.Length + i] = sBytes[i]; }
                 }
                 return signaBit;
             }
@@ -97,13 +97,13 @@ namespace Zalriza.Common
         {
             try
             {
-                string sRreal = "", sImage = "";  //二进制签名转X，Y点
+                string rHex = "", sHex = "";  //二进制签名转X，Y点
                 for (int i = 0; i < 32; i++)
                 {
-                    if (signedData.Length > 32 + i) { sRreal = sRreal + signedData[32 + i].ToString("X2"); }
-                    if (signedData.Length > 96 + i) { sImage = sImage + signedData[96 + i].ToString("X2"); }
+                    if (signedData.Length > 32 + i) { rHex = rHex + signedData[32 + i].ToString("X2"); }
+                    if (signedData.Length > 96 + i) { sHex = sHex + signedData[96 + i].ToString("X2"); }
                 }
-                byte[] decode = DerEncode(new BigInteger(sRreal, 16), new BigInteger(sImage, 16));
+                byte[] decode = DerEncode(new BigInteger(rHex, 16), new BigInteger(sHex, 16));
 
                 X509Certificate2 x509Cert = new X509Certificate2(certData);
                 X509CertificateParser certPaser = new X509CertificateParser();
@@ -131,12 +131,12 @@ namespace Zalriza.Common
                 signer.BlockUpdate(sourceData, 0, sourceData.Length);
                 BigInteger[] signlist = DerDecode(signer.GenerateSignature());
                 byte[] signaBit = new byte[64];
-                byte[] tmpreal = signlist[0].ToByteArrayUnsigned();
-                byte[] tmpimage = signlist[1].ToByteArrayUnsigned();
+                byte[] rBytes = signlist[0].ToByteArrayUnsigned();
+                byte[] sBytes = signlist[1].ToByteArrayUnsigned();
                 for (int i = 0; i < 32; i++)
                 {
-                    if (tmpreal.Length > i) { signaBit[32 - tmpreal.Length + i] = tmpreal[i]; }
-                    if (tmpimage.Length > i) { signaBit[64 - tmpimage.Length + i] = tmpimage[i]; }
+                    if (rBytes.Length > i) { signaBit[32 - rBytes.Length + i] = rBytes[i]; }
+                    if (sBytes.Length > i) { signaBit[64 - sBytes.Length + i] = sBytes[i]; }
                 }
                 return signaBit;
             }
@@ -148,11 +148,11 @@ namespace Zalriza.Common
         {
             try
             {
-                string sRreal = "", sImage = "";  //二进制签名转X，Y点
+                string rHex = "", sHex = "";  //二进制签名转X，Y点
                 for (int i = 0; i < 32; i++)
                 {
-                    sRreal = sRreal + signedData[i].ToString("X2");
-                    sImage = sImage + signedData[32 + i].ToString("X2");
+                    rHex = rHex + signedData[i].ToString("X2");
+                    sHex = sHex + signedData[32 + i].ToString("X2");
                 }
                 byte[] pubKeyX = new byte[32];
                 System.Array.Copy(pubkey, 0, pubKeyX, 0, 32);
@@ -163,7 +163,7 @@ namespace Zalriza.Common
                 BigInteger pubkeyB_Y = new BigInteger(Encoding.UTF8.GetString(Hex.Encode(pubKeyY)), 16);
                 ECPublicKeyParameters pubKey = SM2Utils.getPublickeyParamFromXY(pubkeyB_X, pubkeyB_Y);
 
-                byte[] signa = DerEncode(new BigInteger(sRreal, 16), new BigInteger(sImage, 16));
+                byte[] signa = DerEncode(new BigInteger(rHex, 16), new BigInteger(sHex, 16));
 
                 SM2Signer verifier = new SM2Signer();
                 verifier.Init(false, new ParametersWithID(pubKey, pubId));
@@ -205,11 +205,11 @@ namespace Zalriza.Common
         // C1|C2|C3 -> C1|C3|C2 SM2加密的密文 from C++
         public static byte[] CipherC1C2C3ToC1C3C2(byte[] cipher)
         {
-            byte[] C1 = new byte[cipher.Length - 1];
-            Array.Copy(cipher, 1, C1, 0, 64);
-            Array.Copy(cipher, 65 + (cipher.Length - 64 - 32 - 1), C1, 64, 32);
-            Array.Copy(cipher, 65, C1, 96, cipher.Length - 64 - 32 - 1);
-            return C1;
+            byte[] c1c3c2 = new byte[cipher.Length - 1];
+            Array.Copy(cipher, 1, c1c3c2, 0, 64);
+            Array.Copy(cipher, 65 + (cipher.Length - 64 - 32 - 1), c1c3c2, 64, 32);
+            Array.Copy(cipher, 65, c1c3c2, 96, cipher.Length - 64 - 32 - 1);
+            return c1c3c2;
         }
         // 将ASN1编码的数据(由C++生成)转成C1|C3|C2(C#使用的封装数据)
         public static byte[] DerToC1C3C2(byte[] encoding)
@@ -276,12 +276,12 @@ namespace Zalriza.Common
         public static byte[] BCSM2Decrypt_bykey(byte[] prikey, byte[] encryptedData)
         {
             //这里解的是C#加密的
-            byte[] check = CipherC1C3C2ToC1C2C3(encryptedData);
+            byte[] c1c2c3 = CipherC1C3C2ToC1C2C3(encryptedData);
             //指定加密算法为SM2
             SM2Engine sm2EngineDe = new SM2Engine();
             ECPrivateKeyParameters priKeyParameters = SM2Utils.getPrivatekeyParamFromD(new BigInteger(System.Text.Encoding.UTF8.GetString(Hex.Encode(prikey)), 16));
             sm2EngineDe.Init(false, priKeyParameters);
-            byte[] plaintext = sm2EngineDe.ProcessBlock(check, 0, check.Length);
+            byte[] plaintext = sm2EngineDe.ProcessBlock(c1c2c3, 0, c1c2c3.Length);
             return plaintext;
         }
         // SM3摘要
@@ -327,14 +327,14 @@ namespace Zalriza.Common
         {
             try
             {
-                string sRreal = "", sImage = "";  //二进制公钥转X，Y点
+                string xHex = "", yHex = "";  //二进制公钥转X，Y点
                 for (int i = 0; i < 32; i++)
                 {
-                    sRreal = sRreal + pubkey[i].ToString("X2");
-                    sImage = sImage + pubkey[32 + i].ToString("X2");
+                    xHex = xHex + pubkey[i].ToString("X2");
+                    yHex = yHex + pubkey[32 + i].ToString("X2");
                 }
-                BigInteger pubkeyB_X = new BigInteger(sRreal, 16);
-                BigInteger pubkeyB_Y = new BigInteger(sImage, 16);
+                BigInteger pubkeyB_X = new BigInteger(xHex, 16);
+                BigInteger pubkeyB_Y = new BigInteger(yHex, 16);
                 ECPrivateKeyParameters priParam = SM2Utils.getPrivatekeyParamFromD(new BigInteger(prikey, 0, 32));
                 ECPublicKeyParameters pubKey = SM2Utils.getPublickeyParamFromXY(pubkeyB_X, pubkeyB_Y);
 
