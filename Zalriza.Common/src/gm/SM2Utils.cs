@@ -854,9 +854,9 @@ namespace Zalriza.Common.gm
 
             Console.Out.WriteLine("解密: ");
             
-            SM2Engine encryptionEngine = new SM2Engine();
-            encryptionEngine.Init(false, priv);
-            byte[] x = encryptionEngine.ProcessBlock(result, 0, result.Length);
+            SM2Engine decryptionEngine = new SM2Engine();
+            decryptionEngine.Init(false, priv);
+            byte[] x = decryptionEngine.ProcessBlock(result, 0, result.Length);
             string result3 = Encoding.UTF8.GetString(x);
             Console.Out.WriteLine(result3);
 
@@ -947,10 +947,10 @@ namespace Zalriza.Common.gm
             byte[] result1 = new byte[result.Length];
             System.Array.Copy(result, result1, result.Length);
 
-            SM2Engine encryptionEngine = new SM2Engine();
-            encryptionEngine.Init(false, priv);
+            SM2Engine decryptionEngine = new SM2Engine();
+            decryptionEngine.Init(false, priv);
 
-            string result3 = SM2CertOper.HexEncode(encryptionEngine.ProcessBlock(result1,0, result1.Length) );
+            string result3 = SM2CertOper.HexEncode(decryptionEngine.ProcessBlock(result1,0, result1.Length) );
             Console.Out.WriteLine(result3);
             
 
