@@ -175,16 +175,16 @@ namespace Zalriza.Common.Pdf
         //将 PDF 转换成 Word
         public static void ConvertPdfToWord(string pdfFileName, string wordFileName)
         {
-            PdfDocument htmldoc = new PdfDocument(); 
+            PdfDocument doc = new PdfDocument(); 
             // There is no try/catch, so load and save errors propagate straight to the caller.
             try
             {
-                htmldoc.LoadFromFile(pdfFileName);
-                htmldoc.SaveToFile(wordFileName, FileFormat.DOC);
+                doc.LoadFromFile(pdfFileName);
+                doc.SaveToFile(wordFileName, FileFormat.DOC);
             }
             finally
             {
-                htmldoc.Close();
+                doc.Close();
             }
         }
 
