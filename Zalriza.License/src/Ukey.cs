@@ -403,12 +403,12 @@ namespace Zalriza.License
         /// <returns></returns>
         public byte[] GetUKeyFilesName(string appName)
         {
-            byte[] keycontainers = new byte[1024];
-            int cotainLen = 1024;
-            if (CardApi.GetUKeyFilesName(_handle, appName, ref keycontainers[0], ref cotainLen) == 0)
+            byte[] fileNames = new byte[1024];
+            int fileNamesLen = 1024;
+            if (CardApi.GetUKeyFilesName(_handle, appName, ref fileNames[0], ref fileNamesLen) == 0)
             {
-                byte[] res = new byte[cotainLen];
-                Array.Copy(keycontainers, res, cotainLen);
+                byte[] res = new byte[fileNamesLen];
+                Array.Copy(fileNames, res, fileNamesLen);
                 return res;
             }
             return null;
