@@ -95,11 +95,11 @@ namespace Zalriza.Ga3ESeal
                         }
                         Ga3CardApi.EPS_VERIFY_INFO VerifyInfo = (Ga3CardApi.EPS_VERIFY_INFO)Marshal.PtrToStructure(pVerifyInfo, typeof(Ga3CardApi.EPS_VERIFY_INFO));
                         Marshal.FreeHGlobal(pVerifyInfo);
-                        byte[] merged = new byte[VerifyInfo.dwPicCompressLen];
-                        Array.Copy(VerifyInfo.pbPicCompress, merged, VerifyInfo.dwPicCompressLen);
+                        byte[] sealPicture = new byte[VerifyInfo.dwPicCompressLen];
+                        Array.Copy(VerifyInfo.pbPicCompress, sealPicture, VerifyInfo.dwPicCompressLen);
                         float[] spec = Array.ConvertAll(VerifyInfo.szSealSpec.Split('/'), s => float.Parse(s));
 
-                        string ImageSealdataBase64 = Convert.ToBase64String(merged);
+                        string ImageSealdataBase64 = Convert.ToBase64String(sealPicture);
 
                         string xmlCerHebase64 = "<cert>" + container.CertDataBase64 + "</cert>";
 
@@ -376,11 +376,11 @@ _START:
 
                     Ga3CardApi.EPS_VERIFY_INFO VerifyInfo = (Ga3CardApi.EPS_VERIFY_INFO)Marshal.PtrToStructure(pVerifyInfo, typeof(Ga3CardApi.EPS_VERIFY_INFO));
                     Marshal.FreeHGlobal(pVerifyInfo);
-                    byte[] merged = new byte[VerifyInfo.dwPicCompressLen];
-                    Array.Copy(VerifyInfo.pbPicCompress, merged, VerifyInfo.dwPicCompressLen);
+                    byte[] sealPicture = new byte[VerifyInfo.dwPicCompressLen];
+                    Array.Copy(VerifyInfo.pbPicCompress, sealPicture, VerifyInfo.dwPicCompressLen);
                     float[] spec = Array.ConvertAll(VerifyInfo.szSealSpec.Split('/'), s => float.Parse(s));
 
-                    string ImageSealdataBase64 = Convert.ToBase64String(merged);
+                    string ImageSealdataBase64 = Convert.ToBase64String(sealPicture);
 
                         string xmlCerHebase64 = "<cert>" + CertDataBase64 + "</cert>";
 
