@@ -296,7 +296,7 @@ namespace Zalriza.Common
             // Next free fid, one above the last loaded id.
             iFidTemplateNum++;
             cbRegTmp = 0;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < REGISTER_FINGER_COUNT; i++)
             {
                 RegTmps[i] = new byte[2048];
             }
