@@ -115,9 +115,9 @@ namespace Zalriza.Utility.Helper
             System.IO.Stream s = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
             Compress(srcBitMap, s, level);
             s.Close();
-            var str = FileUtility.ReadByte(fileName);
+            var bytes = FileUtility.ReadByte(fileName);
             FileUtility.DeleteFile(fileName);
-            return str;
+            return bytes;
         }
 
         /// <summary>
