@@ -130,8 +130,8 @@ namespace Zalriza.SESeal
                         string SN = "";
                         string subName = "";
                         string certEncode = "";
-                        string level = "";
-                        string endTime = "";
+                        string authInfoJson = "";
+                        string ukeySerialId = "";
                         //查追UKey容器证书
                         foreach (var u in lstUKeys)
                         {
@@ -179,14 +179,14 @@ namespace Zalriza.SESeal
                                     productAuth = auth.LevelOfProducts;
                                     productAuthValid = auth.ValidOfProducts;
                                 }
-                                level = JsonConvert.SerializeObject(auth);
-                                endTime = Ukey.ReadSerialId();
+                                authInfoJson = JsonConvert.SerializeObject(auth);
+                                ukeySerialId = Ukey.ReadSerialId();
                             }
                         }
 
                         return "{\"Code\":0, \"Reason\":\"获取成功\","
                                   + " \"CertSN\":\"" + SN + "\","
-                                  + " \"UKeySerialNumber\":\"" + endTime + "\","
+                                  + " \"UKeySerialNumber\":\"" + ukeySerialId + "\","
                                   + " \"SubjectName\":\"" + subName + "\","
                                   + " \"SESealID\":\"" + esID + "\","
                                   + " \"SESealName\":\"" + sealName + "\","
@@ -196,7 +196,7 @@ namespace Zalriza.SESeal
                                   + " \"CertRawData\":\"" + certEncode + "\","
                                   + " \"ProductAuth\":\"" + productAuth + "\","
                                   + " \"ProductAuthValid\":\"" + productAuthValid + "\","
-                                  + " \"UKeyAuthInfo\":" + level + "}";
+                                  + " \"UKeyAuthInfo\":" + authInfoJson + "}";
                     }
                 }
             }
