@@ -868,9 +868,9 @@ namespace JhSESealClient
         public void ImportPfxCertToUKey()
         {
             int ret = 0;
-            byte[] devNames = new byte[1024];
+            byte[] cspNames = new byte[1024];
 
-            ret = CardApi.GetDevs(devNames);
+            ret = CardApi.GetDevs(cspNames);
             if (ret <= 0)
             {
 
@@ -884,11 +884,11 @@ namespace JhSESealClient
                 return;
             }
 
-            StringBuilder sbDevName = new StringBuilder(256);
-            sbDevName.Append(System.Text.Encoding.UTF8.GetString(devNames).Trim('\0'));
-            byte[] csp = new byte[1024];
+            StringBuilder sbCspName = new StringBuilder(256);
+            sbCspName.Append(System.Text.Encoding.UTF8.GetString(cspNames).Trim('\0'));
+            byte[] devNames = new byte[1024];
 
-            ret = CardApi.ListHWNamesByCsp(csp, sbDevName);
+            ret = CardApi.ListHWNamesByCsp(devNames, sbCspName);
 
             OpenFileDialog dialog = new OpenFileDialog();
 
@@ -896,7 +896,7 @@ namespace JhSESealClient
             {
                 try
                 {
-                    using (Ukey uKey = new Ukey(Encoding.UTF8.GetString(csp).Trim('\0'), Encoding.UTF8.GetString(devNames).Trim('\0')))
+                    using (Ukey uKey = new Ukey(Encoding.UTF8.GetString(devNames).Trim('\0'), Encoding.UTF8.GetString(cspNames).Trim('\0')))
                     {
                         uKey.ImportPfxCert(dialog.FileName, "", Guid.NewGuid().ToString(), true);
                     }

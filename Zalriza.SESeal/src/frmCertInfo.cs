@@ -186,12 +186,12 @@ namespace Zalriza.SESeal
 
             System.Text.StringBuilder cspName = new System.Text.StringBuilder(256);
             cspName.Append(System.Text.Encoding.UTF8.GetString(pBuffer).Trim((Char)0));
-            byte[] pfxCspName_Array = new byte[1024];
-            iret = Zalriza.License.CardApi.ListHWNamesByCsp(pfxCspName_Array, cspName);
+            byte[] devNames = new byte[1024];
+            iret = Zalriza.License.CardApi.ListHWNamesByCsp(devNames, cspName);
 
             try
             {
-                using (Zalriza.License.Ukey p_Ukey = new Zalriza.License.Ukey(System.Text.Encoding.UTF8.GetString(pfxCspName_Array),
+                using (Zalriza.License.Ukey p_Ukey = new Zalriza.License.Ukey(System.Text.Encoding.UTF8.GetString(devNames),
                     System.Text.Encoding.UTF8.GetString(pBuffer).Trim((Char)0)))
                 {
                     if (p_Ukey.ImportPfxCert(m_pfxFileName, this.txt_pfxPasswd.Text, Guid.NewGuid().ToString(), true))
