@@ -1013,10 +1013,10 @@ namespace JhPdfSignLib
                         IList<AcroFields.FieldPosition> AllPositions = fields.GetFieldPositions(name);
                         if (se != null && AllPositions != null && AllPositions.Count > 0)
                         {
-                            PdfString signType = se.GetAsString(PdfName.CONTACTINFO);
-                            if (signType != null)
+                            PdfString contactInfo = se.GetAsString(PdfName.CONTACTINFO);
+                            if (contactInfo != null)
                             {
-                                string contact = signType.ToUnicodeString();
+                                string contact = contactInfo.ToUnicodeString();
                                 byte[] data = System.Convert.FromBase64String(contact);
                                 contact = System.Text.Encoding.UTF8.GetString(data);
                                 Signature newSignInfo = new Signature();
@@ -1121,10 +1121,10 @@ namespace JhPdfSignLib
                         IList<AcroFields.FieldPosition> AllPositions = pdfReader.AcroFields.GetFieldPositions(name);
                         if (se != null && AllPositions != null && AllPositions.Count > 0)
                         {
-                            PdfString signType = se.GetAsString(PdfName.CONTACTINFO);
-                            if (signType != null)
+                            PdfString contactInfo = se.GetAsString(PdfName.CONTACTINFO);
+                            if (contactInfo != null)
                             {
-                                string contact = signType.ToUnicodeString();
+                                string contact = contactInfo.ToUnicodeString();
                                 byte[] data = System.Convert.FromBase64String(contact);
                                 contact = System.Text.Encoding.UTF8.GetString(data);
                                 Signature newSignInfo = new Signature();
@@ -1584,10 +1584,10 @@ namespace JhPdfSignLib
                 Zalriza.SESeal.asn1.SESSeal sess = new Zalriza.SESeal.asn1.SESSeal();
                 sess.LoadByXML(seals, null);
                 //印章类型TC101
-                string signType = sess.GetSealInfo().GetPropertyInfo().GetPropertyType().ToString();
+                string sealType = sess.GetSealInfo().GetPropertyInfo().GetPropertyType().ToString();
                 if (!string.IsNullOrEmpty(type)
                     && type.CompareTo("0") != 0
-                    && type.CompareTo(signType) != 0)
+                    && type.CompareTo(sealType) != 0)
                 {
                     //不是想要检索的印章类型
                     return "";
@@ -1600,7 +1600,7 @@ namespace JhPdfSignLib
                 string signServerDate = XmlUtil.GetSingleNodeText(doc, "/Signature/signServerDate");
                 string signId = XmlUtil.GetSingleNodeText(doc, "/Signature/sid");
                 string signServerType = XmlUtil.GetSingleNodeText(doc, "/Signature/signServerType");
-                string signType_2 = XmlUtil.GetSingleNodeText(doc, "/Signature/signType");
+                string signType = XmlUtil.GetSingleNodeText(doc, "/Signature/signType");
                 string hash_2 = XmlUtil.GetSingleNodeText(doc, "/Signature/hash");
                 string certB64 = XmlUtil.GetSingleNodeText(doc, "/Signature/certB64");
                 string signatureAlgorithm = XmlUtil.GetSingleNodeText(doc, "/Signature/signatureAlgorithm");
@@ -1669,9 +1669,9 @@ namespace JhPdfSignLib
                 signStr.Append("<signDate>").Append(signDate).Append("</signDate>");
                 signStr.Append("<signServerDate>").Append(signServerDate).Append("</signServerDate>");
                 signStr.Append("<signId>").Append(signId).Append("</signId>");
-                signStr.Append("<sealType>").Append(signType).Append("</sealType>");
+                signStr.Append("<sealType>").Append(sealType).Append("</sealType>");
                 //验证引擎类型
-                signStr.Append("<signType>").Append(signType_2).Append("</signType>");
+                signStr.Append("<signType>").Append(signType).Append("</signType>");
                 signStr.Append("<signatureAlgorithm>").Append(signatureAlgorithm).Append("</signatureAlgorithm>");
                 //isCloud:0-本地签，1-云签
                 signStr.Append("<isCloud>").Append(isCloud).Append("</isCloud>");
@@ -2718,13 +2718,13 @@ namespace JhPdfSignLib
                 System.Xml.XmlDocument XmlDoc1 = new System.Xml.XmlDocument();
                 XmlDoc1.LoadXml(mergeInfo);
                 System.Xml.XmlNodeList nodeList = XmlDoc1.SelectNodes("/SignaturePdf/signature");
-                string reader = null;
+                string outputB64 = null;
                 for (int i = 0; i < nodeList.Count; i++)
                 {
                     m_signInfo = new Signature();
                     if (m_signInfo.LoadMergeByXML((System.Xml.XmlElement)(nodeList[i])) <= 0)
                     {
-                        if (i <= 0 || this.SetReaderByte(reader) == 0)
+                        if (i <= 0 || this.SetReaderByte(outputB64) == 0)
                         {
                             if (m_stamp != null)
                             {
@@ -2752,12 +2752,12 @@ namespace JhPdfSignLib
                                 return errCode;
                             }
 
-                            reader = this.GetOutputB64();
+                            outputB64 = this.GetOutputB64();
                         }
                     }
                 }
                 fo = new FileStream(resultFilePath, FileMode.Create, FileAccess.Write);
-                byte[] outdata = Convert.FromBase64String(reader);
+                byte[] outdata = Convert.FromBase64String(outputB64);
                 fo.Write(outdata, 0, outdata.Length);
                 fo.Flush();
             }
@@ -2898,14 +2898,14 @@ namespace JhPdfSignLib
                 sha256.TransformBlock(signature, 0, signature.Length, signature, 0);
                 sha256.TransformFinalBlock(signature, 0, 0);
 
-                byte[] nonce = sha256.Hash;  //摘要
+                byte[] imprint = sha256.Hash;  //摘要
 
                 iTextSharp.text.pdf.security.TSAClientBouncyCastle client = new iTextSharp.text.pdf.security.TSAClientBouncyCastle(timestampUrl);//Create the Timestamp Request object with the message digest
 
                 //id-aa-timeStampToken
                 string timeidx = "1.2.840.113549.1.9.16.2.14";
 
-                Org.BouncyCastle.Asn1.Asn1InputStream el = new Org.BouncyCastle.Asn1.Asn1InputStream(new MemoryStream(client.GetTimeStampToken(nonce)));
+                Org.BouncyCastle.Asn1.Asn1InputStream el = new Org.BouncyCastle.Asn1.Asn1InputStream(new MemoryStream(client.GetTimeStampToken(imprint)));
                 Org.BouncyCastle.Asn1.Asn1EncodableVector v = new Org.BouncyCastle.Asn1.Asn1EncodableVector();
                 Org.BouncyCastle.Asn1.Asn1EncodableVector v2 = new Org.BouncyCastle.Asn1.Asn1EncodableVector();
 
