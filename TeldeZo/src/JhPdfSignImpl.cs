@@ -703,9 +703,9 @@ namespace TeldeZo
                                     retCode = Ga3CardApi.EPS_GetCertInfo(pDevice, ref certinfo, 0);
                                     if (retCode == 0)
                                     {
-                                        int sAgree = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
+                                        int certInfoSize = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
                                         IntPtr ptrParam = IntPtr.Zero;
-                                        ptrParam = Marshal.AllocHGlobal(sAgree);
+                                        ptrParam = Marshal.AllocHGlobal(certInfoSize);
                                         Marshal.StructureToPtr(certinfo, ptrParam, false);
                                         infoTip = "三所电子印章签署:EPS_Digest circle...";
                                         retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
@@ -925,8 +925,8 @@ namespace TeldeZo
             infoTip = "正在读取USBKey中的电子印章...";
             if (SystemConfig.SYSTEM_SERVER_TYPE == SystemConfig.ServerType.GA3ESeal_Server) 
             {
-                string tringJson = ESealOper.GetUkeyESeal();
-                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(tringJson);
+                string sealJson = ESealOper.GetUkeyESeal();
+                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(sealJson);
                 if (jsonResult != null && int.Parse(jsonResult["Code"].ToString()) == 0)
                 {
                     param.Cert.CertId = jsonResult["CertSN"].ToString();
@@ -937,7 +937,7 @@ namespace TeldeZo
                 }
                 else
                 {
-                    return tringJson;
+                    return sealJson;
                 }
             }
             else
@@ -1211,9 +1211,9 @@ namespace TeldeZo
                                     retCode = Ga3CardApi.EPS_GetCertInfo(pDevice, ref certinfo, 0);
                                     if (retCode == 0)
                                     {
-                                        int sAgree = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
+                                        int certInfoSize = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
                                         IntPtr ptrParam = IntPtr.Zero;
-                                        ptrParam = Marshal.AllocHGlobal(sAgree);
+                                        ptrParam = Marshal.AllocHGlobal(certInfoSize);
                                         Marshal.StructureToPtr(certinfo, ptrParam, false);
                                         infoTip = "三所电子印章签署:EPS_Digest circle...";
                                         retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
@@ -1520,8 +1520,8 @@ namespace TeldeZo
             infoTip = "正在读取USBKey中的电子印章...";
             if (SystemConfig.SYSTEM_SERVER_TYPE == SystemConfig.ServerType.GA3ESeal_Server)
             {
-                string tringJson = ESealOper.GetUkeyESeal();
-                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(tringJson);
+                string sealJson = ESealOper.GetUkeyESeal();
+                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(sealJson);
                 if (jsonResult != null && int.Parse(jsonResult["Code"].ToString()) == 0)
                 {
                     param.Cert.CertId = jsonResult["CertSN"].ToString();
@@ -1532,7 +1532,7 @@ namespace TeldeZo
                 }
                 else
                 {
-                    return tringJson;
+                    return sealJson;
                 }
             }
             else
@@ -1814,9 +1814,9 @@ namespace TeldeZo
                                         retCode = Ga3CardApi.EPS_GetCertInfo(pDevice, ref certinfo, 0);
                                         if (retCode == 0)
                                         {
-                                            int sAgree = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
+                                            int certInfoSize = Marshal.SizeOf(typeof(Ga3CardApi.EPS_CERT_INFO));
                                             IntPtr ptrParam = IntPtr.Zero;
-                                            ptrParam = Marshal.AllocHGlobal(sAgree);
+                                            ptrParam = Marshal.AllocHGlobal(certInfoSize);
                                             Marshal.StructureToPtr(certinfo, ptrParam, false);
                                             infoTip = "三所电子印章签署:EPS_Digest circle...";
                                             retCode = Ga3CardApi.EPS_Digest(content, (uint)(content.Length), pHash, &pHashLen, ptrParam, "", 0);
@@ -2475,8 +2475,8 @@ namespace TeldeZo
             string pubCert = "";
             if (SystemConfig.SYSTEM_SERVER_TYPE == SystemConfig.ServerType.GA3ESeal_Server)
             {
-                string tringJson = ESealOper.GetUsbKeySignCert();
-                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(tringJson);
+                string certJson = ESealOper.GetUsbKeySignCert();
+                JObject jsonResult = (JObject)JsonConvert.DeserializeObject(certJson);
                 if (jsonResult != null && int.Parse(jsonResult["Code"].ToString()) == 0)
                 {
                     pubCert = jsonResult["CertB64"].ToString();
