@@ -6,7 +6,7 @@ namespace SESealClient
     static class Program
     {
         /// <summary>
-        /// 应用程序的主入口点：009 的主界面 SESealClient。
+        /// 应用程序的主入口点：Zalriza.SESeal 的主界面 SESealClient。
         /// </summary>
         [STAThread]
         static void Main()

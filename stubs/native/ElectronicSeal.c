@@ -1,7 +1,7 @@
 /*
  * libElectronicSeal.so: a stand-in for ElectronicSeal.dll, the library of the GA e-seal card (a device that can't
- * be had here) with its online seal verification and time-stamp service. Written from the callers (010
- * Ga3CardApi.cs and ESealOper.cs, 005 JhPdfSignImpl.cs) with only the EPS_* functions they reach; SM2 and SM3 are
+ * be had here) with its online seal verification and time-stamp service. Written from the callers (Zalriza.Ga3ESeal
+ * Ga3CardApi.cs and ESealOper.cs, TeldeZo JhPdfSignImpl.cs) with only the EPS_* functions they reach; SM2 and SM3 are
  * done with OpenSSL's libcrypto. The verification and time-stamp services are not contacted: the seal record the
  * verification returns is the card's own, and the signing time is this machine's clock.
  *

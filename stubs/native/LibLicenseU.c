@@ -1,5 +1,5 @@
 /*
- * libLibLicenseU.so: a stand-in for the licence-code decoder LibLicenseU.dll (002 DllAuthControlApi, called by
+ * libLibLicenseU.so: a stand-in for the licence-code decoder LibLicenseU.dll (Zalriza.Common DllAuthControlApi, called by
  * ZyAuthControlForm). The licence check stays in force: every licence code is refused.
  */
 #define EXPORT __attribute__((visibility("default")))

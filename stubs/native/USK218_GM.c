@@ -1,6 +1,6 @@
 /*
  * libUSK218_GM.so: a stand-in for USK218_GM.dll, an SKF (GM/T 0016) USB-key library (a device) that
- * Zalriza.Common.gm.UkeyOper loads by path (008 TestNet's device-event thread, 009 SESealOper.UKeyIsExist).
+ * Zalriza.Common.gm.UkeyOper loads by path (TestNet's device-event thread, Zalriza.SESeal SESealOper.UKeyIsExist).
  * Its devices are the simulated keys of keystore.c (ZYSESEAL_KEYS); no key is ever plugged in or pulled out
  * while a program runs, so the event wait waits without events.
  */

@@ -1,9 +1,9 @@
 /*
  * libZySESeal.so: a stand-in for the USB-key middleware ZySESeal.dll (a device that can't be had here), its
  * device half. The keys are simulated in folders named by ZYSESEAL_KEYS (layout in keystore.c); SM2, SM3 and
- * RSA are done with OpenSSL's libcrypto. Written from the callers (007 CardApi.cs and Ukey.cs, 002
- * SM2CertOper.cs, 001, 006, 008, 009) with only the functions they reach. The seal codec functions
- * (SESealParse_*, SESeal_*, with the always refused seal-making authorization) are in zyseseal_seal.c.
+ * RSA are done with OpenSSL's libcrypto. Written from the callers (Zalriza.License CardApi.cs and Ukey.cs,
+ * Zalriza.Common SM2CertOper.cs, SESealClientOcx, JhSESealClient, TestNet, Zalriza.SESeal) with only the functions
+ * they reach. The seal codec functions (SESealParse_*, SESeal_*, with the always refused seal-making authorization) are in zyseseal_seal.c.
  *
  * Marshalling as the declarations have it (all cdecl): a string or a plain StringBuilder arrives as UTF-8,
  * one of a CharSet.Unicode function as UTF-16; a byte[] comes without a terminator or a length.

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the vendor's seal codec in the USB-key middleware ZySESeal.dll (here libZySESeal.so), written
- * from the project's callers (007 CardApi.cs, Ukey.cs; 009 SESealOper.cs, frmSESealSignature.cs,
+ * from the project's callers (Zalriza.License CardApi.cs, Ukey.cs; Zalriza.SESeal SESealOper.cs, frmSESealSignature.cs,
  * SESealInfoForm.cs): the SESealParse_* functions and the SESeal_* seal-making authorization ones.
  *
  * The ASN.1 structures and the XML element names are those of the project's own classes in
@@ -41,7 +41,7 @@
 #define OID_SM2_SM3 "1.2.156.10197.1.501"
 #define OID_RSA_SHA1 "1.2.840.113549.1.1.5"
 #define SM2_ID "1234567812345678"
-/* The callers' XML buffers: 1024*60 (009 SESealOper) for a seal, 1024*64 for a signature. */
+/* The callers' XML buffers: 1024*60 (Zalriza.SESeal SESealOper) for a seal, 1024*64 for a signature. */
 #define SEAL_XML_CAP (1024 * 60)
 #define SIGN_XML_CAP (1024 * 64)
 
@@ -705,7 +705,7 @@ static int seal_make(const u8 *info, int infoLen, const u8 *cert, int certLen, i
 }
 
 /* The time and property strings come with no length: the time is "yyyy-MM-dd HH:mm:ss", the property
- * information a JSON object (009) or a word (001). */
+ * information a JSON object (Zalriza.SESeal) or a word (the older copy in Zalriza/). */
 static size_t time_len(const u8 *s)
 {
     static const char pat[] = "dddd-dd-dd dd:dd:dd";

@@ -16,7 +16,7 @@ using Zalriza.Common.Pdf;
 
 namespace Security.Tests.Stubbed
 {
-    // Jobs of 002 that run through the stand-ins CAPICOM, libzkfpcsharp, Spire.Pdf and PDFNet, and
+    // Jobs of Zalriza.Common that run through the stand-ins CAPICOM, libzkfpcsharp, Spire.Pdf and PDFNet, and
     // through the native licence decoder. One class, so that its windows never run side by side.
     public class StubbedJobsTests
     {
