@@ -573,7 +573,7 @@ namespace TeldeZo
                                     retCode = EPS_ERROR_MORE_DEVICE;
                                     goto error;
                                 }
-                                char* pDevice = (char*)*ppDevice;
+                                char* pDevice = *ppDevice;
                                 infoTip = "三所电子印章签署:EPS_GetDeviceInfo...";
                                 Ga3CardApi.EPS_DEVICE_INFO deviceInfo = new Ga3CardApi.EPS_DEVICE_INFO();
                                 retCode = Ga3CardApi.EPS_GetDeviceInfo(*(ppDevice), ref deviceInfo, 0);
@@ -680,7 +680,7 @@ namespace TeldeZo
                                 //================USBKey hash comfirm==============
                                 byte[] pDstBuffer = new byte[1];
                                 infoTip = "三所电子印章签署:EPS_ReadExtFile...";
-                                retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, (uint)2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
+                                retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, 2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
                                 if (retCode != 0)
                                 {
                                     goto error;
@@ -1078,7 +1078,7 @@ namespace TeldeZo
                                     retCode = EPS_ERROR_MORE_DEVICE;
                                     goto error;
                                 }
-                                char* pDevice = (char*)*ppDevice;
+                                char* pDevice = *ppDevice;
                                 infoTip = "三所电子印章签署:EPS_GetDeviceInfo...";
                                 Ga3CardApi.EPS_DEVICE_INFO deviceInfo = new Ga3CardApi.EPS_DEVICE_INFO();
                                 retCode = Ga3CardApi.EPS_GetDeviceInfo(*(ppDevice), ref deviceInfo, 0);
@@ -1188,7 +1188,7 @@ namespace TeldeZo
                                 //================USBKey hash comfirm==============
                                 byte[] pDstBuffer = new byte[1];
                                 infoTip = "三所电子印章签署:EPS_ReadExtFile...";
-                                retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, (uint)2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
+                                retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, 2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
                                 if (retCode != 0)
                                 {
                                     goto error;
@@ -1681,7 +1681,7 @@ namespace TeldeZo
                                         retCode = EPS_ERROR_MORE_DEVICE;
                                         goto error;
                                     }
-                                    char* pDevice = (char*)*ppDevice;
+                                    char* pDevice = *ppDevice;
                                     infoTip = "三所电子印章签署:EPS_GetDeviceInfo...";
                                     Ga3CardApi.EPS_DEVICE_INFO deviceInfo = new Ga3CardApi.EPS_DEVICE_INFO();
                                     retCode = Ga3CardApi.EPS_GetDeviceInfo(*(ppDevice), ref deviceInfo, 0);
@@ -1791,7 +1791,7 @@ namespace TeldeZo
                                     //================USBKey hash comfirm==============
                                     byte[] pDstBuffer = new byte[1];
                                     infoTip = "三所电子印章签署:EPS_ReadExtFile...";
-                                    retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, (uint)2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
+                                    retCode = Ga3CardApi.EPS_ReadExtFile(pDevice, 2, 10000, pDstBuffer, (uint)(pDstBuffer.Length), 0);
                                     if (retCode != 0)
                                     {
                                         goto error;

@@ -36,7 +36,7 @@ namespace Zalriza.Ga3ESeal
                     }
                     uint devCount = 0;
                     char **p = null;
-                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, (uint)2);
+                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, 2);
                     if (ret != 0)
                     {
                         goto _END;
@@ -160,7 +160,7 @@ _END:
                     }
                     uint devCount = 0;
                     char **p = null;
-                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, (uint)2);
+                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, 2);
                     if (ret != 0)
                     {
                         goto _END;
@@ -228,7 +228,7 @@ _END:
                     }
                     uint devCount = 0;
                     char **p = null;
-                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, (uint)2);
+                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, 2);
                     if (ret != 0)
                     {
                         goto _END;
@@ -454,7 +454,7 @@ _END:
 
                     uint devCount = 0;
                     char **p = null;
-                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, (uint)2);
+                    ret = Ga3CardApi.EPS_GetDeviceList(&p, ref devCount, 2);
                     if (ret != 0)
                     {
                         goto _END;
@@ -696,7 +696,7 @@ _END:
                     if(ret != 0 )
                         goto _END;
                     string HashReCal = System.Convert.ToBase64String(hashData);
-                    string HashInStroe = System.Convert.ToBase64String(storeData, (int)204, (int)32);
+                    string HashInStroe = System.Convert.ToBase64String(storeData, 204, 32);
                     if (HashReCal != HashInStroe)
                     {
                         ret = (UInt32)ErrorCode.EPS_ERR_MALLOC_FAILED;
