@@ -770,13 +770,13 @@ public class Signature
                             sap.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.GRAPHIC;//只显示印章图片
                             //找到field,这块主要是修改原来的PdfFormField的属性资源
                             AcroFields.Item item = af.GetFieldItem(name);
-                            item.MarkUsed(af, 2);
+                            item.MarkUsed(af, AcroFields.Item.WRITE_WIDGET);
 
                             //修改了的页面
-                            item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), 2);
+                            item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), AcroFields.Item.WRITE_WIDGET);
                             PdfDictionary n3dic = new PdfDictionary();
                             n3dic.Put(PdfName.N, sap.GetReAppearance().IndirectReference);
-                            item.WriteToAll(PdfName.AP, n3dic, 2);
+                            item.WriteToAll(PdfName.AP, n3dic, AcroFields.Item.WRITE_WIDGET);
                         }
                     }
                 }
@@ -892,12 +892,12 @@ public class Signature
                                 sap.SignatureRenderingMode = PdfSignatureAppearance.RenderingMode.GRAPHIC;//只显示印章图片
                                 //找到field,这块主要是修改原来的PdfFormField的属性资源
                                 AcroFields.Item item = af.GetFieldItem(name);
-                                item.MarkUsed(af, 2);
+                                item.MarkUsed(af, AcroFields.Item.WRITE_WIDGET);
                                 //修改了的页面
-                                item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), 2);
+                                item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), AcroFields.Item.WRITE_WIDGET);
                                 PdfDictionary n3dic = new PdfDictionary();
                                 n3dic.Put(PdfName.N, sap.GetReAppearance().IndirectReference);
-                                item.WriteToAll(PdfName.AP, n3dic, 2);
+                                item.WriteToAll(PdfName.AP, n3dic, AcroFields.Item.WRITE_WIDGET);
                             }
                             cc++;
                         }
@@ -921,8 +921,8 @@ public class Signature
             IList<AcroFields.FieldPosition> list_fp = af.GetFieldPositions(fieldName);
             AcroFields.Item item = af.GetFieldItem(fieldName);
 
-            item.MarkUsed(af, 2);
-            item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), 2);
+            item.MarkUsed(af, AcroFields.Item.WRITE_WIDGET);
+            item.WriteToAll(PdfName.P, stp.Writer.GetPageReference(list_fp[0].page), AcroFields.Item.WRITE_WIDGET);
             PdfDictionary n3dic;
             switch (signType) {
                 case 1:
@@ -1000,7 +1000,7 @@ public class Signature
 
             n3dic = new PdfDictionary();
             n3dic.Put(PdfName.N, sap.GetAppearance().IndirectReference);
-            item.WriteToAll(PdfName.AP, n3dic, 2);
+            item.WriteToAll(PdfName.AP, n3dic, AcroFields.Item.WRITE_WIDGET);
 
             PdfDictionary sigcods = af.GetSignatureDictionary(fieldName);
             sigcods.Remove(PdfName.CONTACTINFO);//删除原来的PdfName.CONTACTINFO，再存进去新的
