@@ -788,7 +788,7 @@ public class Signature
             int W = 20;
             int pageSealCount = 1;//骑缝章最少为1枚
             
-            int allPage = (int)(pageCount);
+            int allPage = pageCount;
             double allPageAS = pageCount / W;
               if (allPageAS < 1){
                   pageSealCount = 1;
@@ -799,13 +799,13 @@ public class Signature
                   if (restForWPage > 0) {
                       ++pageSealCount;
                       int restPage = W - restForWPage;
-                      int leopard = restPage / pageSealCount;
-                      double addWeight = restPage / pageSealCount - leopard;
+                      int pagesShortPerSeal = restPage / pageSealCount;
+                      double addWeight = restPage / pageSealCount - pagesShortPerSeal;
                       if (addWeight >= 0.5)
-                          ++leopard;
-                      allPage = W - leopard;
+                          ++pagesShortPerSeal;
+                      allPage = W - pagesShortPerSeal;
                   } else {
-                      allPage = 20;
+                      allPage = W;
                   }
               }
             qfSealCount = pageSealCount;
