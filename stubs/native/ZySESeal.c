@@ -3,7 +3,8 @@
  * device half. The keys are simulated in folders named by ZYSESEAL_KEYS (layout in keystore.c); SM2, SM3 and
  * RSA are done with OpenSSL's libcrypto. Written from the callers (Zalriza.License CardApi.cs and Ukey.cs,
  * Zalriza.Common SM2CertOper.cs, SESealClientOcx, JhSESealClient, TestNet, Zalriza.SESeal) with only the functions
- * they reach. The seal codec functions (SESealParse_*, SESeal_*, with the always refused seal-making authorization) are in zyseseal_seal.c.
+ * they reach. The seal codec functions (SESealParse_*, SESeal_*, with the always refused seal-making
+ * authorization) are in zyseseal_seal.c.
  *
  * Marshalling as the declarations have it (all cdecl): a string or a plain StringBuilder arrives as UTF-8,
  * one of a CharSet.Unicode function as UTF-16; a byte[] comes without a terminator or a length.
