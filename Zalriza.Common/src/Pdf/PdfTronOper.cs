@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using pdftron.PDF;
 
 namespace Zalriza.Common.Pdf
@@ -53,26 +52,13 @@ namespace Zalriza.Common.Pdf
                 {
                     doc.Close();
                 }
-                strResult = "{\"Code\":0, \"Reason\":\"成功\", \"FilePath\":\"" + JsonEscape(pdfFileName) + "\", \"PageCount\":" + count + "}";
+                strResult = "{\"Code\":0, \"Reason\":\"成功\", \"FilePath\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(pdfFileName) + "\", \"PageCount\":" + count + "}";
             }
             catch (Exception ex)
             {
-                strResult = "{\"Code\":-2, \"Reason\":\"错误:" + JsonEscape(ex.Message) + "\"}";
+                strResult = "{\"Code\":-2, \"Reason\":\"错误:" + System.Web.HttpUtility.JavaScriptStringEncode(ex.Message) + "\"}";
             }
             return strResult;
-        }
-
-        private static string JsonEscape(string s)
-        {
-            if (s == null) return string.Empty;
-            StringBuilder sb = new StringBuilder(s.Length);
-            foreach (char c in s)
-            {
-                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
-                else if (c < 0x20) sb.AppendFormat("\\u{0:x4}", (int)c);
-                else sb.Append(c);
-            }
-            return sb.ToString();
         }
     }
 }

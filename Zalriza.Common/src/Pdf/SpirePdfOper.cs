@@ -141,7 +141,7 @@ namespace Zalriza.Common.Pdf
                             catch (Exception ex)
                             {
                                 pageFailed = true;
-                                resultInfo = "{\"Code\":-3, \"Reason\":\"错误:"+ EscapeJson(ex.Message) +"\"}";
+                                resultInfo = "{\"Code\":-3, \"Reason\":\"错误:"+ System.Web.HttpUtility.JavaScriptStringEncode(ex.Message) +"\"}";
                             }
                            
                         };
@@ -162,14 +162,9 @@ namespace Zalriza.Common.Pdf
             }
             catch (System.Exception ex)
             {
-                resultInfo = "{\"Code\":-2, \"Reason\":\"错误:" + EscapeJson(ex.Message) + "\"}";
+                resultInfo = "{\"Code\":-2, \"Reason\":\"错误:" + System.Web.HttpUtility.JavaScriptStringEncode(ex.Message) + "\"}";
             }
             return resultInfo;
-        }
-
-        private static string EscapeJson(string s)
-        {
-            return (s ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t");
         }
 
         //将 PDF 转换成 Word
