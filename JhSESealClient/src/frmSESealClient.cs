@@ -898,10 +898,14 @@ namespace JhSESealClient
                 {
                     using (Ukey uKey = new Ukey(Encoding.UTF8.GetString(devNames).Trim('\0'), Encoding.UTF8.GetString(cspNames).Trim('\0')))
                     {
-                        uKey.ImportPfxCert(dialog.FileName, "", Guid.NewGuid().ToString(), true);
+                        using (InputPinCodeForm pwdForm = new InputPinCodeForm { m_passType = "证书密码" })
+                        {
+                            if (pwdForm.ShowDialog() != DialogResult.OK) return;
+                            uKey.ImportPfxCert(dialog.FileName, pwdForm.LastUserPinCode, Guid.NewGuid().ToString(), true);
+                        }
                     }
                 }
-                catch (Ukey.ReadError ex)
+                catch (Exception ex)
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                 }

@@ -206,7 +206,11 @@ namespace Zalriza.SESeal
                     StringBuilder containerName = new StringBuilder(1024);
                     CardApi.ReadCertFromUKey(container, containerName, byteCert, ref pucCertLen);
                     uint retry_num = 0;
-                    CardApi.VerifyUserPincode(container, "123456", ref retry_num);
+                    using (InputPinCodeForm pinForm = new InputPinCodeForm())
+                    {
+                        if (pinForm.ShowDialog() != DialogResult.OK) return;
+                        CardApi.VerifyUserPincode(container, pinForm.LastUserPinCode, ref retry_num);
+                    }
                     // In/out count: it goes in as the 200-byte capacity of szSignValue and comes
                     // back as the signature length written.
                     UInt32 unSelSealCount = 200;
@@ -279,7 +283,12 @@ namespace Zalriza.SESeal
                 StringBuilder containerName = new StringBuilder(1024);
                 int re = CardApi.ReadCertFromUKey(container, containerName, byteCert, ref pucCertLen);
                 uint retry_num = 0;
-                int e1 = CardApi.VerifyUserPincode(container, "12345678", ref retry_num);
+                int e1;
+                using (InputPinCodeForm pinForm = new InputPinCodeForm())
+                {
+                    if (pinForm.ShowDialog() != DialogResult.OK) return;
+                    e1 = CardApi.VerifyUserPincode(container, pinForm.LastUserPinCode, ref retry_num);
+                }
                 UInt32 unSelSealCount = 200;
                 byte[] szSignValue = new byte[200];
                 X509Certificate2 cert = new X509Certificate2(byteCert);
@@ -694,12 +703,16 @@ namespace Zalriza.SESeal
                     using (Ukey ukey = new Ukey(Encoding.UTF8.GetString(sbDev), Encoding.UTF8.GetString(sbCSP).Trim(new char[1])))
                     {
                         // Each import gets a new GUID container name, and the PFX is opened with
-                        // an empty password.
+                        // the password the user enters.
                         string cname = Guid.NewGuid().ToString();
-                        ukey.ImportPfxCert(dlg.FileName, "", cname, true);
+                        using (InputPinCodeForm pwdForm = new InputPinCodeForm { m_passType = "证书密码" })
+                        {
+                            if (pwdForm.ShowDialog() != DialogResult.OK) return;
+                            ukey.ImportPfxCert(dlg.FileName, pwdForm.LastUserPinCode, cname, true);
+                        }
                     }
                 }
-                catch (Ukey.ReadError ex)
+                catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
                 }

@@ -72,6 +72,59 @@ namespace Security.Tests.SESealWindows
         }
 
         [Fact]
+        public void SESealClient_SignAsksForThePinAndImportAsksForThePfxPassword()
+        {
+            string file = Path.Combine(key, "data.txt"), sign = "D:/a112.sign";
+            File.WriteAllText(file, "data");
+            Directory.CreateDirectory("D:");
+            var prompts = new List<string>();
+            string password = "12345678";
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            using (var form = new SESealClient())
+            {
+                // The open-file dialog gets the file; each password prompt is answered with the sample password.
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList().ForEach(f =>
+                {
+                    if (f is InputPinCodeForm pin)
+                    {
+                        prompts.Add(Get<Label>(pin, "label_passType").Text);
+                        Get<TextBox>(pin, "txt_passwd").Text = password;
+                        Call(pin, "btn_ok_Click");
+                    }
+                    else if (f.GetType().GetField("owner", flags)?.GetValue(f) is FileDialog fd)
+                    {
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = file;
+                        typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(fd, new object[] { null, EventArgs.Empty });
+                    }
+                    else f.Close();
+                });
+                timer.Start();
+                form.Show();
+                try
+                {
+                    Call(form, "btn_sign_Click");
+                    Assert.Equal(new[] { "用户口令" }, prompts);
+                    Assert.Equal(128, File.ReadAllBytes(sign).Length);
+
+                    file = Path.Combine(Keys, "pfx", "sm2user.pfx");
+                    int containers = Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length;
+                    password = "wrong";
+                    Call(form, "btn_importcert_Click");
+                    Assert.Equal(containers, Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length);
+                    password = "12345678";
+                    Call(form, "btn_importcert_Click");
+                    Assert.Equal("证书密码", prompts.Last());
+                    Assert.Equal(containers + 1, Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length);
+                }
+                finally
+                {
+                    Directory.Delete("D:", true);
+                }
+            }
+        }
+
+        [Fact]
         public void SESealClient_LoadListsTheKeysCertificateWithItsAlgorithmAndTheSeal()
         {
             using (var form = new SESealClient())
