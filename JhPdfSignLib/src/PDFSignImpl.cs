@@ -3548,7 +3548,9 @@ namespace JhPdfSignLib
                         //根据时间检查证书有效性
                         if (Zalriza.Common.SM2CertOper.VerifyCertValid(Certificate, now.Value))
                         {
-                            int verifyResult = 1;
+                            // As SESealOper.CheckCertValid: only a certificate on its CA's CRL is refused.
+                            DateTime? revokeDate = null;
+                            int verifyResult = SESealOper.VerifyCertCRLIsRevoked(Certificate, SM2CertOper.GetCACrlFile(Certificate), ref revokeDate) == -1 ? -1 : 1;
                             if (verifyResult == -1)
                             {
                                 ret = "{\"Code\":-1, \"Reason\":\"签章证书被吊销\"}";
