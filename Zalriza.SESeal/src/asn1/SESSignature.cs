@@ -159,6 +159,7 @@ namespace Zalriza.SESeal.asn1
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             System.Xml.XmlElement root = xmlDoc.CreateElement("SESSignature");           
             root.AppendChild(toSign.ToXML(xmlDoc));
+            root.AppendChild(xmlDoc.CreateElement("signature")).InnerText = Signature;
             return root;
         }
         public string ToXMLString()
@@ -166,6 +167,7 @@ namespace Zalriza.SESeal.asn1
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             System.Xml.XmlElement root = xmlDoc.CreateElement("SESeal");
             root.AppendChild(toSign.ToXML(xmlDoc)); 
+            root.AppendChild(xmlDoc.CreateElement("signature")).InnerText = Signature;
             return root.OuterXml;
         }
     }

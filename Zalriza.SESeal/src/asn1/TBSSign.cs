@@ -256,7 +256,13 @@ namespace Zalriza.SESeal.asn1
         public XmlElement ToXML(XmlDocument xmlDoc)
         {
             XmlElement xmlEle = xmlDoc.CreateElement("toSign");
+            xmlEle.AppendChild(xmlDoc.CreateElement("version")).InnerText = Version.ToString();
             xmlEle.AppendChild(eseal.ToXML(xmlDoc));
+            xmlEle.AppendChild(xmlDoc.CreateElement("timeInfo")).InnerText = timeInfo == null ? "" : Encoding.UTF8.GetString(timeInfo.GetOctets());
+            xmlEle.AppendChild(xmlDoc.CreateElement("dataHash")).InnerText = DataHash;
+            xmlEle.AppendChild(xmlDoc.CreateElement("propertyInfo")).InnerText = PropertyInfo;
+            xmlEle.AppendChild(xmlDoc.CreateElement("cert")).InnerText = Cert;
+            xmlEle.AppendChild(xmlDoc.CreateElement("signatureAlgorithm")).InnerText = SignatureAlgorithm;
             return xmlEle;
         }
         public string ToXMLString()

@@ -342,6 +342,7 @@ namespace Zalriza.SESeal.asn1
             XmlDocument xmlDoc = new XmlDocument();
             XmlElement sealInfoEle = xmlDoc.CreateElement("SESSignature");
             sealInfoEle.AppendChild(toSign.ToXML(xmlDoc));
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("signature")).InnerText = signature;
             return sealInfoEle;
         }
         /// <summary>
@@ -353,6 +354,7 @@ namespace Zalriza.SESeal.asn1
             XmlDocument xmlDoc = new XmlDocument();
             XmlElement sealInfoEle = xmlDoc.CreateElement("SESeal");
             sealInfoEle.AppendChild(toSign.ToXML(xmlDoc));
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("signature")).InnerText = signature;
             return sealInfoEle.OuterXml;
         }
     }
@@ -785,7 +787,13 @@ namespace Zalriza.SESeal.asn1
         public XmlElement ToXML(XmlDocument xmlDoc)
         {
             XmlElement sealInfoEle = xmlDoc.CreateElement("toSign");
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("version")).InnerText = version.ToString();
             sealInfoEle.AppendChild(eseal.ToXML(xmlDoc));
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("timeInfo")).InnerText = timeInfo.ToString("yyyy-MM-dd HH:mm:ss");
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("dataHash")).InnerText = dataHash;
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("propertyInfo")).InnerText = propertyInfo;
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("cert")).InnerText = cert;
+            sealInfoEle.AppendChild(xmlDoc.CreateElement("signatureAlgorithm")).InnerText = signatureAlgorithm;
             return sealInfoEle;
         }
         /// <summary>

@@ -151,6 +151,13 @@ namespace Security.Tests.SESealWindows
                 Get<TextBox>(form, "txtDestFilePath").Text = src + ".asn1";
                 Assert.Empty(WithDialogs(() => Call(form, "btn_sign_Click")));
                 Assert.StartsWith("<SESSignature>", Get<TextBox>(form, "txt_xml").Text);
+                // Written back to XML, the signature loads again with the same contents.
+                var sig = new Zalriza.SESeal.asn1.SESSignature();
+                Assert.Equal(0, sig.LoadByXML(Get<TextBox>(form, "txt_xml").Text, null, 0));
+                var again = new Zalriza.SESeal.asn1.SESSignature();
+                Assert.Equal(0, again.LoadByXML(sig.ToXML().OuterXml, null, 0));
+                Assert.Equal(new[] { sig.toSign.TimeInfo, sig.toSign.Cert, sig.toSign.DataHash, sig.toSign.SignatureAlgorithm, sig.Signature },
+                    new[] { again.toSign.TimeInfo, again.toSign.Cert, again.toSign.DataHash, again.toSign.SignatureAlgorithm, again.Signature });
                 Assert.NotEmpty(Get<TreeView>(form, "tv_asn").Nodes);
                 Assert.Equal(new[] { "验证成功，签名有效" }, WithDialogs(() => Call(form, "btn_verify_Click")));
 
