@@ -301,7 +301,7 @@ namespace Zalriza.Common.Pdf
                 // unchanged.
                 float width = sealWidth * 2.8346f;        //把印章的宽从mm转为point
                 float height = sealHeight * 2.8346f;      //把印章的高从mm转为point
-                pageVar.Canvas.DrawImage(pdfImgSeal, top, left, width, height);               
+                pageVar.Canvas.DrawImage(pdfImgSeal, left, top, width, height);               
                 // The stamped copy goes to outputfilepath, and the file at inputfilepath is not
                 // rewritten unless both paths are the same.
                 pdfVar.SaveToFile(outputfilepath);
@@ -346,7 +346,7 @@ namespace Zalriza.Common.Pdf
 
                 // Unlike the seal overload, bmpWidth and bmpHeight are passed to DrawImage as
                 // given, with no millimetre conversion, so they are read directly as PDF points.
-                pageVar.Canvas.DrawImage(pdfImgSign, top, left, bmpWidth, bmpHeight);
+                pageVar.Canvas.DrawImage(pdfImgSign, left, top, bmpWidth, bmpHeight);
                 pdfVar.SaveToFile(outputfilepath);
                 return true;
             }
@@ -399,9 +399,9 @@ namespace Zalriza.Common.Pdf
                 signature.Certificated = true;
                 signature.DocumentPermissions = PdfCertificationFlags.AllowFormFill;
                 // The position is scaled by 0.75 while the size stays in converted points: top 200
-                // and left 100 give a corner at (150, 75), and a 40 mm square gives a 113.4-point
+                // and left 100 give a corner at (75, 150), and a 40 mm square gives a 113.4-point
                 // box.
-                signature.Bounds = new RectangleF(new PointF(top * 0.75f, left * 0.75f), new SizeF(width, height));
+                signature.Bounds = new RectangleF(new PointF(left * 0.75f, top * 0.75f), new SizeF(width, height));
                 signature.IsTag = true;
                 // With the Custome graphic type, the signature takes its appearance from the image
                 // file at modelPicName, drawn inside Bounds.
@@ -442,8 +442,8 @@ namespace Zalriza.Common.Pdf
                 PdfPageBase pageVar = pdfVar.Pages[iPageIndex];
                 PdfImage image = PdfImage.FromFile(modelPicName); 
                 // The image is drawn at the 0.75-scaled position with bmpWidth and bmpHeight
-                // unscaled: top 200 and left 100 place it at (150, 75).
-                pageVar.Canvas.DrawImage(image, top * 0.75f, left * 0.75f, bmpWidth, bmpHeight);
+                // unscaled: top 200 and left 100 place it at (75, 150).
+                pageVar.Canvas.DrawImage(image, left * 0.75f, top * 0.75f, bmpWidth, bmpHeight);
 
                 //加载PKCS12证书
                 PdfCertificate cert = new PdfCertificate(pfxPath, "<PFX_PASSWORD>");
@@ -500,7 +500,7 @@ namespace Zalriza.Common.Pdf
                     float x = (pageVar.Canvas.ClientSize.Width - width) / 2;
                     // Each page receives the image at the same top and left values, whatever that
                     // page's size.
-                    pageVar.Canvas.DrawImage(image, top, left, width, height);
+                    pageVar.Canvas.DrawImage(image, left, top, width, height);
                 }
                 pdfVar.SaveToFile(outputfilepath);
                 return true;

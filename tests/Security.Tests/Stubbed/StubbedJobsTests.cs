@@ -205,10 +205,13 @@ namespace Security.Tests.Stubbed
                 using (var g = Graphics.FromImage(seal))
                     g.Clear(Color.Red);
                 seal.Save(png);
-                Assert.True(SpirePdfOper.PDFWatermarkSeal(pdf, one, seal, 1, 40, 40, 100, 100));
+                Assert.True(SpirePdfOper.PDFWatermarkSeal(pdf, one, seal, 1, 40, 40, 100, 10));
                 Assert.False(SpirePdfOper.PDFWatermarkSeal(pdf, Path.Combine(dir, "none.pdf"), seal, 2, 40, 40, 100, 100));
             }
             Assert.Equal(1, ImageCount(one));
+            // left is the x of the seal's corner, top its distance from the top of the page
+            using (var doc = UglyToad.PdfPig.PdfDocument.Open(one))
+                Assert.Equal((10d, 842d - 100), (doc.GetPage(2).GetImages().Single().Bounds.Left, doc.GetPage(2).GetImages().Single().Bounds.Top));
             Assert.Equal(2, SpirePdfOper.GetPdfInfo(one).PageCount);
             Assert.True(SpirePdfOper.PDFWatermark(pdf, all, png, 10, 10));
             Assert.Equal(2, ImageCount(all));
