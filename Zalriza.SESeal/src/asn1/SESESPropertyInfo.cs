@@ -339,7 +339,7 @@ namespace Zalriza.SESeal.asn1
         /// 元素值加载出一个完整的印章属性信息.
         /// </summary>
         /// <param name="sealInfo">签章XML</param>
-        /// <returns>2: 缺少必要元素或元素值无效 0: 成功(发生异常时也返回0)</returns>
+        /// <returns>2: 缺少必要元素或元素值无效(发生异常时也返回2) 0: 成功</returns>
         public int LoadByXML(XmlElement sealInfo)
         {
             try
@@ -448,7 +448,7 @@ namespace Zalriza.SESeal.asn1
             catch (Exception ex)
             {
                 MyLog.WritLog("SESESPropertyInfo类中,函数LoadByXML异常:" + ex.Message);
-                return 0;
+                return 2;
             }
             return 0;
         }

@@ -90,6 +90,13 @@ namespace Security.Tests.SESeal
         string UserCert() => UserKey()["ContainerInfos"][0]["CertDataBase64"].ToString();
 
         [Fact]
+        public void SealInfoXml_ANonNumericSealTypeIsRefused()
+        {
+            var info = new Zalriza.SESeal.asn1.SESSealInfo();
+            Assert.Equal(3, info.LoadByXMLString("<esealInfo><esID>ES-1</esID><property><type>x</type><name>Seal</name></property></esealInfo>"));
+        }
+
+        [Fact]
         public void ListKeys_UserKeyWithCertificateAndTheSealMakingCard()
         {
             Assert.Equal("2", Call(SESealOper.UsbKeyIsEnable)["Code"].ToString());
