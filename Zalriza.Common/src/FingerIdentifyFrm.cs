@@ -1,8 +1,8 @@
 /*
  * A Windows Forms dialog drives a fingerprint reader through the zkfp2 API: a background thread
- * polls for captures and hands each one to the UI thread with a synchronous window message. In
- * login mode, templates saved in the SQLite file are loaded into the SDK's in-memory cache when
- * the form loads, and each capture is identified against that cache to fill in the user's ID, name
+ * polls for captures and hands each one to the UI thread with a synchronous window message.
+ * Templates saved in the SQLite file are loaded into the SDK's in-memory cache when the form
+ * loads. In login mode, each capture is identified against that cache to fill in the user's ID, name
  * and photo. In register mode, three matching presses are merged into one template, which is added
  * to the cache and optionally written to the file. The public fields userid and fingerBase64 carry
  * the result back to the caller once the dialog closes with OK.
@@ -190,15 +190,15 @@ namespace Zalriza.Common
         /// <param name="e"></param>
         private void FingerIdentifyFrm_Load(object sender, EventArgs e)
         {
-            // Stays empty in register mode or when the local database is off, so the cache starts
-            // empty and iFidTemplateNum ends at 1.
+            // Stays empty when the local database is off, so the cache starts empty and
+            // iFidTemplateNum ends at 1.
             DataTable dt = new DataTable();
-            if (!this.IsRegister && this.IsRegisterLocalDB)
+            if (this.IsRegisterLocalDB)
             {
                 try
                 {
 
-                    // On the first login run there is no file yet, so the file and its finger
+                    // On the first run there is no file yet, so the file and its finger
                     // table are created first, and the query below then reads zero rows.
                     if (!File.Exists(dataBasePath))
                     {
@@ -366,8 +366,8 @@ namespace Zalriza.Common
         private void InsertFingerToDB(byte[] finger, int id, int userid, int fingerindex)
         {
 
-            // In register mode Load does not create the file, so nothing is saved here until a
-            // login run has created it.
+            // Load creates the file when the local database is on, so a missing file means
+            // nothing is saved.
             if (!File.Exists(dataBasePath))
             {
 
@@ -508,9 +508,8 @@ namespace Zalriza.Common
                             //Register
                             int ret1 = zkfp.ZKFP_ERR_OK;
                             int fid1 = 0, score1 = 0;
-                            // Refuses a finger that is already in the cache. In register mode the
-                            // cache starts empty, so this only catches templates merged earlier in
-                            // the same session.
+                            // Refuses a finger that is already in the cache: one saved in the
+                            // file or merged earlier in the same session.
                             ret1 = zkfp2.DBIdentify(mDBHandle, CapTmp, ref fid1, ref score1);
                             if (zkfp.ZKFP_ERR_OK == ret1)
                             {

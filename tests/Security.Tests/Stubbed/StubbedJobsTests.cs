@@ -156,6 +156,18 @@ namespace Security.Tests.Stubbed
                 Press(reader, "6", other);
                 WaitFor(() => !Directory.EnumerateFiles(reader).Any() && form.userid == "" && form.fingerBase64 == "");
             });
+
+            // A second finger registered in a later run is saved beside the first and identified.
+            WithFingerForm(true, db, form =>
+            {
+                foreach (var name in new[] { "7", "8", "9" }) Press(reader, name, other);
+                WaitFor(() => !Directory.EnumerateFiles(reader).Any() && form.fingerBase64 != "");
+            });
+            WithFingerForm(false, db, form =>
+            {
+                Press(reader, "10", other);
+                WaitFor(() => form.userid != "");
+            });
         }
 
         // A small PDF with the given page count and a title, written with a correct cross-reference table.
