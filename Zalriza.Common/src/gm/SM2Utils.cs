@@ -540,7 +540,7 @@ namespace Zalriza.Common.gm
                 byte[] source = new byte[data.Length];
                 Array.Copy(data, 0, source, 0, data.Length);
                 
-                BigInteger ks = ((ECPrivateKeyParameters)
+                BigInteger ks = privateKey == null ? null : ((ECPrivateKeyParameters)
                     new PemReader(new StringReader(Encoding.UTF8.GetString(privateKey)), new MyPasswordFinder("")).ReadObject()).D;
 
                 Cipher cipher = new Cipher();
@@ -573,11 +573,11 @@ namespace Zalriza.Common.gm
                 byte[] y = c1.YCoord.ToBigInteger().ToByteArrayUnsigned();
                 for (int j = 0; j < x.Length; j++)
                 {
-                    ecc_cipher.XCoordinate[j + 32] = x[j];
+                    ecc_cipher.XCoordinate[j + 64 - x.Length] = x[j];
                 }
                 for (int k = 0; k < y.Length; k++)
                 {
-                    ecc_cipher.YCoordinate[k + 32] = y[k];
+                    ecc_cipher.YCoordinate[k + 64 - y.Length] = y[k];
                 }
 
                 int length = source.Length + 64 + 64 + 32 + 4;
@@ -586,6 +586,8 @@ namespace Zalriza.Common.gm
                 System.Runtime.InteropServices.Marshal.StructureToPtr(ecc_cipher, ptr, false);
                 System.Runtime.InteropServices.Marshal.Copy(ptr, nbuffer, 0, length);
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
+                // The struct marshals one byte of Cipher; the whole cipher text follows the length.
+                Array.Copy(source, 0, nbuffer, length - source.Length, source.Length);
 
               
                 byte[] C1 = c1.GetEncoded();
@@ -595,11 +597,14 @@ namespace Zalriza.Common.gm
                 System.Array.Copy(source, inData, source.Length);
                 byte[] c333 = new byte[c3.Length];
                 System.Array.Copy(c3, c333, c3.Length);
+                if (ks != null)
+                {
                 ECPoint c11 = SM2.Instance.ecc_curve.DecodePoint(C1);
                 Cipher cipher1 = new Cipher();
                 cipher1.Init_dec(ks, c11);
                 cipher1.Decrypt(inData);
                 cipher1.Dofinal(c333);
+                }
  
                 return nbuffer;
            

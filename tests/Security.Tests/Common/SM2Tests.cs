@@ -60,6 +60,12 @@ namespace Security.Tests.Common
             byte[] c1c2c3 = SM2CertOper.CipherC1C3C2ToC1C2C3(c1c3c2);
             Assert.Equal(Message, SM2Utils.BCSM2Decrypt_bykey(d, c1c2c3));
             Assert.Equal(c1c3c2, SM2CertOper.CipherC1C2C3ToC1C3C2(c1c2c3));
+
+            // The ECCCIPHERBLOB of the public key alone: C1's coordinates right-aligned in 64 bytes, C3, the length, C2.
+            byte[] blob = SM2Utils.EncryptEcc(new byte[] { 4 }.Concat(pub).ToArray(), null, Message);
+            byte[] fromBlob = blob.Skip(32).Take(32).Concat(blob.Skip(96).Take(64)).Concat(blob.Skip(164)).ToArray();
+            Assert.Equal(blob, SM2CertOper.C1C3C2ToECCCIPHERBLOB(fromBlob));
+            Assert.Equal(Message, SM2Utils.Decrypt_bykey(d, fromBlob));
         }
 
         [Fact]
