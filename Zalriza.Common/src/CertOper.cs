@@ -318,7 +318,8 @@ namespace Zalriza.Common
         /// <param name="signedFile">证书签名文件的路径</param>
         /// <param name="pfxFileName">pfx证书文件路径</param>
         /// <param name="pfxPassword">pfx证书密码</param>
-        public static void Sign_byPfx(byte[] sourceData, String signedFile, string pfxFileName, string pfxPassword)
+        /// <returns>true, false</returns>
+        public static bool Sign_byPfx(byte[] sourceData, String signedFile, string pfxFileName, string pfxPassword)
         {
             try
             {
@@ -331,9 +332,11 @@ namespace Zalriza.Common
                 {
                     sr.Write(signDataBytes, 0, signDataBytes.Length);
                 }
+                return true;
             }
             catch (Exception)
             {
+                return false;
             }
         }
         #endregion

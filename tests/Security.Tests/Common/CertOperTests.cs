@@ -53,7 +53,8 @@ namespace Security.Tests.Common
             // Mono's store keeps no private key for an imported PFX, so the exported PFX holds the certificate only.
             Assert.Equal(cert.Thumbprint, CertOper.GetCertificateFromPfxFile(pfxOut, "pw2").Thumbprint);
             byte[] data = Encoding.UTF8.GetBytes("签章数据");
-            CertOper.Sign_byPfx(data, sig, pfxIn, "test");
+            Assert.False(CertOper.Sign_byPfx(data, sig, pfxIn, "wrong"));
+            Assert.True(CertOper.Sign_byPfx(data, sig, pfxIn, "test"));
             Assert.True(CertOper.Verify_byCert(data, sig, cer));
             Assert.True(CertOper.VerifyRSASign(File.ReadAllBytes(cer), data, File.ReadAllBytes(sig)));
             Assert.False(CertOper.VerifyRSASign(File.ReadAllBytes(cer), Encoding.UTF8.GetBytes("changed"), File.ReadAllBytes(sig)));
