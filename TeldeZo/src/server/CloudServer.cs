@@ -1074,7 +1074,7 @@ namespace TeldeZo.server
                 //准备参数数据
                 Dictionary<string, string> requestJSON = new Dictionary<string, string>();
 
-                //签字时间只需要 账户名和要签的签名的id就OK了
+                //签章日志只需要 账户名和签名的id就OK了
                 StringBuilder sb = new StringBuilder();
                 requestJSON.Add("USERNAME", esignAccount);
                 requestJSON.Add("SignId", paramSign.SId);
@@ -1084,7 +1084,7 @@ namespace TeldeZo.server
                 }
 
                 //发出请求
-                string reponse = HttpUtil.PostJsonResponse(ServerURLConfig.ZyURIServerSignTime, sb.ToString());
+                string reponse = HttpUtil.PostJsonResponse(ServerURLConfig.ZyURIFileSignInfo, sb.ToString());
                 if (String.IsNullOrEmpty(reponse))
                     return -1;
                 JObject ret = (JObject)JsonConvert.DeserializeObject(reponse);

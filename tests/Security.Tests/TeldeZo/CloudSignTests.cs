@@ -39,6 +39,24 @@ namespace Security.Tests.TeldeZo
         }
 
         [Fact]
+        public void UploadSignLog_ReachesTheServersSignLog()
+        {
+            JhPdfSignImpl impl = new JhPdfSignImpl();
+            using (Process server = Env.CloudServer(impl))
+            {
+                try
+                {
+                    var cloud = new global::TeldeZo.server.CloudServer(new global::TeldeZo.pdfsign.param.ParamSign { SId = "sign-1" }, "clouduser", "12345678");
+                    Assert.Equal(0, cloud.UploadSignLogToServer());
+                    var line = server.StandardOutput.ReadLineAsync();
+                    Assert.True(line.Wait(10000));
+                    Assert.Equal("sign log received: sign-1", line.Result);
+                }
+                finally { server.Kill(); }
+            }
+        }
+
+        [Fact]
         public void CloudSignAndApprove_KeywordSignsEachMatchByServer()
         {
             JhPdfSignImpl impl = new JhPdfSignImpl();
