@@ -51,8 +51,8 @@ namespace Security.Tests.SESealWindows
         static void Call(Form form, string handler, params object[] args) =>
             form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args.Length > 0 ? args : new object[] { null, EventArgs.Empty });
 
-        /// <summary>Runs act while a timer closes each message box it opens; returns their texts.</summary>
-        static List<string> WithDialogs(Action act)
+        /// <summary>Runs act while a timer hands each dialog it opens to answer (by default closes it); returns their texts.</summary>
+        static List<string> WithDialogs(Action act, Action<Form> answer = null)
         {
             var seen = new List<string>();
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -62,7 +62,7 @@ namespace Security.Tests.SESealWindows
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                     {
                         seen.Add(f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string ?? f.Text);
-                        f.Close();
+                        (answer ?? (d => d.Close()))(f);
                     }
                 };
                 timer.Start();
@@ -80,40 +80,38 @@ namespace Security.Tests.SESealWindows
             var prompts = new List<string>();
             string password = "12345678";
             var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            // The open-file dialog gets the file; each password prompt is answered with the password.
+            void Answer(Form f)
+            {
+                if (f is InputPinCodeForm pin)
+                {
+                    prompts.Add(Get<Label>(pin, "label_passType").Text);
+                    Get<TextBox>(pin, "txt_passwd").Text = password;
+                    Call(pin, "btn_ok_Click");
+                }
+                else if (f.GetType().GetField("owner", flags)?.GetValue(f) is FileDialog fd)
+                {
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = file;
+                    typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(fd, new object[] { null, EventArgs.Empty });
+                }
+                else f.Close();
+            }
             using (var form = new SESealClient())
             {
-                // The open-file dialog gets the file; each password prompt is answered with the sample password.
-                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList().ForEach(f =>
-                {
-                    if (f is InputPinCodeForm pin)
-                    {
-                        prompts.Add(Get<Label>(pin, "label_passType").Text);
-                        Get<TextBox>(pin, "txt_passwd").Text = password;
-                        Call(pin, "btn_ok_Click");
-                    }
-                    else if (f.GetType().GetField("owner", flags)?.GetValue(f) is FileDialog fd)
-                    {
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = file;
-                        typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(fd, new object[] { null, EventArgs.Empty });
-                    }
-                    else f.Close();
-                });
-                timer.Start();
                 form.Show();
                 try
                 {
-                    Call(form, "btn_sign_Click");
+                    WithDialogs(() => Call(form, "btn_sign_Click"), Answer);
                     Assert.Equal(new[] { "用户口令" }, prompts);
                     Assert.Equal(128, File.ReadAllBytes(sign).Length);
 
                     file = Path.Combine(Keys, "pfx", "sm2user.pfx");
                     int containers = Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length;
                     password = "wrong";
-                    Call(form, "btn_importcert_Click");
+                    WithDialogs(() => Call(form, "btn_importcert_Click"), Answer);
                     Assert.Equal(containers, Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length);
                     password = "12345678";
-                    Call(form, "btn_importcert_Click");
+                    WithDialogs(() => Call(form, "btn_importcert_Click"), Answer);
                     Assert.Equal("证书密码", prompts.Last());
                     Assert.Equal(containers + 1, Directory.GetFileSystemEntries(Path.Combine(key, "containers")).Length);
                 }
