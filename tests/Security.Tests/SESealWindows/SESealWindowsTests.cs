@@ -91,8 +91,21 @@ namespace Security.Tests.SESealWindows
                 }
                 else if (f.GetType().GetField("owner", flags)?.GetValue(f) is FileDialog fd)
                 {
-                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = file;
-                    typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(fd, new object[] { null, EventArgs.Empty });
+                    // Mono's dialog makes image thumbnails on a thread that holds a lock while it waits for this one,
+                    // and closing waits for that lock: the dialog is answered at a tick when the lock is free.
+                    var view = typeof(FileDialog).GetField("mwfFileView", flags).GetValue(fd);
+                    var thumbs = view.GetType().GetField("thumbCreator", flags).GetValue(view);
+                    var thumbsLock = thumbs?.GetType().GetField("lockobject", flags).GetValue(thumbs) ?? new object();
+                    if (!System.Threading.Monitor.TryEnter(thumbsLock)) return;
+                    try
+                    {
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(fd)).Text = file;
+                        typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(fd, new object[] { null, EventArgs.Empty });
+                    }
+                    finally
+                    {
+                        System.Threading.Monitor.Exit(thumbsLock);
+                    }
                 }
                 else f.Close();
             }
