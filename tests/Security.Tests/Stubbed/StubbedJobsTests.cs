@@ -223,7 +223,10 @@ namespace Security.Tests.Stubbed
             Assert.Equal(1, ImageCount(one));
             // left is the x of the seal's corner, top its distance from the top of the page
             using (var doc = UglyToad.PdfPig.PdfDocument.Open(one))
-                Assert.Equal((10d, 842d - 100), (doc.GetPage(2).GetImages().Single().Bounds.Left, doc.GetPage(2).GetImages().Single().Bounds.Top));
+            {
+                var bounds = doc.GetPage(2).GetImages().Single().Bounds;
+                Assert.Equal((10d, 842d - 100), (bounds.Left, bounds.Top));
+            }
             Assert.Equal(2, SpirePdfOper.GetPdfInfo(one).PageCount);
             Assert.True(SpirePdfOper.PDFWatermark(pdf, all, png, 10, 10));
             Assert.Equal(2, ImageCount(all));
